@@ -1,0 +1,8 @@
+using DG.Tweening;
+using UnityEngine;
+
+[RequireComponent(typeof(BGSprite))]
+public class AutoSelectBlurSprites : MonoBehaviour
+{
+    
+}	

@@ -1,0 +1,9 @@
+/// <summary>
+/// Unity stores enums as integers, so inserting members shifts saved values.
+/// </summary>
+public enum BoardEnum
+{
+    none,
+    Map,
+    Puzzle
+}

@@ -1,0 +1,39 @@
+using UnityEngine;
+using DG.Tweening;
+
+public abstract class SimpleAnimLoop : MonoBehaviour
+{
+    protected Sequence loopSequence;
+
+    protected virtual void Awake()
+    {
+        InitializeSequence();
+    }
+
+    protected virtual void InitializeSequence()
+    {
+
+    }
+
+    /// <summary>
+    /// Subclasses must build loopSequence in InitializeSequence, or this throws. A random start
+    /// point keeps copies out of sync.
+    /// </summary>
+    protected virtual void OnEnable()
+    {
+        float randomDuration = Random.Range(0f, loopSequence.Duration());
+        loopSequence.fullPosition = randomDuration;
+        loopSequence.Play();
+    }
+
+    void OnDisable()
+    {
+        Reset();
+    }
+
+    protected virtual void Reset()
+    {
+        // Kills every tween on the transform, including tweens started by other scripts.
+        transform.DOKill();
+    }
+}
