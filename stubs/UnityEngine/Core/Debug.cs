@@ -1,0 +1,37 @@
+// Stand-in for UnityEngine.Debug (headless engine stand-in): every log is one line on standard output.
+using System;
+
+namespace UnityEngine
+{
+    public static class Debug
+    {
+        /// <summary>Set by the host; off unless it is asked for a debug build.</summary>
+        public static bool isDebugBuild { get; set; }
+
+        static void Write(string prefix, object message)
+        {
+            string text = (message == null ? "Null" : message.ToString()).Replace("\r", "").Replace("\n", " | ");
+            Console.Out.WriteLine(prefix + text);
+        }
+
+        public static void Log(object message) => Write("", message);
+        public static void Log(object message, Object context) => Write("", message);
+        public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
+        public static void LogWarning(object message) => Write("Warning: ", message);
+        public static void LogWarning(object message, Object context) => Write("Warning: ", message);
+        public static void LogWarningFormat(string format, params object[] args) => Write("Warning: ", string.Format(format, args));
+        public static void LogError(object message) => Write("Error: ", message);
+        public static void LogError(object message, Object context) => Write("Error: ", message);
+        public static void LogErrorFormat(string format, params object[] args) => Write("Error: ", string.Format(format, args));
+        public static void LogException(Exception exception)
+        {
+            string where = exception.StackTrace?.Split('\n')[0].Trim();
+            Write("Exception: ", exception.GetType().Name + ": " + exception.Message + (where == null ? "" : " (" + where + ")"));
+        }
+        public static void LogException(Exception exception, Object context) => LogException(exception);
+        public static void Assert(bool condition, object message = null) { if (!condition) Write("Assertion failed: ", message ?? ""); }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f) { }
+        public static void Break() { }
+    }
+}

@@ -1,0 +1,23 @@
+// Stand-in for UnityEngine.MonoBehaviour (headless engine stand-in): coroutines and Invoke on the
+// engine's simulated clock; the lifecycle messages are sent by Engine.
+using System.Collections;
+
+namespace UnityEngine
+{
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool awoken, enabledState, started, queued;
+
+        public bool useGUILayout { get; set; }
+
+        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+        public Coroutine StartCoroutine(string methodName, object value = null)
+            => Engine.StartCoroutine(this, (IEnumerator)Engine.CallByName(this, methodName, value));
+        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(this, routine);
+        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(this, routine);
+        public void StopCoroutine(string methodName) => Engine.StopCoroutine(this, methodName);
+        public void StopAllCoroutines() => Engine.StopAllCoroutines(this);
+
+        public static void print(object message) => Debug.Log(message);
+    }
+}

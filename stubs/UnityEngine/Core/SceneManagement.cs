@@ -1,0 +1,78 @@
+// Stand-in for UnityEngine.SceneManagement (headless engine stand-in): scenes are built by code that the
+// host registers under each scene's name.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single, Additive }
+
+    public struct Scene : IEquatable<Scene>
+    {
+        internal string sceneName;
+        internal int handle;
+
+        public string name => sceneName;
+        public int buildIndex => handle - 1;
+        public bool isLoaded => IsValid();
+        public bool IsValid() => handle != 0 && SceneManager.loaded.Contains(this);
+        public GameObject[] GetRootGameObjects()
+        {
+            var self = this;
+            return Engine.LiveGameObjects().Where(go => go.transform.parent == null && go.sceneOf.Equals(self)).ToArray();
+        }
+        public bool Equals(Scene other) => handle == other.handle;
+        public override bool Equals(object obj) => obj is Scene s && Equals(s);
+        public override int GetHashCode() => handle;
+        public static bool operator ==(Scene a, Scene b) => a.Equals(b);
+        public static bool operator !=(Scene a, Scene b) => !a.Equals(b);
+    }
+
+    public static class SceneManager
+    {
+        static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
+        internal static readonly List<Scene> loaded = new List<Scene>();
+        static int nextHandle = 1;
+        static Scene active;
+
+        public static event Action<Scene, LoadSceneMode> sceneLoaded;
+
+        /// <summary>The host registers the code that builds a scene in place of Unity's scene file.</summary>
+        public static void RegisterBuilder(string sceneName, Action build) => builders[sceneName] = build;
+
+        public static int sceneCount => loaded.Count;
+        public static Scene GetActiveScene() => active;
+        public static bool SetActiveScene(Scene scene) { active = scene; return true; }
+        public static Scene GetSceneAt(int index) => loaded[index];
+        public static Scene GetSceneByName(string name) => loaded.FirstOrDefault(s => s.name == name);
+
+        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
+        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        {
+            if (!builders.ContainsKey(sceneName)) { Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings"); return; }
+            Engine.RequestSceneLoad(sceneName, mode);
+        }
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
+        {
+            LoadScene(sceneName, mode);
+            return new AsyncOperation();
+        }
+
+        internal static void Build(string sceneName, LoadSceneMode mode)
+        {
+            if (mode == LoadSceneMode.Single)
+            {
+                Engine.DestroyAllForSingleLoad();
+                loaded.Clear();
+            }
+            var scene = new Scene { sceneName = sceneName, handle = nextHandle++ };
+            loaded.Add(scene);
+            if (mode == LoadSceneMode.Single || loaded.Count == 1) active = scene;
+            Engine.BuildScene(scene, builders[sceneName]);
+            sceneLoaded?.Invoke(scene, mode);
+        }
+
+        internal static void Reset() { loaded.Clear(); builders.Clear(); active = default; }
+    }
+}

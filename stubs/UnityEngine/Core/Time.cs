@@ -1,0 +1,18 @@
+// Stand-in for UnityEngine.Time (headless engine stand-in): a simulated clock stepped by the host in fixed frames.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float time { get; internal set; }
+        public static float deltaTime { get; internal set; }
+        public static float unscaledTime { get; internal set; }
+        public static float unscaledDeltaTime { get; internal set; }
+        public static float timeSinceLevelLoad => time - Engine.levelLoadTime;
+        public static float realtimeSinceStartup => unscaledTime;
+        public static float smoothDeltaTime => deltaTime;
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedTime => time;
+        public static float timeScale { get; set; } = 1f;
+        public static int frameCount { get; internal set; }
+    }
+}
