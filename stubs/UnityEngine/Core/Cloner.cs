@@ -121,7 +121,7 @@ namespace UnityEngine
             var fields = new List<FieldInfo>();
             for (var t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && IsSerializable(f.FieldType, 0))
+                    if (!f.IsInitOnly && (f.Attributes & FieldAttributes.NotSerialized) == 0 && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && IsSerializable(f.FieldType, 0))
                         fields.Add(f);
             return fieldCache[type] = fields.ToArray();
         }
@@ -134,7 +134,7 @@ namespace UnityEngine
             if (IsList(t)) return IsSerializable(t.GetGenericArguments()[0], depth + 1);
             if (t.IsValueType && t.Namespace != null && t.Namespace.StartsWith("UnityEngine")) return true;
             if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsAbstract || t.IsGenericType) return false;
-            return t.IsSerializable;
+            return (t.Attributes & TypeAttributes.Serializable) != 0;
         }
     }
 }

@@ -41,9 +41,10 @@ namespace UnityEngine
 
         // ---- Host API ----
 
-        /// <summary>Drops every object, coroutine, scene and registered resource, and restarts the clock.</summary>
+        /// <summary>Destroys every object (with OnDisable/OnDestroy), drops coroutines, scenes and registered resources, and restarts the clock.</summary>
         public static void Reset()
         {
+            foreach (var go in liveObjects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
             liveObjects.Clear(); behaviours.Clear(); pending.Clear(); coroutines.Clear(); destroyQueue.Clear(); sceneLoads.Clear();
             building = prefabBuilding = 0; processingPending = false;
             time = unscaledTime = 0; levelLoadTime = 0;

@@ -1,0 +1,15 @@
+// Stand-in for the Fyber ad SDK (FyberPlugin): the ad formats the game names, and the one request call an ad
+// wrapper needs. There are never any ads: every request is answered "not available" at once.
+using System;
+
+namespace FyberPlugin
+{
+    // REWARDED is named by src/LivesManager.cs; the SDK itself has REWARDED_VIDEO.
+    public enum AdFormat { OFFER_WALL, REWARDED_VIDEO, INTERSTITIAL, BANNER, REWARDED }
+
+    public static class AdRequester
+    {
+        /// <summary>Asks for an ad of the format; available is called at once with false.</summary>
+        public static void Request(AdFormat format, Action<bool> available) => available?.Invoke(false);
+    }
+}

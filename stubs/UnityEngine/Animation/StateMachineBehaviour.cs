@@ -1,0 +1,32 @@
+// Stand-in for UnityEngine.StateMachineBehaviour and UnityEngine.AnimatorStateInfo (headless engine stand-in):
+// the Animator calls a state's behaviours as it enters, updates and leaves the state.
+namespace UnityEngine
+{
+    public abstract class StateMachineBehaviour : ScriptableObject
+    {
+        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+    }
+
+    public struct AnimatorStateInfo
+    {
+        internal int m_Name, m_FullPath;
+        internal float m_NormalizedTime, m_Length, m_Speed;
+        internal bool m_Loop;
+
+        public int shortNameHash => m_Name;
+        public int fullPathHash => m_FullPath;
+        public float normalizedTime => m_NormalizedTime;
+        public float length => m_Length;
+        public float speed => m_Speed;
+        public bool loop => m_Loop;
+
+        /// <summary>True for the state's name ("State") or its path ("Layer.State").</summary>
+        public bool IsName(string name)
+        {
+            int h = Animator.StringToHash(name);
+            return m_FullPath != 0 && (h == m_Name || h == m_FullPath);
+        }
+    }
+}

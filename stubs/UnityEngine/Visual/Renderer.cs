@@ -1,0 +1,122 @@
+// Stand-in for UnityEngine's Renderer, SpriteRenderer, MeshRenderer, LineRenderer and
+// UnityEngine.Rendering.SortingGroup: they hold the values set on them and draw nothing.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    // Sorting layer ids by name ("Default" is 0), so a layer set by name can be read back by id and back again.
+    static class SortingLayers
+    {
+        static readonly List<string> names = new List<string> { "Default" };
+
+        internal static int NameToID(string name)
+        {
+            int i = names.IndexOf(name ?? "Default");
+            if (i < 0) { names.Add(name); i = names.Count - 1; }
+            return i;
+        }
+        internal static string IDToName(int id) => id >= 0 && id < names.Count ? names[id] : "";
+    }
+
+    public class Renderer : Component
+    {
+        [SerializeField] bool m_Enabled = true;
+        [SerializeField] int m_SortingOrder;
+        [SerializeField] string m_SortingLayerName = "Default";
+        [SerializeField] Material m_Material;
+        [NonSerialized] bool instanced;
+
+        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
+        public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
+        public string sortingLayerName { get => m_SortingLayerName; set => m_SortingLayerName = value ?? "Default"; }
+        public int sortingLayerID { get => SortingLayers.NameToID(m_SortingLayerName); set => m_SortingLayerName = SortingLayers.IDToName(value); }
+        public Material sharedMaterial { get => m_Material; set { m_Material = value; instanced = false; } }
+
+        // As in Unity, the first read makes this renderer its own copy of the shared material.
+        public Material material
+        {
+            get
+            {
+                if (!instanced || m_Material == null)
+                {
+                    m_Material = m_Material != null ? new Material(m_Material) : new Material((Shader)null);
+                    instanced = true;
+                }
+                return m_Material;
+            }
+            set { m_Material = value; instanced = true; }
+        }
+
+        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
+        public bool isVisible => m_Enabled && gameObject.activeInHierarchy;
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public class SpriteRenderer : Renderer
+    {
+        [SerializeField] Sprite m_Sprite;
+        [SerializeField] Color m_Color = Color.white;
+        [SerializeField] bool m_FlipX, m_FlipY;
+        [SerializeField] Vector2 m_Size = Vector2.one;
+
+        public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
+        public Color color { get => m_Color; set => m_Color = value; }
+        public bool flipX { get => m_FlipX; set => m_FlipX = value; }
+        public bool flipY { get => m_FlipY; set => m_FlipY = value; }
+        public Vector2 size { get => m_Size; set => m_Size = value; }
+
+        // The sprite's bounds placed and scaled by the transform (rotation left out); empty without a sprite.
+        public override Bounds bounds
+        {
+            get
+            {
+                if (m_Sprite == null) return base.bounds;
+                var b = m_Sprite.bounds;
+                var s = transform.lossyScale;
+                return new Bounds(transform.TransformPoint(b.center), new Vector3(Mathf.Abs(b.size.x * s.x), Mathf.Abs(b.size.y * s.y), Mathf.Abs(b.size.z * s.z)));
+            }
+        }
+    }
+
+    public class LineRenderer : Renderer
+    {
+        [SerializeField] Vector3[] m_Positions = { Vector3.zero, new Vector3(0f, 0f, 1f) };
+        [SerializeField] Color m_StartColor = Color.white, m_EndColor = Color.white;
+        [SerializeField] float m_StartWidth = 1f, m_EndWidth = 1f, m_WidthMultiplier = 1f;
+        [SerializeField] bool m_UseWorldSpace = true;
+
+        public int positionCount
+        {
+            get => m_Positions.Length;
+            set { var p = new Vector3[Mathf.Max(0, value)]; Array.Copy(m_Positions, p, Mathf.Min(p.Length, m_Positions.Length)); m_Positions = p; }
+        }
+        public void SetPosition(int index, Vector3 position)
+        {
+            if (index < 0 || index >= m_Positions.Length) { Debug.LogError("LineRenderer.SetPosition index out of bounds!"); return; }
+            m_Positions[index] = position;
+        }
+        public Vector3 GetPosition(int index) => m_Positions[index];
+        public void SetPositions(Vector3[] positions) => Array.Copy(positions, m_Positions, Mathf.Min(positions.Length, m_Positions.Length));
+        public Color startColor { get => m_StartColor; set => m_StartColor = value; }
+        public Color endColor { get => m_EndColor; set => m_EndColor = value; }
+        public float startWidth { get => m_StartWidth; set => m_StartWidth = value; }
+        public float endWidth { get => m_EndWidth; set => m_EndWidth = value; }
+        public float widthMultiplier { get => m_WidthMultiplier; set => m_WidthMultiplier = value; }
+        public bool useWorldSpace { get => m_UseWorldSpace; set => m_UseWorldSpace = value; }
+    }
+}
+
+namespace UnityEngine.Rendering
+{
+    public sealed class SortingGroup : Behaviour
+    {
+        [SerializeField] int m_SortingOrder;
+        [SerializeField] string m_SortingLayerName = "Default";
+
+        public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
+        public string sortingLayerName { get => m_SortingLayerName; set => m_SortingLayerName = value ?? "Default"; }
+        public int sortingLayerID { get => SortingLayers.NameToID(m_SortingLayerName); set => m_SortingLayerName = SortingLayers.IDToName(value); }
+    }
+}

@@ -1,0 +1,41 @@
+// Stand-in for UnityEngine's Texture, Texture2D, RenderTexture and Graphics.Blit: textures hold their size
+// and pixels; nothing is drawn.
+namespace UnityEngine
+{
+    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
+
+    public class Texture : Object
+    {
+        protected int w, h;
+        public virtual int width { get => w; set => w = value; }
+        public virtual int height { get => h; set => h = value; }
+        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
+    }
+
+    public class Texture2D : Texture
+    {
+        readonly Color[] pixels;
+
+        public Texture2D(int width, int height)
+        {
+            w = width; h = height;
+            pixels = new Color[width * height];
+        }
+
+        public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < w && y < h) pixels[y * w + x] = color; }
+        public Color GetPixel(int x, int y) => pixels[Mathf.Clamp(y, 0, h - 1) * w + Mathf.Clamp(x, 0, w - 1)];
+        public void Apply() { }
+    }
+
+    public class RenderTexture : Texture
+    {
+        public RenderTexture(int width, int height, int depth) { w = width; h = height; this.depth = depth; }
+        public int depth { get; set; }
+    }
+
+    public static class Graphics
+    {
+        public static void Blit(Texture source, RenderTexture dest) { }
+        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1) { }
+    }
+}
