@@ -42,6 +42,8 @@ namespace DG.Tweening
 
         public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
             => Make(null, () => getter(), v => setter(v), endValue, duration, false);
+        public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
+            => Make(null, () => getter(), v => setter(v), endValue, duration, false);
         public static Tweener To(DOGetter<int> getter, DOSetter<int> setter, int endValue, float duration)
         {
             int a = 0, b = 0;
@@ -237,7 +239,8 @@ namespace DG.Tweening
             if (done) { loop = Math.Max(0, loops - 1); pos = duration; return; }
             if (duration <= 0) { loop = 0; pos = 0; return; }
             loop = (int)Math.Floor(full / duration);
-            pos = (float)(full - (double)loop * duration);
+            pos = (float)Math.Max(0, full - (double)loop * duration);
+            if (loops >= 0 && loop >= loops) { loop = loops - 1; pos = duration; }
         }
 
         /// <summary>Moves to a total elapsed time (delay excluded), renders the value(s) and fires the callbacks.</summary>
