@@ -124,7 +124,7 @@ public class BoardManager : MonoBehaviour {
 		if (toBoard == currentBoard) return;
 
 		// If this is the first scene, don't tell the current scene leave.
-		if (currentBoard != BoardEnum.Null) {
+		if (currentBoard != BoardEnum.none) {
 			boards[currentBoard].Leave();
         }
 

@@ -273,7 +273,7 @@ public abstract class GameMode : PoolableObject {
             case NoMovesUI.CloseAction.Buy:
                 StartCoroutine(this.BuyMoves());
                 yield break;
-            case NoMovesUI.CloseAction.Lose:
+            case NoMovesUI.CloseAction.none:
             default:
                 this.Lose();
                 yield break;

@@ -42,7 +42,7 @@ public class GameUI : Lordarex.UIElement
     public ParticleSystem kudosTextParticle;
     public ParticleSystem buyMovesParticle;
     public TMP_Text objectiveText;
-    public UIButton settingsButton;
+    public Lordarex.UIButton settingsButton;
 
     public RectTransform topHolder;
     

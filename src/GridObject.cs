@@ -252,7 +252,7 @@ public abstract class GridObject : PoolableObject
     }
 
 
-    public void StartPopAnimation(float delay, PopReason reason)
+    public void StartPopAnimation(float delay = 0, PopReason reason = PopReason.None)
     {
         StartCoroutine(PopAnimation(delay, reason));
     }

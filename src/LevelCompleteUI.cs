@@ -23,8 +23,8 @@ public class LevelCompleteUI : Lordarex.UIElement
     [Header("In hierarcy")]
     public Image[] starImages;
     public TMP_Text scoreText;
-    public UIButton continueButton;
-    public UIButton closeButton;
+    public Lordarex.UIButton continueButton;
+    public Lordarex.UIButton closeButton;
     public TMP_Text continueButtonText;
     public ParticleSystem starParticle;
     public LevelCompleteConfetti confetti;
@@ -178,7 +178,7 @@ public class LevelCompleteUI : Lordarex.UIElement
         SoundEffectManager.sem.PlaySound(soundEffect);
     }
 
-    void ShowButton(UIButton button)
+    void ShowButton(Lordarex.UIButton button)
     {
         button.gameObject.SetActive(true);
         button.transform.localScale = Vector3.zero;

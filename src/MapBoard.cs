@@ -1,7 +1,7 @@
 using System.Collections;
 using UnityEngine;
 
-using LordarexAnalytics;
+using static LordarexAnalytics;
 
 [RequireComponent(typeof(MapController))]
 public class MapBoard : Board {

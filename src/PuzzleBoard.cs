@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using LordarexAnalytics;
+using static LordarexAnalytics;
 
 [RequireComponent(typeof(PuzzleController))]
 public class PuzzleBoard : Board {

@@ -1,3 +1,4 @@
+using Lordarex;
 using UnityEngine;
 
 [CreateAssetMenu(fileName = "RewardSprites", menuName = "Lordarex/RewardSprites", order = 1000)]
@@ -22,7 +23,7 @@ public class RewardSprites : ScriptableObject
     
     public Sprite GetSprite(RewardType rewardType, int amount)
     {
-        if (rewardType == RewardType.Null)
+        if (rewardType == RewardType.none)
         {
             Debug.LogException("Type is invalid".ToException());
             return null;

@@ -442,7 +442,7 @@ public class Slingshot : MonoBehaviour
         }
     }
 
-    public bool ReplaceNextBubble(System.Type toType, int index)
+    public bool ReplaceNextBubble(System.Type toType, int index = 1)
     {
         // Returns false when the index is past the end of the magazine or the bubble there is
         // already of that type; the new bubble takes the old one's position.

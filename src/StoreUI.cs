@@ -3,7 +3,7 @@ using DG.Tweening;
 using DoozyUI;
 using UnityEngine;
 
-public class StoreUI : UIElement
+public class StoreUI : Lordarex.UIElement
 {
     public static StoreUI sui;
     

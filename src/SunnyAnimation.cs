@@ -71,7 +71,7 @@ public class SunnyAnimation : MonoBehaviour
 
     void ChangedScene(BoardEnum newScene)
     {
-        if(currentScene != BoardEnum.None)
+        if(currentScene != BoardEnum.none)
         {
             LeftScene(currentScene);
         }

@@ -4,7 +4,7 @@ using DG.Tweening;
 using DoozyUI;
 using UnityEngine;
 
-public class ThreeFreeCansUI : UIElement
+public class ThreeFreeCansUI : Lordarex.UIElement
 {
     public static ThreeFreeCansUI threeCansUI;
     

@@ -1,7 +1,7 @@
 using Lordarex;
 using DoozyUI;
 
-public class WorldDefaultUI : UIElement
+public class WorldDefaultUI : Lordarex.UIElement
 {
     public static WorldDefaultUI wdui;
     public delegate void OnShowWorldDefaultUI();

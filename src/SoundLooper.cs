@@ -1,0 +1,34 @@
+using UnityEngine;
+
+/// <summary>
+/// Loops one sound effect on its own AudioSource until told to stop, e.g. the slingshot's aiming
+/// sound while the player drags.
+/// </summary>
+[RequireComponent(typeof(AudioSource))]
+public class SoundLooper : MonoBehaviour {
+    public SoundEffect loopSound;
+
+    private AudioSource source;
+
+    private void Awake() {
+        source = GetComponent<AudioSource>();
+    }
+
+    /// <summary>
+    /// Called every frame while aiming, so a loop that is already playing is left alone.
+    /// </summary>
+    public void StartLooping() {
+        if (loopSound == null || source.isPlaying) return;
+
+        source.clip = loopSound.clip;
+        source.volume = loopSound.volume;
+        source.pitch = loopSound.pitch;
+        source.loop = true;
+        source.mute = !SoundEffectManager.IsSoundOn();
+        source.Play();
+    }
+
+    public void StopLooping() {
+        source.Stop();
+    }
+}

@@ -1,0 +1,155 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Powerup that strikes a straight line of slots: from its own slot onward, in the hex direction
+/// closest to the angle it landed with, up to the edge of the grid. The rail shows the bolt.
+/// </summary>
+public class ThunderBubble : Powerup {
+  [Header("References")]
+  public ThunderBubbleRail rail;
+  public SoundQue popSQ;
+
+  /// <summary>
+  /// A line never runs longer than this, because the grid has no lower edge.
+  /// </summary>
+  const int maxLineLength = 20;
+
+  /// <summary>
+  /// The six directions from a slot to its neighbours (rows are 0.86 apart, odd rows shifted half a
+  /// cell). Ties, such as straight up, go to the first one listed.
+  /// </summary>
+  static readonly Vector2[] hexDirections = new Vector2[] {
+    new Vector2(-0.5f, 0.86f).normalized,
+    new Vector2(0.5f, 0.86f).normalized,
+    new Vector2(-1, 0),
+    new Vector2(1, 0),
+    new Vector2(-0.5f, -0.86f).normalized,
+    new Vector2(0.5f, -0.86f).normalized
+  };
+
+  Vector2 strikeAngle;
+
+  public override void OnLanded(Vector2 angle, Collider2D hitCollider) {
+    base.OnLanded(angle, hitCollider);
+
+    strikeAngle = angle;
+    Activate(this);
+  }
+
+  public override void Hit(BubbleGridObj hitBy, Vector2 angle) {
+    // A thunder resting in the grid strikes on in the direction of the bubble that hit it.
+    if (!powerupHasBeenActivated) strikeAngle = angle;
+    Activate(hitBy);
+  }
+
+  /// <summary>
+  /// Queues this powerup for damage, once; the strike itself comes in OnAfterDamage.
+  /// </summary>
+  void Activate(GridObject activatedBy) {
+    if (powerupHasBeenActivated) return;
+    powerupHasBeenActivated = true;
+
+    CycleManager.cm.AddGridObjectsToDamage(new InteractionData(this, 0, activatedBy));
+  }
+
+  protected override bool DamagedCalc(GridObject damagedBy, float visualWaitDelay) {
+    base.DamagedCalc(damagedBy, visualWaitDelay);
+
+    // Damaged by another powerup without having landed: the bolt carries on away from it.
+    if (strikeAngle == Vector2.zero && damagedBy != null && damagedBy != this)
+      strikeAngle = transform.position - damagedBy.transform.position;
+
+    powerupHasBeenActivated = true;
+    CycleManager.AfterDamageMethods -= OnAfterDamage;
+    CycleManager.AfterDamageMethods += OnAfterDamage;
+
+    return true;
+  }
+
+  protected override void OnDamaged(GridObject damagedBy) {
+    SetMood(Mood.Angry);
+    SoundEffectManager.sem.PlaySound(angrySQ);
+  }
+
+  public override void OnAfterDamage() {
+    // gridIndex -1 means this powerup has already left the grid, so it only unsubscribes.
+    if (gridIndex != -1 && !powerupHasAddedTargetsToDamage) {
+      powerupHasAddedTargetsToDamage = true;
+
+      List<int> aoe = GetAOE(GridSlotManager.GetGridSlot(gridIndex), strikeAngle);
+      // The bolt runs fast: 0.05 s per step along the line.
+      CycleManager.cm.AddGridObjectsToDamage(GetBubblesToDamage(aoe, 0, 0.05f));
+
+      if (rail != null) rail.RailAnim(GetHexDirection(strikeAngle));
+      PowerUpShake();
+      SoundEffectManager.sem.PlaySound(popSQ);
+
+      PuzzleGrid.pg.RemoveFromGrid(this);
+      // The pop waits for the rail animation, which lasts 0.4 s.
+      StartPopAnimation(0.4f, PopReason.Damaged);
+    }
+
+    CycleManager.AfterDamageMethods -= OnAfterDamage;
+  }
+
+  /// <summary>
+  /// The slots in line after startingSlot, without startingSlot itself, in the hex direction
+  /// closest to angle. A zero angle strikes upward.
+  /// </summary>
+  public override List<int> GetAOE(GridSlot startingSlot, Vector2 angle) {
+    return GetSlotsInLine(startingSlot, GetHexDirection(angle), maxLineLength);
+  }
+
+  public static Vector2 GetHexDirection(Vector2 angle) {
+    if (angle == Vector2.zero) angle = Vector2.up;
+
+    Vector2 closest = hexDirections[0];
+    float closestDot = float.NegativeInfinity;
+    for (int i = 0; i < hexDirections.Length; i++) {
+      float dot = Vector2.Dot(angle.normalized, hexDirections[i]);
+      if (dot > closestDot) {
+        closestDot = dot;
+        closest = hexDirections[i];
+      }
+    }
+    return closest;
+  }
+
+  /// <summary>
+  /// Walks from neighbour to neighbour in hexDirection (one of the six neighbour directions) and
+  /// returns at most maxLength slot indexes; the line ends early at the top row or a side.
+  /// </summary>
+  public static List<int> GetSlotsInLine(GridSlot startingSlot, Vector2 hexDirection, int maxLength) {
+    List<int> line = new List<int>();
+    GridSlot slot = startingSlot;
+
+    for (int i = 0; i < maxLength; i++) {
+      slot = GetNextSlotInLine(slot, hexDirection);
+      if (slot == null) break;
+      line.Add(slot.index);
+    }
+
+    return line;
+  }
+
+  static GridSlot GetNextSlotInLine(GridSlot slot, Vector2 hexDirection) {
+    List<int> neighbours = GridSlotManager.GetNeighbourSlotsIndexes(slot.index, true);
+
+    for (int i = 0; i < neighbours.Count; i++) {
+      GridSlot neighbour = GridSlotManager.GetGridSlot(neighbours[i]);
+      Vector2 step = (neighbour.localPosition - slot.localPosition).normalized;
+      if (Vector2.Dot(step, hexDirection) > 0.99f) return neighbour;
+    }
+
+    // No neighbour that way: the edge of the grid.
+    return null;
+  }
+
+  public override void Pooled() {
+    base.Pooled();
+    strikeAngle = Vector2.zero;
+    // A pooled instance must not hold the after-damage step open.
+    CycleManager.AfterDamageMethods -= OnAfterDamage;
+  }
+}
