@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Debug (headless engine stand-in): every log is one line on standard output.
 using System;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -25,7 +26,8 @@ namespace UnityEngine
         public static void LogErrorFormat(string format, params object[] args) => Write("Error: ", string.Format(format, args));
         public static void LogException(Exception exception)
         {
-            string where = exception.StackTrace?.Split('\n')[0].Trim();
+            string where = exception.StackTrace == null ? null
+                : string.Join(" <- ", exception.StackTrace.Split('\n').Take(3).Select(l => l.Trim()));
             Write("Exception: ", exception.GetType().Name + ": " + exception.Message + (where == null ? "" : " (" + where + ")"));
         }
         public static void LogException(Exception exception, Object context) => LogException(exception);

@@ -52,6 +52,7 @@ namespace UnityEngine
 
         internal void ReplaceTransform(Transform replacement)
         {
+            replacement.Attach(this);
             replacement.CopyFrom(trans);
             int i = components.IndexOf(trans);
             components[i] = replacement;
