@@ -37,7 +37,7 @@ public class ProgressionManager : MonoBehaviour
 	public bool ShouldUnlockCoinbag()
 	{
 		LevelRoute route = GetCurrentRoute();
-		for (int i = 0; i < GetCurrentLevel(); i++) {
+		for (int i = 0; i < GetCurrentLevel() - 1; i++) {
 			if (string.Equals(route.routeData.levels[i].reward, coinbagUnlockId)) {
 				return true;
 			}
