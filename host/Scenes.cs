@@ -73,7 +73,8 @@ namespace Host
             bagText.AddComponent<TMPro.TextMeshProUGUI>();
             coins.coinbagTextChange = bagText.AddComponent<CoinbagTextChange>();
             coins.coinbagTextChange.coinEnterSounds = Enumerable.Range(0, 40).Select(i => Sound("coinEnter" + i)).ToArray();
-            Panel<StoreUI>("Store", c).coinText = new CoinText();
+            var store = Panel<StoreUI>("Store", c);
+            store.coinText = new CoinText();
             var settings = Panel<SettingsUI>("Settings", c);
             settings.mapBoardLayout = Child<SettingsLayout>(settings.transform, "MapLayout");
             settings.puzzleBoardLayout = Child<SettingsLayout>(settings.transform, "PuzzleLayout");
@@ -92,6 +93,10 @@ namespace Host
             bag.openLayout = BagLayout<CoinbagLayout>(bag, CoinbagLayout.CoinLayoutEnum.Open, "coinbag_open_button");
             bag.fullLayout = BagLayout<CoinbagFullLayout>(bag, CoinbagLayout.CoinLayoutEnum.Full, "coinbag_full_button");
             bag.fullLayout.fillBonusLocalizationString = "coinbag_fillbonus";
+            // A purchase button per IAP row: the coin bag's in its panel, the coin packs in the store.
+            var iap = CSVParser.GetSheet(Text("IAPData").text);
+            for (int i = 1; i < iap.GetLength(1); i++)
+                Child<Lordarex.PurchaseButton>(iap[0, i].Contains("coinbag") ? bag.transform : store.transform, "PurchaseButton_" + iap[0, i]).iapId = iap[0, i];
             Panel<GotCoinbagUI>("GotCoinbag", c);
             Panel<ThreeFreeCansUI>("ThreeFreeCans", c);
             var wheel = Panel<SpinWheelUI>("SpinWheel", c);
@@ -102,7 +107,9 @@ namespace Host
             Panel<RewardCardUI>("RewardCard", c).rewardSprites = Assets.RewardSprites;
             Panel<CoinRewardUI>("CoinReward", c);
             Panel<ReallyQuitUI>("ReallyQuit", c);
-            Panel<WorldDefaultUI>("WorldDefault", c, false).dailyButton = Child<DailyButton>(c, "DailyButton");
+            var worldDefault = Panel<WorldDefaultUI>("WorldDefault", c, false);
+            worldDefault.dailyButton = Child<DailyButton>(c, "DailyButton");
+            worldDefault.showLives = worldDefault.showCoins = true;
             Panel<CreditsUI>("Credits", c);
             Panel<ChestUI>("Chest", c);
             return new[] { managers, sunny, canvas, boardManager.gameObject };
