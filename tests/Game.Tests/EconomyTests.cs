@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Host;
 using Lordarex;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -14,7 +15,7 @@ namespace Game.Tests
         static string Save(int level = 3, int lives = 5, int fullIn = 0, int coins = 100, string extra = "")
             => "{\"currentLevel\":{\"mainRoute\":" + level + "},\"currentRoute\":\"mainRoute\",\"savedRouteData\":{\"mainRoute\":{\"1\":{\"numberOfStars\":3},\"2\":{\"numberOfStars\":2}}},"
                + "\"coins\":" + coins + ",\"lives\":" + lives + ",\"livesFullyRecharchedTime\":" + (Now + fullIn) + ",\"isPlayingLevelTime\":-1,\"coinsInBag\":0,"
-               + "\"hasShownDailyPopup\":true,\"latestDailySpinDate\":999999," + extra + "\"meta\":{\"testGroup\":\"a\",\"lastLoadedStorePrices\":{}}}";
+               + "\"hasShownDailyPopup\":true,\"latestDailySpinDate\":999999," + extra + "\"meta\":{\"testGroup\":\"a\",\"adsDisabled\":false,\"lastLoadedStorePrices\":{}}}";
 
         static readonly DateTime T0 = DateTime.UtcNow;
         static int Now => (int)(T0 - DateTime.UnixEpoch).TotalSeconds;
@@ -56,6 +57,138 @@ namespace Game.Tests
             game.Run("focus false", "focus true", "wait 1");
             Assert.Equal(5, (int)game.Db["lives"]);
             Assert.False(LivesUI.lui.timerPanel.activeSelf);
+        }
+
+        [Fact]
+        public void LivesAreRefilledForCoinsAndTheNoLivesPanelsRewardedAdIsNeverThere()
+        {
+            using (var game = Boot(Save(lives: 2, fullIn: 3000)))
+            {
+                game.Run("wait 3", "press LivesUI.OnPressButton");
+                Assert.Equal("90", RefillLivesUI.rlui.priceText.text);
+                game.Run("press RefillLivesUI.PressBuyLives");
+                Assert.Equal(5, (int)game.Db["lives"]);
+                Assert.Equal(10, (int)game.Db["coins"]);
+                Assert.True(WorldDefaultUI.wdui.isShowing);
+            }
+            // One life left and 80 coins: losing it and retrying opens the no-lives panel.
+            using (var game = Boot(Save(lives: 1, fullIn: 4700, coins: 80)))
+            {
+                Run(game, "wait 3|" + LoseLevel1 + "|press LevelFailedUI.OnPressedRetry");
+                Assert.True(NoLivesUI.nlui.isShowing);
+                Assert.True(NoLivesUI.nlui.rewardedLayout.gameObject.activeSelf);
+                Assert.Contains("TryShowRewarded success = False", game.Run("press NoLivesUI.PressWatchRewarded", "wait 1"));
+                Assert.Equal(0, (int)game.Db["lives"]);
+                Assert.Equal(0, (int)game.Db["rewardedReadyTime"]);
+                // Too few coins: the store opens instead and nothing is spent.
+                game.Run("press NoLivesUI.PressBuyLives");
+                Assert.True(StoreUI.sui.isShowing);
+                Assert.Equal(0, (int)game.Db["lives"]);
+                Assert.Equal(80, (int)game.Db["coins"]);
+            }
+        }
+
+        [Fact]
+        public void RewardsAndPurchasesChangeTheCoinsAndCountersAndTheCoinButtonOpensTheStore()
+        {
+            // The day's spin wheel comes first on the map; seed 1 lands on 25 coins.
+            using var game = Boot(Save(lives: 3, fullIn: 2000).Replace("\"latestDailySpinDate\":999999,", ""));
+            game.Run("wait 3", "press SpinWheelUI.OnPressButton", "wait 8", "press SpinWheelUI.OnPressButton", "wait 2");
+            Assert.Equal(125, (int)game.Db["coins"]);
+            Assert.Equal("125", CoinsUI.cui.coinText.coinTextMesh.text);
+
+            game.Run("press LivesUI.OnPressButton", "press RefillLivesUI.PressBuyLives", "wait 4");
+            Assert.Equal(35, (int)game.Db["coins"]);
+            Assert.Equal("35", CoinsUI.cui.coinText.coinTextMesh.text);
+
+            game.Run("press CoinsUI.OnPressCoinButton");
+            Assert.True(StoreUI.sui.isShowing);
+            Assert.Equal("35", StoreUI.sui.coinText.coinTextMesh.text);
+            // While shown, the counter counts up to a new total.
+            game.Run("press StoreUI.OnPressPurchaseButton PurchaseButton_coins_small");
+            BillingStandIn.CompletePurchaseForTest("coins_small");
+            game.Run("wait 3.5");
+            Assert.Equal("135", StoreUI.sui.coinText.coinTextMesh.text);
+            Assert.Equal("135", CoinsUI.cui.coinText.coinTextMesh.text);
+        }
+
+        [Fact]
+        public void StoreButtonsShowTheirPricesAndOnlyAPassedPurchaseGrantsCoinsAndDisablesAds()
+        {
+            using var game = Boot(Save().Replace("\"lastLoadedStorePrices\":{}", "\"lastLoadedStorePrices\":{\"coins_medium\":\"4,99 €\"}"));
+            game.Run("wait 3", "press CoinsUI.OnPressCoinButton");
+            string Price(string id) => GameHost.FindObject("PurchaseButton_" + id).GetComponent<PurchaseButton>().priceTextComp.text;
+            Assert.Equal("$0.99", Price("coins_small"));
+            Assert.Equal("4,99 €", Price("coins_medium"));
+            Assert.Equal("$9.99", Price("coins_large"));
+
+            string output = game.Run("press StoreUI.OnPressPurchaseButton PurchaseButton_coins_large", "wait 1");
+            Assert.Contains("Purchasing product asychronously: 'coins_large_a'", output);
+            Assert.Contains("OnPurchaseFailed: FAIL. Product: 'coins_large_a', PurchaseFailureReason: PaymentDeclined", output);
+            Assert.Equal(100, (int)game.Db["coins"]);
+            Assert.False((bool)game.Db["meta"]["adsDisabled"]);
+
+            Assert.Equal(PurchaseProcessingResult.Complete, BillingStandIn.CompletePurchaseForTest("coins_large"));
+            game.Run("wait 1");
+            var db = game.Db;
+            Assert.Equal(1300, (int)db["coins"]);
+            Assert.Equal(1, (int)db["meta"]["purchasesMade"]);
+            Assert.Equal(9.99, (double)db["meta"]["inAppSpent"], 3);
+            Assert.True((bool)db["meta"]["adsDisabled"]);
+        }
+
+        [Fact]
+        public void TheSpinWheelIsOfferedOnceADayAfterLevelOneAndGivesTheSlotItLandsOn()
+        {
+            // Seeded to land on slot 6 (8 coins), or on slot 2, a watering can, which pays the fallback 5 coins below level 14
+            // (the route's 7 levels never reach it).
+            foreach (var (seed, slot, coins) in new[] { (0, 6, 108), (5, 2, 105) })
+            {
+                string db;
+                using (var game = Boot(Save(extra: "\"wateringCanCharges\":3,").Replace("\"latestDailySpinDate\":999999,", "")))
+                {
+                    game.Run("wait 3");
+                    Assert.True(SpinWheelUI.sw.isShowing);
+                    Assert.Equal(DateTime.Today.DateToInt(), (int)game.Db["latestDailySpinDate"]);
+                    UnityEngine.Random.InitState(seed);
+                    game.Run("press SpinWheelUI.OnPressButton", "wait 8");
+                    Assert.Equal(slot * 45 + 22.5f, SpinWheelUI.sw.wheel.localEulerAngles.z, 1);
+                    game.Run("press SpinWheelUI.OnPressButton", "wait 2");
+                    Assert.False(SpinWheelUI.sw.isShowing);
+                    Assert.Equal((coins, 3), ((int)game.Db["coins"], (int)game.Db["wateringCanCharges"]));
+                    db = game.Db.ToString();
+                }
+                if (seed == 0) using (var game = Boot(db))
+                {
+                    game.Run("wait 3");
+                    Assert.False(SpinWheelUI.sw.isShowing);
+                }
+            }
+            // Not on level 1.
+            using (var first = Boot(Save(level: 1).Replace("\"latestDailySpinDate\":999999,", "")))
+            {
+                first.Run("wait 3");
+                Assert.False(SpinWheelUI.sw.isShowing);
+            }
+        }
+
+        [Fact]
+        public void SettingsSwitchesAreSavedInPlayerPrefsAndApplied()
+        {
+            using (var game = Boot(Save()))
+            {
+                game.Run("wait 3", "press WorldDefaultUI.OnPressSettings", "press SettingsUI.OnPressMusicButton", "press SettingsUI.OnPressSFXButton", "press SettingsUI.OnPressPowerSaverButton");
+                Assert.Equal(0, PlayerPrefs.GetInt("musicState"));
+                Assert.Equal(0, PlayerPrefs.GetInt("soundState"));
+                Assert.Equal(1, PlayerPrefs.GetInt("powerSaverSate"));
+                SettingsUI.sui.audioMixer.GetFloat("Music/Volume", out float music);
+                SettingsUI.sui.audioMixer.GetFloat("Effects/Volume", out float effects);
+                Assert.Equal((-80f, -80f, 0f, 30), (music, effects, DoozyUI.UIManager.Soundy.masterVolume, Application.targetFrameRate));
+                Assert.True(SettingsUI.sui.mapBoardLayout.musicStrikeOver.enabled);
+                Assert.False(SettingsUI.sui.mapBoardLayout.powerSaverStrikeOver.enabled);
+                game.Run("press SettingsUI.OnPressClose");
+                Assert.True(WorldDefaultUI.wdui.isShowing);
+            }
         }
 
         [Fact]
