@@ -191,6 +191,69 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>
+        /// The day's daily puzzle is daily_0 (one row of red and yellow threes) or daily_1 (two rows): each shot lands in the row
+        /// below a group of its colour (a check slot holding that colour, the landing slot empty), swapping the magazine when
+        /// no group of the loaded colour is left.
+        /// </summary>
+        static readonly (string color, float x, int land, int check)[] Targets =
+        {
+            ("RedBubble", -4.5f, 11, 0), ("YellowBubble", -0.5f, 15, 4), ("RedBubble", 1.5f, 17, 6), ("YellowBubble", 4.5f, 20, 9),
+            ("YellowBubble", 0.5f, 16, 6), ("RedBubble", -2.5f, 13, 3), ("YellowBubble", -4.5f, 11, 0), ("RedBubble", 4.5f, 20, 9),
+        };
+
+        static void WinDaily(HostRun game)
+        {
+            for (int shot = 0; shot < 8 && PuzzleGrid.pg.GetSortedListOfObjects().Count > 0; shot++)
+            {
+                var grid = PuzzleGrid.pg;
+                string At(int i) => grid.GetSortedListOfObjects().Contains(i) ? grid[i].GetType().Name : null;
+                var open = Targets.Where(t => At(t.check) == t.color && At(t.land) == null).ToList();
+                string Loaded() => Slingshot.ss.ammoMagazine[0].GetType().Name;
+                if (!open.Any(t => t.color == Loaded()))
+                {
+                    var next = Camera.main.WorldToScreenPoint(Slingshot.ss.ammoMagazine[1].transform.position);
+                    game.Run($"tap {next.x} {next.y}", "wait 1");
+                }
+                var target = open.First(t => t.color == Loaded());
+                var p = Camera.main.WorldToScreenPoint(new Vector3(target.x, -0.86f, 0));
+                game.Run($"drag {p.x} {p.y - 40} {p.x} {p.y} 0.4", "wait 4");
+            }
+            for (int i = 0; i < 30 && !LevelCompleteUI.lcui.isShowing; i++) game.Run("wait 1");
+        }
+
+        [Fact]
+        public void TheDailyPuzzleUnlocksWithAPopupOnceIsPlayedFromItsButtonAndPaysCoinsOnAWin()
+        {
+            var button = (Func<DailyButton>)(() => WorldDefaultUI.wdui.dailyButton);
+            using (var game = Boot(Save(level: 2)))
+            {
+                game.Run("wait 3");
+                Assert.True(button().lockedContainer.activeSelf);
+                Assert.Equal(string.Format(LocalizationManager.lm.GetLocalizedText("dailybutton_locked").Replace("{0}", "{0:0}"), 3), button().unlockText.text);
+                game.Run("press DailyButton.OnClick");
+                Assert.True(WorldDefaultUI.wdui.isShowing);
+            }
+            using (var game = Boot(Save(level: 4).Replace("\"hasShownDailyPopup\":true", "\"hasShownDailyPopup\":false")))
+            {
+                Assert.Contains("[ui] show Popup", game.Run("wait 3"));
+                Assert.True((bool)game.Db["hasShownDailyPopup"]);
+                game.Run("press PopupUI.OnPressedConfirm", "wait 2");
+                Assert.True(button().availableContainer.activeSelf);
+
+                game.Run("press DailyButton.OnClick", "wait 5", "press PuzzleBriefUI.Hide", "wait 2");
+                Assert.True(BoardManager.bm.Puzzle.IsPlayingDaily());
+                WinDaily(game);
+                Assert.True(LevelCompleteUI.lcui.isShowing);
+                Assert.Equal(DateTime.Today.DateToInt(), (int)game.Db["latestCompletedDailyDate"]);
+                Assert.Equal(1, (int)game.Db["amountOfDailiesCompleted"]);
+
+                game.Run("wait 4", "press LevelCompleteUI.PressedContinue", "wait 8");
+                Assert.Equal(130, (int)game.Db["coins"]);
+                Assert.True(button().disabledContainer.activeSelf);
+            }
+        }
+
         [Fact]
         public void LosingSpendsALifeAndQuittingMidLevelCostsOneOnTheNextStart()
         {
