@@ -255,6 +255,49 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheCoinBagUnlocksFillsWithNewStarsShowsItsLayoutAndIsBoughtOnlyThroughAPassedPurchase()
+        {
+            // Reaching level 3 (its reward is the bag) unlocks it with 2 coins per star so far: 5 stars, 10 coins.
+            using (var game = Boot(Save().Replace("\"coinsInBag\":0,", "")))
+            {
+                Assert.Contains("[ui] show GotCoinbag", game.Run("wait 3"));
+                Assert.Equal(10, (int)game.Db["coinsInBag"]);
+                game.Run("press GotCoinbagUI.PressConfirm", "wait 2", "press CoinsUI.OnPressCoinbagButton", "wait 1");
+                Assert.Equal("10<sub>/60</sub>", CoinsUI.cui.coinBagText.text);
+                Assert.True(CoinbagUI.cb.closedLayout.gameObject.activeSelf);
+                string output = game.Run("press CoinbagUI.OnPressPurchaseBag PurchaseButton_coinbag");
+                Assert.Contains("Coinbag is closed, but player is trying to buy.", output);
+                Assert.DoesNotContain("[billing]", output);
+
+                // Each new star of a won daily adds 2.
+                game.Run("press CoinbagUI.Hide", "press DailyButton.OnClick", "wait 5", "press PuzzleBriefUI.Hide", "wait 2");
+                WinDaily(game);
+                game.Run("wait 6");
+                Assert.InRange(StarMeter.sm.Stars, 1, 3);
+                Assert.Equal(10 + 2 * StarMeter.sm.Stars, (int)game.Db["coinsInBag"]);
+            }
+            using (var game = Boot(Save(extra: "\"coinsInBag\":60,").Replace("\"coinsInBag\":0,", "")))
+            {
+                game.Run("wait 3", "press CoinsUI.OnPressCoinbagButton", "wait 1");
+                Assert.True(CoinbagUI.cb.fullLayout.gameObject.activeSelf);
+            }
+            using (var game = Boot(Save(extra: "\"coinsInBag\":30,").Replace("\"coinsInBag\":0,", "")))
+            {
+                game.Run("wait 3", "press CoinsUI.OnPressCoinbagButton", "wait 1");
+                Assert.True(CoinbagUI.cb.openLayout.gameObject.activeSelf);
+                Assert.Contains("[billing] purchase coinbag_a declined", game.Run("press CoinbagUI.OnPressPurchaseBag PurchaseButton_coinbag"));
+                Assert.Equal((100, 30), ((int)game.Db["coins"], (int)game.Db["coinsInBag"]));
+
+                game.Run("press CoinbagUI.OnPressPurchaseBag PurchaseButton_coinbag");
+                BillingStandIn.CompletePurchaseForTest("coinbag");
+                game.Run("wait 5");
+                Assert.Equal((130, 0), ((int)game.Db["coins"], (int)game.Db["coinsInBag"]));
+                Assert.False(CoinbagUI.cb.isShowing);
+                Assert.Equal("0<sub>/60</sub>", CoinsUI.cui.coinBagText.text);
+            }
+        }
+
+        [Fact]
         public void LosingSpendsALifeAndQuittingMidLevelCostsOneOnTheNextStart()
         {
             string db;
