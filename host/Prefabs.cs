@@ -62,6 +62,9 @@ namespace Host
                 Template("Pool/Misc/", typeof(PoolableAudioSource));
                 Template("Pool/Misc/", typeof(FlyingUnlockKey));
 
+                // The animated hint the match-bubbles tip shows; with it the tip stays on as the tiny tutorial button.
+                Assets.TutorialVisuals.visuals.Add(new TutorialVisualsDict.TutorialVisual { popupId = "tutorial_basics_matchbubbles", prefab = Obj("MatchBubblesVisual") });
+
                 WindLeafTunnel = Obj("WindLeafTunnel");
                 WindLeafTunnel.AddComponent<ParticleSystem>();
                 WindLeafTunnel.AddComponent<Looker>();

@@ -100,7 +100,8 @@ namespace Host
 
         /// <summary>
         /// The click a scene's button would deliver: calls the public handler on the live instance of the
-        /// type; a handler that takes an argument gets the component of that type on the named object.
+        /// type (or a method the editor offers in its context menu); a handler that takes an argument gets
+        /// the component of that type on the named object.
         /// </summary>
         public static void Press(string target, string objectName)
         {
@@ -108,7 +109,8 @@ namespace Host
             string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
             var type = typeof(BoardManager).Assembly.GetTypes().FirstOrDefault(t => t.FullName == typeName || t.Name == typeName);
             var instance = type == null ? null : UnityEngine.Object.FindObjectOfType(type);
-            var method = type?.GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(m => m.Name == methodName);
+            var method = type?.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
+                .FirstOrDefault(m => m.Name == methodName && (m.IsPublic || m.IsDefined(typeof(ContextMenu))));
             if (instance == null || method == null) { Console.WriteLine("[host] nothing to press for " + target); return; }
             object[] args = null;
             if (method.GetParameters().Length == 1)

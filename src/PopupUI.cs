@@ -34,12 +34,6 @@ public class PopupUI : GenericPopup
 
     public override void ShowPopup(PopupData popupData)
     {
-        this.popupData = popupData;
-        
-        // Input is disabled under a key derived from the popup id, so each popup's lock is tracked
-        // separately.
-        PlayerController.DisableInput(popupData.id + "disableInput");
-
         // When a popup is already open, this one is deferred rather than replacing the visible
         // texts.
         if (isShowing)
@@ -47,6 +41,12 @@ public class PopupUI : GenericPopup
             StartCoroutine(ShowPopupAfterDelay(popupData));
             return;
         }
+
+        this.popupData = popupData;
+        
+        // Input is disabled under a key derived from the popup id, so each popup's lock is tracked
+        // separately.
+        PlayerController.DisableInput(popupData.id + "disableInput");
 
         isShowing = true;
 

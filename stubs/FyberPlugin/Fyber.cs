@@ -1,5 +1,6 @@
 // Stand-in for the Fyber ad SDK (FyberPlugin): the ad formats the game names, and the one request call an ad
-// wrapper needs. There are never any ads: every request is answered "not available" at once.
+// wrapper needs. There are never any ads: every request prints "[ads] request <format> none" and is answered
+// "not available" at once.
 using System;
 
 namespace FyberPlugin
@@ -10,6 +11,10 @@ namespace FyberPlugin
     public static class AdRequester
     {
         /// <summary>Asks for an ad of the format; available is called at once with false.</summary>
-        public static void Request(AdFormat format, Action<bool> available) => available?.Invoke(false);
+        public static void Request(AdFormat format, Action<bool> available)
+        {
+            Console.Out.WriteLine("[ads] request " + format + " none");
+            available?.Invoke(false);
+        }
     }
 }

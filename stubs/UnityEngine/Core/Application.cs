@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Application (headless engine stand-in): the game runs as the Android player.
+// Stand-in for UnityEngine.Application (headless engine stand-in): the game runs as the Android player (a test may
+// set another platform; Engine.Reset puts Android back).
 using System;
 using System.IO;
 
@@ -20,7 +21,7 @@ namespace UnityEngine
         }
         public static string dataPath => AppContext.BaseDirectory;
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        public static RuntimePlatform platform => RuntimePlatform.Android;
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static bool isEditor => false;
         public static bool isPlaying => true;
         public static bool isMobilePlatform => true;

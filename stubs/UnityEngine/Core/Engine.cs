@@ -50,6 +50,7 @@ namespace UnityEngine
             time = unscaledTime = 0; levelLoadTime = 0;
             Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = 0; Time.frameCount = 0; Time.timeScale = 1f;
             Application.quitRequested = false;
+            Application.platform = RuntimePlatform.Android;
             SceneManager.Reset();
             Resources.Clear();
             FrameHooks.Clear();
