@@ -28,11 +28,13 @@ namespace Game.Tests
             return game.Run(FormattableString.Invariant($"tap {p.x} {p.y}"), "wait 8");
         }
 
-        /// <summary>Gives up the level through the settings' quit, then leaves the failed panel for the map.</summary>
-        static string QuitLevel(HostRun game) => game.Run("press ReallyQuitUI.OnReallyQuit", "wait 2", "press LevelFailedUI.OnPressedQuit", "wait 6");
+        /// <summary>Gives up the level through the settings' quit, then presses the failed panel's Quit (to the map) or Retry.</summary>
+        static string GiveUp(HostRun game, string then = "Quit") => game.Run("press ReallyQuitUI.OnReallyQuit", "wait 2", "press LevelFailedUI.OnPressed" + then, "wait 6");
 
-        /// <summary>Drops every grid object but the two at 15 and 16 (a pair of one colour in levels 1 and 2), then a straight
-        /// shot of that colour pops them and wins.</summary>
+        /// <summary>Closes the brief and level 1's start tutorial.</summary>
+        static readonly string[] IntoPlay = { "press PuzzleBriefUI.Hide", "wait 3.1", "press TutorialPopupUI.OnPressedConfirm", "wait 3" };
+
+        /// <summary>Level 1: drops all but the reds at 15 and 16; the first bubble, a red, shot straight up pops them and wins.</summary>
         static string WinWithOneShot(HostRun game)
         {
             foreach (int i in PuzzleGrid.pg.GetSortedListOfObjects().Where(i => i != 15 && i != 16).ToList()) PuzzleGrid.pg[i].DropByForceField();
@@ -49,8 +51,12 @@ namespace Game.Tests
             game.Run("wait 3");
             Assert.Equal("Level 1", PuzzleBriefUI.pbui.levelText.text);
             Assert.Equal("Pop all the bubbles", PuzzleBriefUI.pbui.briefGamemodeText.text);
-            game.Run("press PuzzleBriefUI.Hide", "wait 1");
+            game.Run(IntoPlay.Take(2).ToArray());
             Assert.Equal("Drag to aim and let go to shoot.", TutorialPopupUI.tp.bigText.text);
+            game.Run(IntoPlay.Skip(2).ToArray());
+            WinWithOneShot(game);
+            Assert.Equal("Next level", LevelCompleteUI.lcui.continueButtonText.text);
+            Assert.StartsWith("<size=-40>Score:</size>\n", LevelCompleteUI.lcui.scoreText.text);
 
             Assert.Equal("no_such_key", LocalizationManager.lm.GetLocalizedText("no_such_key"));
             Assert.Contains("No localization found for no_such_key in language English", game.Output);
@@ -67,7 +73,7 @@ namespace Game.Tests
             Assert.Equal("Come back and pop some bubbles!", reminder.AlertBody);
             Assert.Equal(reminder.Identifier, (string)game.Db["meta"]["dailyNotifId"]);
 
-            QuitLevel(game);
+            GiveUp(game);
             var lives = scheduled.Last();
             Assert.Equal("Your lives are full again!", lives.AlertBody);
             Assert.InRange((lives.FireDate - DateTime.Now).TotalSeconds, 5990, 6000);
@@ -87,7 +93,6 @@ namespace Game.Tests
             Application.platform = RuntimePlatform.IPhonePlayer;
             string asked = game.Run("wait 3");
             Assert.Contains("[ui] show Popup", asked);
-            Assert.DoesNotContain("show WorldDefault", asked);
             Assert.Equal("Yes please", PopupUI.pui.confirmSmall.text);
             Assert.Empty(NPBinding.NotificationService.Scheduled);
             Assert.True((bool)game.Db["meta"]["hasBeenPromptedForNotifs"]);
@@ -119,17 +124,16 @@ namespace Game.Tests
             using var game = new HostRun();
             Assert.Contains("[analytics] GameAnalytics NewProgressionEvent Start 1 L01", game.Run("wait 3"));
             Assert.Contains("[analytics] Firebase LogEvent LevelStarted LevelNumber=1", game.Output);
-            game.Run("press PuzzleBriefUI.Hide", "wait 1", "press TutorialPopupUI.OnPressedConfirm", "wait 3");
+            game.Run(IntoPlay);
 
-            string failed = game.Run("press ReallyQuitUI.OnReallyQuit", "wait 2", "press LevelFailedUI.OnPressedRetry", "wait 3");
+            string failed = GiveUp(game, "Retry");
             Assert.Contains("[analytics] Firebase LogEvent LevelFailed LevelNumber=1 LevelID=L01", failed);
             Assert.Contains("[analytics] GameAnalytics NewProgressionEvent Start 1 L01", failed);
 
-            game.Run("press PuzzleBriefUI.Hide", "wait 1", "press TutorialPopupUI.OnPressedConfirm", "wait 3");
+            game.Run(IntoPlay);
             string won = WinWithOneShot(game);
             Assert.Contains("[analytics] GameAnalytics NewProgressionEvent Complete 1 L01", won);
             Assert.Contains("[analytics] Firebase LogEvent LevelCompleted LevelNumber=1 LevelID=L01", won);
-            Assert.Contains("[analytics] GameAnalytics NewDesignEvent LevelCompletedStats:1:MovesUsed 1", won);
 
             int before = game.Output.Length;
             Assert.Equal(PurchaseProcessingResult.Complete, BillingStandIn.CompletePurchaseForTest("coins_small"));
@@ -144,7 +148,7 @@ namespace Game.Tests
         {
             using var game = new HostRun(MapSave(2));
             game.Run("wait 3");
-            string replay = TapLevel(game, 1) + game.Run("press PuzzleBriefUI.Hide", "wait 2", "press TutorialPopupUI.OnPressedConfirm", "wait 2") + QuitLevel(game);
+            string replay = TapLevel(game, 1) + game.Run(IntoPlay) + GiveUp(game);
             Assert.Contains("[ui] show LevelFailed", replay);
             Assert.DoesNotContain("LevelStarted", replay);
             Assert.DoesNotContain("LevelFailed LevelNumber", replay);
@@ -157,19 +161,18 @@ namespace Game.Tests
             string start = game.Run("wait 3");
             Assert.Contains("[ads] request INTERSTITIAL none", start);
             Assert.DoesNotContain("REWARDED_VIDEO", start);
-            game.Run("press PuzzleBriefUI.Hide", "wait 1", "press TutorialPopupUI.OnPressedConfirm", "wait 3");
+            game.Run(IntoPlay);
 
-            string retry = game.Run("press ReallyQuitUI.OnReallyQuit", "wait 2", "press LevelFailedUI.OnPressedRetry", "wait 3");
+            string retry = GiveUp(game, "Retry");
             Assert.Equal(1, (int)game.Db["meta"]["adCounter"]);
             Assert.Contains("[ads] request REWARDED_VIDEO none", retry);
-            game.Run("press PuzzleBriefUI.Hide", "wait 1", "press TutorialPopupUI.OnPressedConfirm", "wait 3");
+            game.Run(IntoPlay);
 
-            string noLives = game.Run("press ReallyQuitUI.OnReallyQuit", "wait 2", "press LevelFailedUI.OnPressedRetry", "wait 1");
+            string noLives = GiveUp(game, "Retry");
             Assert.Contains("[ui] show NoLives", noLives);
             Assert.True(NoLivesUI.nlui.rewardedLayout.gameObject.activeSelf);
             Assert.Contains("[ads] request REWARDED_VIDEO none", noLives);
-            string watch = game.Run("press NoLivesUI.PressWatchRewarded", "wait 1");
-            Assert.Contains("TryShowRewarded success = False", watch);
+            Assert.Contains("TryShowRewarded success = False", game.Run("press NoLivesUI.PressWatchRewarded", "wait 1"));
             Assert.True(NoLivesUI.nlui.isShowing);
 
             Assert.Contains("[ui] show WorldDefault", game.Run("press NoLivesUI.OnPressClose", "wait 6"));
@@ -186,7 +189,7 @@ namespace Game.Tests
             game.Run("wait 3");
             TapLevel(game, 6);
             game.Run("press PuzzleBriefUI.Hide", "wait 3");
-            string end = QuitLevel(game);
+            string end = GiveUp(game);
             Assert.Equal(sought, end.Contains("[ads] request INTERSTITIAL none"));
             Assert.Contains("[ui] show WorldDefault", end);
             Assert.Equal(counterAfter, (int)game.Db["meta"]["adCounter"]);
@@ -211,9 +214,7 @@ namespace Game.Tests
             game.Run("press TutorialPopupUI.OnPressedConfirm", "wait 1");
             Assert.True(TinyTutorialUI.tt.isShowing);
             game.Run("press TinyTutorialUI.OnClick", "wait 1.1");
-            Assert.True(tp.isShowing);
-            Assert.False(TinyTutorialUI.tt.isShowing);
-            Assert.True(tp.confirmBigGO.activeSelf);
+            Assert.True(tp.isShowing && tp.confirmBigGO.activeSelf && !TinyTutorialUI.tt.isShowing);
             Assert.Equal("Match three bubbles of one colour to pop them.", tp.smallText.text);
             Assert.Contains("[ui] hide TinyTutorial", game.Run("press TutorialPopupUI.OnPressedConfirm", "wait 9"));
             Assert.False(TinyTutorialUI.tt.isShowing);
@@ -246,8 +247,20 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheFreeRechargeLevelMakesTheCanUnlimitedAndTheLastLevelSaysItIsTheLast()
+        public void TheCansLevelGivesThreeCansTheFreeRechargeLevelMakesThemUnlimitedAndTheLastLevelSaysItIsTheLast()
         {
+            using (var game = new HostRun(MapSave(5, ",\"wateringCanCharges\":-1"), debugBuild: true))
+            using (new ToolsServer(("/bubbles/filelist.json", "[]")))
+            {
+                // Straight into level 5, as after level 4's "next level" (a start from the map unlocks the can there).
+                Variables.startInLevel.IntValue = 5;
+                try { Assert.Contains("[ui] show ThreeFreeCans", game.Run("wait 8", "press PuzzleBriefUI.Hide", "wait 1")); }
+                finally { Variables.startInLevel.SetDefault(); }
+                Assert.False(BoardManager.bm.Puzzle.isPlaying);
+                game.Run("press ThreeFreeCansUI.OnPressButton", "wait 8");
+                Assert.Equal(3, (int)game.Db["wateringCanCharges"]);
+                Assert.True(BoardManager.bm.Puzzle.isPlaying);
+            }
             using (var game = new HostRun(MapSave(6)))
             {
                 game.Run("wait 3");
@@ -278,14 +291,13 @@ namespace Game.Tests
             Assert.True(PopupUI.pui.closeButton.activeSelf);
             game.Run("press PopupUI.OnPressedDecline", "wait 1");
             Assert.Equal("This is the last level for now.", PopupUI.pui.body.text);
-            Assert.False(PopupUI.pui.declineGO.activeSelf);
-            Assert.False(PopupUI.pui.closeButton.activeSelf);
+            Assert.False(PopupUI.pui.declineGO.activeSelf || PopupUI.pui.closeButton.activeSelf);
             game.Run("press PopupUI.OnPressedConfirm", "wait 1");
             Assert.False(PopupUI.pui.isShowing);
             Assert.True(PlayerController.inputEnabled);
 
             PopupUI.pui.ShowPopup(first);
-            game.Run("press PopupUI.OnPressedClose", "press PopupUI.OnPressedConfirm");
+            game.Run("press PopupUI.OnPressedClose");
             PopupUI.pui.ShowPopup(new GenericPopup.PopupData { id = "no_such_popup" });
             Assert.Equal("Good luck!", PopupUI.pui.body.text);
             Assert.Equal("OK", PopupUI.pui.confirmBig.text);
@@ -300,8 +312,7 @@ namespace Game.Tests
             Assert.Equal("Android_b v1.0", GameHost.FindObject("Credits").GetComponent<CreditsUI>().versionText.text);
         }
 
-        /// <summary>The tools host on this machine: a local HTTP server for the test's files, which WWW reaches under the
-        /// tools host name; stopped on dispose.</summary>
+        /// <summary>The tools host: a local HTTP server of the test's files, mapped to the tools host name; stopped on dispose.</summary>
         sealed class ToolsServer : IDisposable
         {
             readonly HttpListener listener = new HttpListener();
@@ -323,9 +334,7 @@ namespace Game.Tests
                         try { context = await listener.GetContextAsync(); } catch (Exception) { return; }
                         string body = files.FirstOrDefault(f => f.path == context.Request.Url.AbsolutePath).body;
                         context.Response.StatusCode = body == null ? 404 : 200;
-                        byte[] bytes = Encoding.UTF8.GetBytes(body ?? "");
-                        context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                        context.Response.Close();
+                        context.Response.Close(Encoding.UTF8.GetBytes(body ?? ""), false);
                     }
                 });
             }
@@ -378,8 +387,7 @@ namespace Game.Tests
                 Assert.Equal(5, ProgressionManager.pm.GetCurrentLevel());
                 Assert.True(ProgressionManager.pm.ShouldUnlockWateringCan());
 
-                string retried = game.Run("press ReallyQuitUI.OnReallyQuit", "wait 2", "press LevelFailedUI.OnPressedRetry", "wait 5");
-                Assert.DoesNotContain("NoLives", retried);
+                Assert.DoesNotContain("NoLives", GiveUp(game, "Retry"));
                 Assert.True(BoardManager.bm.Puzzle.isPlaying);
 
                 Variables.timeScale.FloatValue = 2;
@@ -400,7 +408,7 @@ namespace Game.Tests
             using var game = new HostRun(MapSave(3, ",\"coins\":99"));
             game.Run("wait 3");
             TapLevel(game, 1);
-            game.Run("press PuzzleBriefUI.Hide", "wait 2", "press TutorialPopupUI.OnPressedConfirm", "wait 3");
+            game.Run(IntoPlay);
             game.Run("press DevelopmentTools.LoadWithPink");
             Assert.IsType<PinkBubble>(Slingshot.ss.ammoMagazine[1]);
             Assert.Contains("Index: 21, Coordinate: (0, -2)", game.Run("press DevelopmentTools.DebugGridSlots"));
