@@ -257,8 +257,8 @@ namespace Game.Tests
         [Fact]
         public void TheCoinBagUnlocksFillsWithNewStarsShowsItsLayoutAndIsBoughtOnlyThroughAPassedPurchase()
         {
-            // Reaching level 3 (its reward is the bag) unlocks it with 2 coins per star so far: 5 stars, 10 coins.
-            using (var game = Boot(Save().Replace("\"coinsInBag\":0,", "")))
+            // Having passed level 3 (its reward is the bag) unlocks it with 2 coins per star so far: 5 stars, 10 coins.
+            using (var game = Boot(Save(level: 4).Replace("\"coinsInBag\":0,", "")))
             {
                 Assert.Contains("[ui] show GotCoinbag", game.Run("wait 3"));
                 Assert.Equal(10, (int)game.Db["coinsInBag"]);
