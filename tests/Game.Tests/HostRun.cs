@@ -39,7 +39,7 @@ namespace Game.Tests
         public JObject Db => JObject.Parse(File.ReadAllText(Path.Combine(SaveFolder, "db.json")));
 
         /// <summary>Closes level 1's brief and tutorial popup, as a new player does.</summary>
-        public void StartFirstLevel() => Run("wait 3", "press PuzzleBriefUI.Hide", "wait 1", "press TutorialPopupUI.OnPressedConfirm", "wait 3");
+        public void StartFirstLevel() => Run("wait 4", "press PuzzleBriefUI.Hide", "wait 1", "press TutorialPopupUI.OnPressedConfirm", "wait 3");
 
         public void Dispose()
         {
