@@ -15,6 +15,7 @@ namespace UnityEngine
         internal object waitFor;
         internal double resumeTime;
         internal int yieldFrame;
+        internal long waitSeq;
     }
 
     public sealed class WaitForSeconds : YieldInstruction

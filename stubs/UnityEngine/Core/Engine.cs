@@ -34,6 +34,7 @@ namespace UnityEngine
         static bool processingPending;
         static Scene buildingScene;
         static double time, unscaledTime;
+        static long waits;
         internal static float levelLoadTime;
 
         internal static bool BuildingPrefab => prefabBuilding > 0;
@@ -319,13 +320,14 @@ namespace UnityEngine
                 }
                 object y = top.Current;
                 c.yieldFrame = Time.frameCount;
+                c.waitSeq = ++waits;
                 switch (y)
                 {
                     case WaitForSeconds w: c.waitFor = w; c.resumeTime = time + w.seconds; return;
                     case WaitForEndOfFrame _: c.waitFor = y; return;
                     case Coroutine other: if (other.done) continue; c.waitFor = other; return;
                     case IEnumerator nested: c.stack.Add(nested); continue;
-                    default: c.waitFor = nextFrame; return;
+                    default: c.waitFor = nextFrame; c.resumeTime = time; return;
                 }
             }
         }
@@ -338,9 +340,10 @@ namespace UnityEngine
             foreach (var waiting in coroutines.Where(w => w.waitFor == c).ToArray()) Advance(waiting);
         }
 
+        // As Unity's delayed calls: in the order the waits fall due, equal ones in the order they were made.
         static void RunCoroutines(bool endOfFrame)
         {
-            foreach (var c in coroutines.ToArray())
+            foreach (var c in endOfFrame ? coroutines.ToArray() : coroutines.OrderBy(c => c.resumeTime).ThenBy(c => c.waitSeq).ToArray())
             {
                 if (c.done) continue;
                 bool ready = endOfFrame
