@@ -206,6 +206,7 @@ namespace Host
             plant.animator = plantObj.AddComponent<Animator>();
             plant.animator.runtimeAnimatorController = Animators.PowerupPlant();
             var can = Obj("WateringCan", rig.transform, 4.6f, -9f);
+            can.tag = "Interactable";
             can.layer = LayerMask.NameToLayer("Interactable");
             Circle(can, 0.6f);
             can.AddComponent<WateringCan>();
