@@ -110,7 +110,7 @@ namespace Host
             var root = GridObject(type, new Color(0.6f, 0.9f, 0.4f));
             var face = Obj("Face", root.transform.Find("Sprite"));
             foreach (var part in new[] { "Eye_left", "Eye_right", "Mounth" }) Child<SpriteRenderer>(face.transform, part);
-            if (root.GetComponent<ThunderBubble>() is ThunderBubble thunder) thunder.rail = Child<ThunderBubbleRail>(root.transform, "Rail");
+            if (root.GetComponent<ThunderBubble>() is ThunderBubble thunder) { thunder.rail = Child<ThunderBubbleRail>(root.transform, "Rail"); thunder.rail.gameObject.AddComponent<LineRenderer>(); }
             Placeholders.Fill(root);
         }
 
