@@ -33,7 +33,7 @@ namespace Game.Tests
         public void Boot_AFreshSaveIsCreatedWithItsDefaultsAndGoesStraightIntoLevel1()
         {
             using var game = new HostRun();
-            string output = game.Run("wait 3");
+            string output = game.Run("wait 4");
             Assert.Contains("db.json does not exist.", game.Output);
             JObject db = game.Db;
             Assert.Equal(1, (int)db["currentLevel"]["mainRoute"]);

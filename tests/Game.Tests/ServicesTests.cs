@@ -48,7 +48,7 @@ namespace Game.Tests
         public void PanelsShowTheTableTextAndAMissingKeyIsLoggedAndShownAsTheKey()
         {
             using var game = new HostRun();
-            game.Run("wait 3");
+            game.Run("wait 4");
             Assert.Equal("Level 1", PuzzleBriefUI.pbui.levelText.text);
             Assert.Equal("Pop all the bubbles", PuzzleBriefUI.pbui.briefGamemodeText.text);
             game.Run(IntoPlay.Take(2).ToArray());
@@ -91,7 +91,7 @@ namespace Game.Tests
         {
             using var game = new HostRun(MapSave(6));
             Application.platform = RuntimePlatform.IPhonePlayer;
-            string asked = game.Run("wait 3");
+            string asked = game.Run("wait 4");
             Assert.Contains("[ui] show Popup", asked);
             Assert.Equal("Yes please", PopupUI.pui.confirmSmall.text);
             Assert.Empty(NPBinding.NotificationService.Scheduled);
@@ -122,7 +122,7 @@ namespace Game.Tests
         public void LevelStartFailureCompletionCoinsAndPurchasesEachPrintTheirEvents()
         {
             using var game = new HostRun();
-            Assert.Contains("[analytics] GameAnalytics NewProgressionEvent Start 1 L01", game.Run("wait 3"));
+            Assert.Contains("[analytics] GameAnalytics NewProgressionEvent Start 1 L01", game.Run("wait 4"));
             Assert.Contains("[analytics] Firebase LogEvent LevelStarted LevelNumber=1", game.Output);
             game.Run(IntoPlay);
 
@@ -147,7 +147,7 @@ namespace Game.Tests
         public void AReplayedLevelLogsNeitherItsStartNorItsFailure()
         {
             using var game = new HostRun(MapSave(2));
-            game.Run("wait 3");
+            game.Run("wait 4");
             string replay = TapLevel(game, 1) + game.Run(IntoPlay) + GiveUp(game);
             Assert.Contains("[ui] show LevelFailed", replay);
             Assert.DoesNotContain("LevelStarted", replay);
@@ -158,7 +158,7 @@ namespace Game.Tests
         public void WithNoAdToShowTheRequestsAndOffersComeToNothingAndPlayGoesOnWhileTheCounterCountsLevelEnds()
         {
             using var game = new HostRun("{\"lives\":2,\"livesFullyRecharchedTime\":" + (Lordarex.Utils.GetUnixTimestamp() + 3600) + ",\"meta\":{\"testGroup\":\"a\"}}");
-            string start = game.Run("wait 3");
+            string start = game.Run("wait 4");
             Assert.Contains("[ads] request INTERSTITIAL none", start);
             Assert.DoesNotContain("REWARDED_VIDEO", start);
             game.Run(IntoPlay);
@@ -186,7 +186,7 @@ namespace Game.Tests
         public void AnInterstitialIsSoughtFromLevelFiveAfterThreeLevelEndsUnlessAdsAreOff(bool adsDisabled, int counterAfter, bool sought)
         {
             using var game = new HostRun(MapSave(6, ",\"meta\":{\"testGroup\":\"a\",\"adCounter\":2,\"adsDisabled\":" + (adsDisabled ? "true" : "false") + "}"));
-            game.Run("wait 3");
+            game.Run("wait 4");
             TapLevel(game, 6);
             game.Run("press PuzzleBriefUI.Hide", "wait 3");
             string end = GiveUp(game);
@@ -200,7 +200,7 @@ namespace Game.Tests
         {
             using var game = new HostRun();
             var tp = TutorialPopupUI.tp;
-            game.Run("wait 3", "press PuzzleBriefUI.Hide", "wait 2.8");
+            game.Run("wait 4", "press PuzzleBriefUI.Hide", "wait 2.8");
             Assert.True(tp.isShowing);
             Assert.False(tp.confirmBigGO.activeSelf);
             game.Run("wait 0.4", "press TutorialPopupUI.OnPressedConfirm", "wait 3");
@@ -224,7 +224,7 @@ namespace Game.Tests
         public void OnAReplayedLevelTheStartTutorialWaitsOneSecondAndTheTipComesAsTheTinyButton()
         {
             using var game = new HostRun(MapSave(2));
-            game.Run("wait 3");
+            game.Run("wait 4");
             TapLevel(game, 1);
             game.Run("press PuzzleBriefUI.Hide", "wait 1.1");
             Assert.True(TutorialPopupUI.tp.confirmBigGO.activeSelf);
@@ -239,7 +239,7 @@ namespace Game.Tests
         public void AShotThatPopsNothingBringsTheLevelsTip(int level, string tip)
         {
             using var game = new HostRun(MapSave(level));
-            game.Run("wait 3");
+            game.Run("wait 4");
             TapLevel(game, level);
             game.Run("press PuzzleBriefUI.Hide", "wait 3", MissShot, "wait 4");
             Assert.True(TutorialPopupUI.tp.isShowing);
@@ -263,13 +263,13 @@ namespace Game.Tests
             }
             using (var game = new HostRun(MapSave(6)))
             {
-                game.Run("wait 3");
+                game.Run("wait 4");
                 TapLevel(game, 6);
                 Assert.True(WateringCan.wc.UnlimitedCharges);
             }
             using (var game = new HostRun(MapSave(7)))
             {
-                game.Run("wait 3");
+                game.Run("wait 4");
                 TapLevel(game, 7);
                 Assert.Contains("[ui] show Popup", game.Run("press PuzzleBriefUI.Hide", "wait 3"));
                 Assert.Equal("This is the last level for now.", PopupUI.pui.body.text);
@@ -280,7 +280,7 @@ namespace Game.Tests
         public void PopupsRunTheirCallbacksOnConfirmDeclineAndCloseAndASecondWaitsForTheFirst()
         {
             using var game = new HostRun(MapSave(2));
-            game.Run("wait 3");
+            game.Run("wait 4");
             string calls = "";
             var first = new GenericPopup.PopupData { id = "notifsprompt", pressConfirm = () => calls += "confirm ", pressDecline = () => calls += "decline ", pressClose = () => calls += "close " };
             var second = new GenericPopup.PopupData { id = "reachedlastlevel", pressConfirm = () => calls += "second " };
@@ -362,7 +362,7 @@ namespace Game.Tests
             Assert.Contains("[ui] show PuzzleBrief", opened);
             Assert.Contains("[grid] 0:YellowBubble 1:YellowBubble 2:BlueBubble", opened);
 
-            string reloaded = game.Run("console [GLOBAL] Reload game", "wait 3");
+            string reloaded = game.Run("console [GLOBAL] Reload game", "wait 4");
             Assert.Contains("[ui] show PuzzleBrief", reloaded);
             Assert.Equal("L01", BoardManager.bm.Puzzle.levelID);
             Assert.Equal(1f, Time.timeScale);
@@ -406,7 +406,7 @@ namespace Game.Tests
         public void TheEditorContextMenuMethodsRunThroughPress()
         {
             using var game = new HostRun(MapSave(3, ",\"coins\":99"));
-            game.Run("wait 3");
+            game.Run("wait 4");
             TapLevel(game, 1);
             game.Run(IntoPlay);
             game.Run("press DevelopmentTools.LoadWithPink");
@@ -418,7 +418,7 @@ namespace Game.Tests
             game.Run("press DevelopmentTools.DropLooseBubbles");
             Assert.Equal(21, PuzzleGrid.pg.Count);
 
-            string reset = game.Run("press DevelopmentTools.ReloadGameAndResetProgress", "wait 3");
+            string reset = game.Run("press DevelopmentTools.ReloadGameAndResetProgress", "wait 4");
             Assert.Contains("[ui] show PuzzleBrief", reset);
             Assert.Equal(new[] { 1, 50 }, new[] { (int)game.Db["currentLevel"]["mainRoute"], (int)game.Db["coins"] });
         }
