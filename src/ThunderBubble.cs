@@ -5,10 +5,8 @@ using UnityEngine;
 /// Powerup that strikes a straight line of slots: from its own slot onward, in the hex direction
 /// closest to the angle it landed with, up to the edge of the grid. The rail shows the bolt.
 /// </summary>
-public class ThunderBubble : Powerup {
-  [Header("References")]
+public class ThunderBubble : AreaPowerup {
   public ThunderBubbleRail rail;
-  public SoundQue popSQ;
 
   /// <summary>
   /// A line never runs longer than this, because the grid has no lower edge.
@@ -31,26 +29,14 @@ public class ThunderBubble : Powerup {
   Vector2 strikeAngle;
 
   public override void OnLanded(Vector2 angle, Collider2D hitCollider) {
-    base.OnLanded(angle, hitCollider);
-
     strikeAngle = angle;
-    Activate(this);
+    base.OnLanded(angle, hitCollider);
   }
 
   public override void Hit(BubbleGridObj hitBy, Vector2 angle) {
     // A thunder resting in the grid strikes on in the direction of the bubble that hit it.
     if (!powerupHasBeenActivated) strikeAngle = angle;
-    Activate(hitBy);
-  }
-
-  /// <summary>
-  /// Queues this powerup for damage, once; the strike itself comes in OnAfterDamage.
-  /// </summary>
-  void Activate(GridObject activatedBy) {
-    if (powerupHasBeenActivated) return;
-    powerupHasBeenActivated = true;
-
-    CycleManager.cm.AddGridObjectsToDamage(new InteractionData(this, 0, activatedBy));
+    base.Hit(hitBy, angle);
   }
 
   protected override bool DamagedCalc(GridObject damagedBy, float visualWaitDelay) {
@@ -60,37 +46,29 @@ public class ThunderBubble : Powerup {
     if (strikeAngle == Vector2.zero && damagedBy != null && damagedBy != this)
       strikeAngle = transform.position - damagedBy.transform.position;
 
-    powerupHasBeenActivated = true;
-    CycleManager.AfterDamageMethods -= OnAfterDamage;
-    CycleManager.AfterDamageMethods += OnAfterDamage;
-
     return true;
   }
 
-  protected override void OnDamaged(GridObject damagedBy) {
-    SetMood(Mood.Angry);
-    SoundEffectManager.sem.PlaySound(angrySQ);
+  /// <summary>
+  /// The bolt runs fast: 0.05 s per step along the line.
+  /// </summary>
+  protected override float GetWaveStepDelay() {
+    return 0.05f;
   }
 
-  public override void OnAfterDamage() {
-    // gridIndex -1 means this powerup has already left the grid, so it only unsubscribes.
-    if (gridIndex != -1 && !powerupHasAddedTargetsToDamage) {
-      powerupHasAddedTargetsToDamage = true;
+  protected override Vector2 GetBurstAngle() {
+    return strikeAngle;
+  }
 
-      List<int> aoe = GetAOE(GridSlotManager.GetGridSlot(gridIndex), strikeAngle);
-      // The bolt runs fast: 0.05 s per step along the line.
-      CycleManager.cm.AddGridObjectsToDamage(GetBubblesToDamage(aoe, 0, 0.05f));
+  /// <summary>
+  /// The pop waits for the rail animation, which lasts 0.4 s.
+  /// </summary>
+  protected override float GetPopDelay() {
+    return 0.4f;
+  }
 
-      if (rail != null) rail.RailAnim(GetHexDirection(strikeAngle));
-      PowerUpShake();
-      SoundEffectManager.sem.PlaySound(popSQ);
-
-      PuzzleGrid.pg.RemoveFromGrid(this);
-      // The pop waits for the rail animation, which lasts 0.4 s.
-      StartPopAnimation(0.4f, PopReason.Damaged);
-    }
-
-    CycleManager.AfterDamageMethods -= OnAfterDamage;
+  protected override void OnBurst() {
+    if (rail != null) rail.RailAnim(GetHexDirection(strikeAngle));
   }
 
   /// <summary>
@@ -149,7 +127,5 @@ public class ThunderBubble : Powerup {
   public override void Pooled() {
     base.Pooled();
     strikeAngle = Vector2.zero;
-    // A pooled instance must not hold the after-damage step open.
-    CycleManager.AfterDamageMethods -= OnAfterDamage;
   }
 }
