@@ -78,12 +78,6 @@ namespace DG.Tweening
             => DOTween.Punch(target, () => target.localPosition, v => target.localPosition = v, punch, duration, vibrato, elasticity);
         public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1)
             => DOTween.Punch(target, () => target.localScale, v => target.localScale = v, punch, duration, vibrato, elasticity);
-        public static Tweener DOPunchRotation(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1)
-        {
-            Quaternion start = Quaternion.identity;
-            return DOTween.Punch(target, () => { start = target.localRotation; return Vector3.zero; },
-                v => target.localRotation = v == Vector3.zero ? start : start * Quaternion.Euler(v), punch, duration, vibrato, elasticity);
-        }
 
         public static Tweener DOShakePosition(this Transform target, float duration, float strength = 1, int vibrato = 10, float randomness = 90, bool snapping = false, bool fadeOut = true)
             => target.DOShakePosition(duration, new Vector3(strength, strength, 0), vibrato, randomness, snapping, fadeOut);
@@ -103,8 +97,6 @@ namespace DG.Tweening
         }
 
         // ---- Jump (a Sequence, as in DOTween) ----
-        public static Sequence DOJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping = false)
-            => Jump(target, false, endValue, jumpPower, numJumps, duration, snapping);
         public static Sequence DOLocalJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping = false)
             => Jump(target, true, endValue, jumpPower, numJumps, duration, snapping);
 
@@ -188,10 +180,6 @@ namespace DG.Tweening
         }
 
         // ---- RectTransform ----
-        public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
-            => DOTween.Make(target, () => (Vector3)target.anchoredPosition, v => target.anchoredPosition = v, endValue, duration, snapping);
-        public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration, bool snapping = false)
-            => DOTween.Make(target, () => target.anchoredPosition.x, x => target.anchoredPosition = new Vector2(x, target.anchoredPosition.y), endValue, duration, snapping);
         public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration, bool snapping = false)
             => DOTween.Make(target, () => target.anchoredPosition.y, y => target.anchoredPosition = new Vector2(target.anchoredPosition.x, y), endValue, duration, snapping);
 

@@ -92,7 +92,6 @@ namespace DG.Tweening
             if (s != null && s.active) { s.lastInsert = s.duration; s.duration += interval; }
             return s;
         }
-        public static Sequence AppendCallback(this Sequence s, TweenCallback callback) => s == null || !s.active ? s : s.InsertCallback(s.duration, callback);
         public static Sequence InsertCallback(this Sequence s, float atPosition, TweenCallback callback) => s == null || !s.active ? s : s.InsertCallback(atPosition, callback);
     }
 
@@ -120,14 +119,6 @@ namespace DG.Tweening
             t.isComplete = false;
             t.isPlaying = true;
         }
-        public static void Rewind(this Tween t, bool includeDelay = true)
-        {
-            if (t == null || !t.active || t.parent != null) return;
-            t.GotoFull(0, false);
-            if (!t.active) return;
-            if (includeDelay) t.elapsedDelay = 0;
-            t.isPlaying = false;
-        }
         /// <summary>Sends the tween to a time (delay excluded, loops included) and renders it there; a non-finite time means 0.</summary>
         public static void Goto(this Tween t, float to, bool andPlay = false)
         {
@@ -139,7 +130,6 @@ namespace DG.Tweening
 
         public static bool IsActive(this Tween t) => t != null && t.active;
         public static bool IsPlaying(this Tween t) => t != null && t.active && t.isPlaying;
-        public static bool IsComplete(this Tween t) => t != null && t.active && t.isComplete;
         /// <summary>One loop's duration, or all loops' (Infinity for infinite loops); 0 for a killed tween.</summary>
         public static float Duration(this Tween t, bool includeLoops = true)
         {

@@ -69,7 +69,5 @@ namespace DoozyUI
 
     public class UIButton : MonoBehaviour
     {
-        public string buttonName = "";
-        public string buttonCategory = "Uncategorized";
     }
 }

@@ -35,7 +35,6 @@ namespace LunarConsolePlugin
             foreach (var pair in new List<KeyValuePair<string, Action>>(actions))
                 if (pair.Value == action) actions.Remove(pair.Key);
         }
-        public static void UnregisterAllActions() => actions.Clear();
 
         /// <summary>Host-facing: runs the action registered under the name; false when there is none.</summary>
         public static bool RunAction(string name)

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Animator (headless engine stand-in): runs the host-declared RuntimeAnimatorController
 // on the simulated clock. Each frame (through Engine.FrameHooks) every enabled, active animator updates its
-// layers: a Play request, else the end of the current state (back to the default state or `next`), else the first
+// layers: a Play request, else the end of the current state (back to the default state), else the first
 // state whose condition holds is entered; then the state's time advances by deltaTime × speed, its animation
 // events are sent with SendMessage and its behaviours are called. No transitions: IsInTransition is always false.
 using System;
@@ -17,7 +17,6 @@ namespace UnityEngine
 
         [SerializeField] RuntimeAnimatorController m_Controller;
         [SerializeField] float m_Speed = 1f;
-        [SerializeField] bool m_KeepStateOnDisable;
 
         readonly Dictionary<int, float> values = new Dictionary<int, float>();
         readonly Dictionary<StateMachineBehaviour, StateMachineBehaviour> copies = new Dictionary<StateMachineBehaviour, StateMachineBehaviour>();
@@ -60,8 +59,6 @@ namespace UnityEngine
             set { m_Controller = value; run = null; values.Clear(); copies.Clear(); }
         }
         public float speed { get => m_Speed; set => m_Speed = value; }
-        public bool keepAnimatorControllerStateOnDisable { get => m_KeepStateOnDisable; set => m_KeepStateOnDisable = value; }
-        public int layerCount => m_Controller != null ? m_Controller.layers.Count : 0;
 
         public int GetLayerIndex(string layerName) => m_Controller != null ? m_Controller.layers.FindIndex(l => l.name == layerName) : -1;
         public bool IsInTransition(int layerIndex) => false;
@@ -144,7 +141,8 @@ namespace UnityEngine
             if (sawInactive && gameObject != null && isActiveAndEnabled)
             {
                 sawInactive = false;
-                if (!m_KeepStateOnDisable) { run = null; values.Clear(); }
+                run = null;
+                values.Clear();
             }
             if (m_Controller == null) return false;
             if (run == null)
@@ -177,7 +175,7 @@ namespace UnityEngine
                 if (float.IsNegativeInfinity(r.playTime)) { if (target == r.state) target = null; }
                 else start = r.playTime * target.length;
             }
-            else if (ShouldLeave(r.state, layer, r.time)) target = layer.Find(r.state.next) ?? layer.Default;
+            else if (ShouldLeave(r.state, layer, r.time)) target = layer.Default;
             else
             {
                 foreach (var s in layer.states)

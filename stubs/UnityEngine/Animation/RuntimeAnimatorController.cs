@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.RuntimeAnimatorController (headless engine stand-in): the controller is plain data the
 // host declares in code. Layers each have a default state; a state has a length, animation events, behaviours,
-// the condition that enters it (a trigger, or a bool/int/float parameter's value or range) and optionally a next state.
+// the condition that enters it (a trigger, or a bool/int parameter's value or range).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,7 +25,7 @@ namespace UnityEngine
         public RuntimeAnimatorController Default(string parameter, float value) { defaults[parameter] = value; return this; }
     }
 
-    public enum AnimatorConditionKind { None, Trigger, Bool, Int, Float }
+    public enum AnimatorConditionKind { None, Trigger, Bool, Int }
 
     public class AnimatorControllerLayer
     {
@@ -51,8 +51,6 @@ namespace UnityEngine
         public float length = 1f;
         /// <summary>A looping state stays until a condition takes the layer elsewhere.</summary>
         public bool loop;
-        /// <summary>Where the state goes when its length is over (default: the layer's default state).</summary>
-        public string next;
         public readonly List<AnimatorStateEvent> events = new List<AnimatorStateEvent>();
         public readonly List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
 
@@ -66,7 +64,6 @@ namespace UnityEngine
         public AnimatorState WhenBool(string parameterName, bool value = true) => When(AnimatorConditionKind.Bool, parameterName, value ? 1 : 0, value ? 1 : 0);
         public AnimatorState WhenInt(string parameterName, int value) => When(AnimatorConditionKind.Int, parameterName, value, value);
         public AnimatorState WhenInt(string parameterName, int min, int max) => When(AnimatorConditionKind.Int, parameterName, min, max);
-        public AnimatorState WhenFloat(string parameterName, float min, float max) => When(AnimatorConditionKind.Float, parameterName, min, max);
         public AnimatorState AddEvent(float time, string functionName, object argument = null)
         {
             events.Add(new AnimatorStateEvent { time = time, functionName = functionName, argument = argument });
@@ -74,7 +71,6 @@ namespace UnityEngine
         }
         public AnimatorState AddBehaviour(StateMachineBehaviour behaviour) { behaviours.Add(behaviour); return this; }
         public AnimatorState Looping(bool value = true) { loop = value; return this; }
-        public AnimatorState Then(string nextState) { next = nextState; return this; }
 
         AnimatorState When(AnimatorConditionKind kind, string p, float lo, float hi)
         {

@@ -15,8 +15,6 @@ namespace UnityEngine
         internal float m_NormalizedTime, m_Length, m_Speed;
         internal bool m_Loop;
 
-        public int shortNameHash => m_Name;
-        public int fullPathHash => m_FullPath;
         public float normalizedTime => m_NormalizedTime;
         public float length => m_Length;
         public float speed => m_Speed;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Audio.AudioMixer and AudioMixerGroup (headless engine stand-in): a mixer keeps
+// Stand-in for UnityEngine.Audio.AudioMixer (headless engine stand-in): a mixer keeps
 // the exposed parameters set on it (for example "Music/Volume" in decibels) and mixes nothing.
 using System.Collections.Generic;
 
@@ -13,6 +13,4 @@ namespace UnityEngine.Audio
         /// <summary>False for a parameter that was never set.</summary>
         public bool GetFloat(string name, out float value) => parameters.TryGetValue(name, out value);
     }
-
-    public class AudioMixerGroup : Object { }
 }

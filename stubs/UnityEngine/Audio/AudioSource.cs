@@ -11,7 +11,6 @@ namespace UnityEngine
         [SerializeField] bool m_Loop;
         [SerializeField] bool m_Mute;
         [SerializeField] bool m_PlayOnAwake = true;
-        [SerializeField] Audio.AudioMixerGroup m_OutputAudioMixerGroup;
 
         bool started;           // Play was called and neither Stop nor Pause since
         float startTime;        // Time.time at Play (or at the last seek while playing)
@@ -24,7 +23,6 @@ namespace UnityEngine
         public bool loop { get => m_Loop; set => m_Loop = value; }
         public bool mute { get => m_Mute; set => m_Mute = value; }
         public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
-        public Audio.AudioMixerGroup outputAudioMixerGroup { get => m_OutputAudioMixerGroup; set => m_OutputAudioMixerGroup = value; }
 
         float Position => startPosition + (Time.time - startTime) * Mathf.Abs(m_Pitch);
 

@@ -23,7 +23,6 @@ namespace UnityEngine
         public static void LogWarningFormat(string format, params object[] args) => Write("Warning: ", string.Format(format, args));
         public static void LogError(object message) => Write("Error: ", message);
         public static void LogError(object message, Object context) => Write("Error: ", message);
-        public static void LogErrorFormat(string format, params object[] args) => Write("Error: ", string.Format(format, args));
         public static void LogException(Exception exception)
         {
             string where = exception.StackTrace == null ? null
@@ -32,8 +31,5 @@ namespace UnityEngine
         }
         public static void LogException(Exception exception, Object context) => LogException(exception);
         public static void Assert(bool condition, object message = null) { if (!condition) Write("Assertion failed: ", message ?? ""); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f) { }
-        public static void Break() { }
     }
 }

@@ -36,7 +36,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-        public bool isStatic { get; set; }
         public SceneManagement.Scene scene => trans.parent == null ? sceneOf : trans.root.gameObject.sceneOf;
         public bool activeSelf => active;
         public bool activeInHierarchy => active && (trans.parent == null || trans.parent.gameObject.activeInHierarchy);
@@ -172,8 +171,6 @@ namespace UnityEngine
             }
             return Engine.LiveGameObjects().FirstOrDefault(go => go.name == name && go.activeInHierarchy);
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) => Engine.LiveGameObjects().FirstOrDefault(go => go.tag == tag && go.activeInHierarchy);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.LiveGameObjects().Where(go => go.tag == tag && go.activeInHierarchy).ToArray();
     }
 }

@@ -8,8 +8,6 @@ namespace UnityEngine
     {
         internal bool awoken, enabledState, started, queued;
 
-        public bool useGUILayout { get; set; }
-
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
         public Coroutine StartCoroutine(string methodName, object value = null)
             => Engine.StartCoroutine(this, (IEnumerator)Engine.CallByName(this, methodName, value));
@@ -17,7 +15,5 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(this, routine);
         public void StopCoroutine(string methodName) => Engine.StopCoroutine(this, methodName);
         public void StopAllCoroutines() => Engine.StopAllCoroutines(this);
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

@@ -43,7 +43,6 @@ namespace UnityEngine
             => registered.Where(kv => kv.Key == path || kv.Key.StartsWith(path + "/")).Select(kv => kv.Value).OfType<T>().ToArray();
 
         internal static void Clear() => registered.Clear();
-        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
     }
 
     public class TextAsset : Object

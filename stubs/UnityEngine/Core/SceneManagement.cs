@@ -14,14 +14,7 @@ namespace UnityEngine.SceneManagement
         internal int handle;
 
         public string name => sceneName;
-        public int buildIndex => handle - 1;
-        public bool isLoaded => IsValid();
         public bool IsValid() => handle != 0 && SceneManager.loaded.Contains(this);
-        public GameObject[] GetRootGameObjects()
-        {
-            var self = this;
-            return Engine.LiveGameObjects().Where(go => go.transform.parent == null && go.sceneOf.Equals(self)).ToArray();
-        }
         public bool Equals(Scene other) => handle == other.handle;
         public override bool Equals(object obj) => obj is Scene s && Equals(s);
         public override int GetHashCode() => handle;
@@ -41,10 +34,7 @@ namespace UnityEngine.SceneManagement
         /// <summary>The host registers the code that builds a scene in place of Unity's scene file.</summary>
         public static void RegisterBuilder(string sceneName, Action build) => builders[sceneName] = build;
 
-        public static int sceneCount => loaded.Count;
         public static Scene GetActiveScene() => active;
-        public static bool SetActiveScene(Scene scene) { active = scene; return true; }
-        public static Scene GetSceneAt(int index) => loaded[index];
         public static Scene GetSceneByName(string name) => loaded.FirstOrDefault(s => s.name == name);
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
@@ -52,11 +42,6 @@ namespace UnityEngine.SceneManagement
         {
             if (!builders.ContainsKey(sceneName)) { Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings"); return; }
             Engine.RequestSceneLoad(sceneName, mode);
-        }
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            LoadScene(sceneName, mode);
-            return new AsyncOperation();
         }
 
         internal static void Build(string sceneName, LoadSceneMode mode)
