@@ -13,18 +13,13 @@ namespace TMPro
     {
         [SerializeField] protected string m_text = "";
         [SerializeField] protected float m_fontSize = 36f;
-        [SerializeField] protected float m_fontSizeMin = 18f;
-        [SerializeField] protected float m_fontSizeMax = 72f;
         [SerializeField] protected bool m_enableAutoSizing;
         [SerializeField] protected Material m_sharedMaterial;
 
         public virtual string text { get => m_text; set => m_text = value ?? ""; }
         public float alpha { get => color.a; set { var c = color; c.a = value; color = c; } }
         public float fontSize { get => m_fontSize; set => m_fontSize = value; }
-        public float fontSizeMin { get => m_fontSizeMin; set => m_fontSizeMin = value; }
-        public float fontSizeMax { get => m_fontSizeMax; set => m_fontSizeMax = value; }
         public bool enableAutoSizing { get => m_enableAutoSizing; set => m_enableAutoSizing = value; }
-        public virtual Material fontSharedMaterial { get => m_sharedMaterial; set => m_sharedMaterial = value; }
         public virtual Material fontMaterial { get => m_sharedMaterial; set => m_sharedMaterial = value; }
 
         public void SetText(string sourceText) => text = sourceText;

@@ -171,6 +171,5 @@ namespace UnityEngine
             }
             return Engine.LiveGameObjects().FirstOrDefault(go => go.name == name && go.activeInHierarchy);
         }
-        public static GameObject FindGameObjectWithTag(string tag) => Engine.LiveGameObjects().FirstOrDefault(go => go.tag == tag && go.activeInHierarchy);
     }
 }

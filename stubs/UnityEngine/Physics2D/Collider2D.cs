@@ -14,7 +14,6 @@ namespace UnityEngine
         const float Tolerance = 1e-4f;
 
         public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
-        public Vector2 offset { get => m_Offset; set => m_Offset = value; }
         public abstract Bounds bounds { get; }
 
         public bool OverlapPoint(Vector2 point) => (ClosestPoint(point) - point).sqrMagnitude <= 1e-12f;

@@ -31,7 +31,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = -1;
 
         // Enabled colliders of active, live objects on a layer in the mask, in creation order.
         static IEnumerable<Collider2D> Colliders(int layerMask)

@@ -18,7 +18,6 @@ namespace UnityEngine
             get => m_BodyType;
             set { m_BodyType = value; if (value == RigidbodyType2D.Static) m_Velocity = Vector2.zero; }
         }
-        public float mass { get => m_Mass; set => m_Mass = Mathf.Max(value, 0.0001f); }
         public Vector2 velocity { get => m_Velocity; set { if (m_BodyType != RigidbodyType2D.Static) m_Velocity = value; } }
 
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)

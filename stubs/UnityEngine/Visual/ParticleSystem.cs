@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.ParticleSystem: holds its main and emission settings and play state; Emit adds
+// Stand-in for UnityEngine.ParticleSystem: holds its main settings and play state; Emit adds
 // particles to a list that GetParticles/SetParticles read and write; they age (and move by their
 // velocity) on the simulated clock and are dropped when their lifetime runs out. Nothing is drawn.
 using System;
@@ -6,7 +6,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ParticleSystemSimulationSpace { Local = 0, World = 1, Custom = 2 }
     public enum ParticleSystemCurveMode { Constant = 0, Curve = 1, TwoCurves = 2, TwoConstants = 3 }
     public enum ParticleSystemGradientMode { Color = 0, Gradient = 1, TwoColors = 2, TwoGradients = 3, RandomColor = 4 }
     public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
@@ -48,19 +47,8 @@ namespace UnityEngine
             public bool loop { get => ps.m_Looping; set => ps.m_Looping = value; }
             public bool playOnAwake { get => ps.m_PlayOnAwake; set => ps.m_PlayOnAwake = value; }
             public MinMaxCurve startLifetime { get => ps.m_StartLifetime; set => ps.m_StartLifetime = value; }
-            public MinMaxCurve startSpeed { get => ps.m_StartSpeed; set => ps.m_StartSpeed = value; }
             public MinMaxCurve startSize { get => ps.m_StartSize; set => ps.m_StartSize = value; }
             public MinMaxGradient startColor { get => ps.m_StartColor; set => ps.m_StartColor = value; }
-            public ParticleSystemSimulationSpace simulationSpace { get => ps.m_SimulationSpace; set => ps.m_SimulationSpace = value; }
-            public int maxParticles { get => ps.m_MaxParticles; set => ps.m_MaxParticles = value; }
-        }
-
-        public struct EmissionModule
-        {
-            readonly ParticleSystem ps;
-            internal EmissionModule(ParticleSystem ps) { this.ps = ps; }
-            public bool enabled { get => ps.m_EmissionEnabled; set => ps.m_EmissionEnabled = value; }
-            public MinMaxCurve rateOverTime { get => ps.m_RateOverTime; set => ps.m_RateOverTime = value; }
         }
 
         public struct Particle
@@ -83,27 +71,21 @@ namespace UnityEngine
             public Color32 startColor { get => col; set { col = value; hasCol = true; } }
             public float startSize { get => size; set { size = value; hasSize = true; } }
             public float startLifetime { get => life; set { life = value; hasLife = true; } }
-            public bool applyShapeToPosition { get; set; }
         }
 
         [SerializeField] float m_Duration = 5f;
         [SerializeField] bool m_Looping = true;
         [SerializeField] bool m_PlayOnAwake = true;
         [SerializeField] MinMaxCurve m_StartLifetime = 5f;
-        [SerializeField] MinMaxCurve m_StartSpeed = 5f;
         [SerializeField] MinMaxCurve m_StartSize = 1f;
         [SerializeField] MinMaxGradient m_StartColor = Color.white;
-        [SerializeField] ParticleSystemSimulationSpace m_SimulationSpace;
         [SerializeField] int m_MaxParticles = 1000;
-        [SerializeField] bool m_EmissionEnabled = true;
-        [SerializeField] MinMaxCurve m_RateOverTime = 10f;
 
         [NonSerialized] readonly List<Particle> particles = new List<Particle>();
         [NonSerialized] float agedAt, playedAt;
         [NonSerialized] bool playing, paused;
 
         public MainModule main => new MainModule(this);
-        public EmissionModule emission => new EmissionModule(this);
 
         public bool isPlaying
         {
@@ -113,8 +95,6 @@ namespace UnityEngine
                 return playing && !paused;
             }
         }
-        public bool isPaused => paused;
-        public bool isStopped => !isPlaying && !paused && particleCount == 0;
         public int particleCount { get { Age(); return particles.Count; } }
 
         public void Play(bool withChildren = true)
@@ -153,7 +133,8 @@ namespace UnityEngine
                 float life = emitParams.hasLife ? emitParams.startLifetime : m_StartLifetime.constantMax;
                 particles.Add(new Particle
                 {
-                    position = emitParams.hasPos ? emitParams.position : m_SimulationSpace == ParticleSystemSimulationSpace.World ? transform.position : Vector3.zero,
+                    // Local simulation space (Unity's default): a particle starts at the system's origin.
+                    position = emitParams.hasPos ? emitParams.position : Vector3.zero,
                     velocity = emitParams.hasVel ? emitParams.velocity : Vector3.zero,
                     remainingLifetime = life,
                     startLifetime = life,

@@ -31,7 +31,6 @@ namespace UnityEngine
         public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
         public string sortingLayerName { get => m_SortingLayerName; set => m_SortingLayerName = value ?? "Default"; }
         public int sortingLayerID { get => SortingLayers.NameToID(m_SortingLayerName); set => m_SortingLayerName = SortingLayers.IDToName(value); }
-        public Material sharedMaterial { get => m_Material; set { m_Material = value; instanced = false; } }
 
         // As in Unity, the first read makes this renderer its own copy of the shared material.
         public Material material
@@ -49,7 +48,6 @@ namespace UnityEngine
         }
 
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
-        public bool isVisible => m_Enabled && gameObject.activeInHierarchy;
     }
 
     public class MeshRenderer : Renderer { }
@@ -58,13 +56,12 @@ namespace UnityEngine
     {
         [SerializeField] Sprite m_Sprite;
         [SerializeField] Color m_Color = Color.white;
-        [SerializeField] bool m_FlipX, m_FlipY;
+        [SerializeField] bool m_FlipX;
         [SerializeField] Vector2 m_Size = Vector2.one;
 
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
         public Color color { get => m_Color; set => m_Color = value; }
         public bool flipX { get => m_FlipX; set => m_FlipX = value; }
-        public bool flipY { get => m_FlipY; set => m_FlipY = value; }
         public Vector2 size { get => m_Size; set => m_Size = value; }
 
         // The sprite's bounds placed and scaled by the transform (rotation left out); empty without a sprite.
@@ -83,9 +80,7 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         [SerializeField] Vector3[] m_Positions = { Vector3.zero, new Vector3(0f, 0f, 1f) };
-        [SerializeField] Color m_StartColor = Color.white, m_EndColor = Color.white;
-        [SerializeField] float m_StartWidth = 1f, m_EndWidth = 1f, m_WidthMultiplier = 1f;
-        [SerializeField] bool m_UseWorldSpace = true;
+        [SerializeField] Color m_StartColor = Color.white;
 
         public int positionCount
         {
@@ -97,14 +92,7 @@ namespace UnityEngine
             if (index < 0 || index >= m_Positions.Length) { Debug.LogError("LineRenderer.SetPosition index out of bounds!"); return; }
             m_Positions[index] = position;
         }
-        public Vector3 GetPosition(int index) => m_Positions[index];
-        public void SetPositions(Vector3[] positions) => Array.Copy(positions, m_Positions, Mathf.Min(positions.Length, m_Positions.Length));
         public Color startColor { get => m_StartColor; set => m_StartColor = value; }
-        public Color endColor { get => m_EndColor; set => m_EndColor = value; }
-        public float startWidth { get => m_StartWidth; set => m_StartWidth = value; }
-        public float endWidth { get => m_EndWidth; set => m_EndWidth = value; }
-        public float widthMultiplier { get => m_WidthMultiplier; set => m_WidthMultiplier = value; }
-        public bool useWorldSpace { get => m_UseWorldSpace; set => m_UseWorldSpace = value; }
     }
 }
 

@@ -16,7 +16,6 @@ namespace UnityEngine
 
         public Texture2D texture => tex;
         public Rect rect => area;
-        public Rect textureRect => area;
         public Vector2 pivot => pivotPixels;
         public float pixelsPerUnit => ppu;
         public Bounds bounds => new Bounds(new Vector3((area.width / 2f - pivotPixels.x) / ppu, (area.height / 2f - pivotPixels.y) / ppu, 0f),

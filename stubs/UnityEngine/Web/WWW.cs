@@ -55,7 +55,6 @@ namespace UnityEngine
         }
 
         public string url { get; }
-        public bool isDone => done;
         public float progress => done ? 1f : 0f;
         public string error => done ? failure : null;
         public byte[] bytes => done ? data : new byte[0];
