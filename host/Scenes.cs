@@ -16,6 +16,8 @@ namespace Host
     public static class Scenes
     {
         public const float MapLevelSpacing = 5f;
+        /// <summary>The map lies this far right of the puzzle: both scenes share one physics world, so the aim must not hit level buttons.</summary>
+        public const float MapOffsetX = 100f;
 
         public static void Register()
         {
@@ -131,7 +133,7 @@ namespace Host
             map.boardId = BoardEnum.Map;
 
             int levels = Assets.Route.levels.Length;
-            var rig = Obj("MapCameraRig");
+            var rig = Obj("MapCameraRig", null, MapOffsetX);
             var mapCamera = rig.AddComponent<WorldMapCamera>();
             mapCamera.lowestCameraPosTrans = Obj("MapLowest").transform;
             mapCamera.highestCameraPosTrans = Obj("MapHighest", null, 0, MapLevelSpacing * (levels - 1)).transform;
@@ -140,7 +142,7 @@ namespace Host
             map.cameraHolder = holder.transform;
             Set(board.GetComponent<MapController>(), "worldMapCam", mapCamera);
 
-            var route = Obj("LevelRoute");
+            var route = Obj("LevelRoute", null, MapOffsetX);
             route.AddComponent<BLINDED_AM_ME.Path_Comp>();
             route.AddComponent<LevelRoute>().routeData = Assets.Route;
             for (int i = 0; i < levels; i++)
@@ -164,7 +166,7 @@ namespace Host
             var grid = Obj("Grid", null, -5f, 0f);
             grid.AddComponent<PuzzleGrid>();
             grid.AddComponent<PoolManager>();
-            var ceiling = Obj("Ceiling", null, 0f, 1.2f);
+            var ceiling = Obj("Ceiling", null, 0f, 1f);
             Box(ceiling, 12f, 1f);
             var wallLeft = Obj("WallLeft", null, -6f, -40f);
             wallLeft.layer = LayerMask.NameToLayer("WallLeft");
