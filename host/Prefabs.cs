@@ -30,7 +30,7 @@ namespace Host
                 foreach (var type in new[] { typeof(TornadoBubble), typeof(SunBubble), typeof(SnowBubble), typeof(ThunderBubble) })
                     Powerup(type);
                 GridObject(typeof(BarrelGridObj), Color.white, trigger: true);
-                GridObject(typeof(PortalGridObj), Color.white, trigger: true).AddComponent<PortalAnimation>();
+                GridObject(typeof(PortalGridObj), Color.white, trigger: true);
                 GridObject(typeof(LockGridObj), Color.white);
                 GridObject(typeof(KeyGridObj), Color.white);
                 GridObject(typeof(MagpieGridObj), Color.black);

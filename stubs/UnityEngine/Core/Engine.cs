@@ -319,6 +319,8 @@ namespace UnityEngine
                 }
                 object y = top.Current;
                 c.yieldFrame = Time.frameCount;
+                // As in Unity, coroutines due in the same frame resume in the order they yielded.
+                coroutines.Remove(c); coroutines.Add(c);
                 switch (y)
                 {
                     case WaitForSeconds w: c.waitFor = w; c.resumeTime = time + w.seconds; return;
