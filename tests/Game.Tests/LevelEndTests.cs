@@ -9,7 +9,7 @@ namespace Game.Tests
     /// <summary>The game modes and special objects played to the end of a level: win, rewards, no moves, lose and retry.</summary>
     public class LevelEndTests
     {
-        /// <summary>A save at the given level with the earlier ones done (2 stars each), the coin bag and cans unlocked.</summary>
+        /// <summary>A save at the given level with the earlier ones done (2 stars each), the coin bag (and from level 5 the cans) unlocked.</summary>
         static string Save(int level, int lives = 5) =>
             "{\"currentLevel\":{\"mainRoute\":" + level + "},\"currentRoute\":\"mainRoute\",\"savedRouteData\":{\"mainRoute\":{"
             + string.Join(",", Enumerable.Range(1, level - 1).Select(i => "\"" + i + "\":{\"numberOfStars\":2}")) + "}},\"coins\":50,\"lives\":" + lives
