@@ -62,6 +62,9 @@ namespace Host
                 Template("Pool/Misc/", typeof(PoolableAudioSource));
                 Template("Pool/Misc/", typeof(FlyingUnlockKey));
 
+                // The animated hint the match-bubbles tip shows; with it the tip stays on as the tiny tutorial button.
+                Assets.TutorialVisuals.visuals.Add(new TutorialVisualsDict.TutorialVisual { popupId = "tutorial_basics_matchbubbles", prefab = Obj("MatchBubblesVisual") });
+
                 WindLeafTunnel = Obj("WindLeafTunnel");
                 WindLeafTunnel.AddComponent<ParticleSystem>();
                 WindLeafTunnel.AddComponent<Looker>();
@@ -110,7 +113,7 @@ namespace Host
             var root = GridObject(type, new Color(0.6f, 0.9f, 0.4f));
             var face = Obj("Face", root.transform.Find("Sprite"));
             foreach (var part in new[] { "Eye_left", "Eye_right", "Mounth" }) Child<SpriteRenderer>(face.transform, part);
-            if (root.GetComponent<ThunderBubble>() is ThunderBubble thunder) thunder.rail = Child<ThunderBubbleRail>(root.transform, "Rail");
+            if (root.GetComponent<ThunderBubble>() is ThunderBubble thunder) { thunder.rail = Child<ThunderBubbleRail>(root.transform, "Rail"); thunder.rail.gameObject.AddComponent<LineRenderer>(); }
             Placeholders.Fill(root);
         }
 

@@ -34,6 +34,7 @@ namespace UnityEngine
         static bool processingPending;
         static Scene buildingScene;
         static double time, unscaledTime;
+        static long waits;
         internal static float levelLoadTime;
 
         internal static bool BuildingPrefab => prefabBuilding > 0;
@@ -50,6 +51,7 @@ namespace UnityEngine
             time = unscaledTime = 0; levelLoadTime = 0;
             Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = 0; Time.frameCount = 0; Time.timeScale = 1f;
             Application.quitRequested = false;
+            Application.platform = RuntimePlatform.Android;
             SceneManager.Reset();
             Resources.Clear();
             FrameHooks.Clear();
@@ -319,15 +321,14 @@ namespace UnityEngine
                 }
                 object y = top.Current;
                 c.yieldFrame = Time.frameCount;
-                // As in Unity, coroutines due in the same frame resume in the order they yielded.
-                coroutines.Remove(c); coroutines.Add(c);
+                c.waitSeq = ++waits;
                 switch (y)
                 {
                     case WaitForSeconds w: c.waitFor = w; c.resumeTime = time + w.seconds; return;
                     case WaitForEndOfFrame _: c.waitFor = y; return;
                     case Coroutine other: if (other.done) continue; c.waitFor = other; return;
                     case IEnumerator nested: c.stack.Add(nested); continue;
-                    default: c.waitFor = nextFrame; return;
+                    default: c.waitFor = nextFrame; c.resumeTime = time; return;
                 }
             }
         }
@@ -340,9 +341,10 @@ namespace UnityEngine
             foreach (var waiting in coroutines.Where(w => w.waitFor == c).ToArray()) Advance(waiting);
         }
 
+        // As Unity's delayed calls: in the order the waits fall due, equal ones in the order they were made.
         static void RunCoroutines(bool endOfFrame)
         {
-            foreach (var c in coroutines.ToArray())
+            foreach (var c in endOfFrame ? coroutines.ToArray() : coroutines.OrderBy(c => c.resumeTime).ThenBy(c => c.waitSeq).ToArray())
             {
                 if (c.done) continue;
                 bool ready = endOfFrame
