@@ -92,11 +92,10 @@ namespace Game.Tests
         {
             using (var game = Level(5))
             {
-                Shoot(game, 22, 26); // yellows, then the reds under portal 5
+                Shoot(game, 22, 26, 27, 16); // yellows, the reds under portal 5, yellows, blues: a red comes up
                 Shoot(game, 5);      // into portal 5, out of portal 8 upward: both portals go, the red lands by reds 9, 10
                 Assert.False(Has(5, 8, 9, 10));
-                Shoot(game, 11);
-                ShootAt(game, new Vector3(-3.3f, -0.86f)); // past blue 13 into the barrel: re-shot right onto yellows 3, 4
+                ShootAt(game, new Vector3(-3.3f, -0.86f)); // a yellow past blue 13 into the barrel: re-shot right onto yellows 3, 4
                 Assert.False(Has(2, 3, 4, 13, 14));
                 Assert.DoesNotContain("Exception", game.Output);
             }
@@ -105,7 +104,7 @@ namespace Game.Tests
                 Shoot(game, 29, 19); // blues go, then a bubble lands by the key: it flies to the lock of its group
                 Assert.True(Has(19));
                 Assert.False(Has(2, 8));
-                Shoot(game, 20); // reds 9, 10 pop; 10's connector sets off the other connector, on red 0
+                Shoot(game, 28, 24, 20); // yellows 17, 18 and blues 13, 14 go; reds 9, 10 pop; 10's connector sets off the other connector, on red 0
                 Assert.False(Has(0));
                 Assert.True(Has(1));
                 int before = PuzzleGrid.pg.Count;
@@ -119,7 +118,9 @@ namespace Game.Tests
         {
             using var game = new HostRun();
             game.StartFirstLevel();
-            Shoot(game, 26, 15, 5, 22, 24, 3, 8);
+            Shoot(game, 26, 15);
+            game.Run("tap 386 211", "wait 1"); // the magazine turned: the blue first
+            Shoot(game, 16, 8, 24, 22, 3);
             Assert.Equal(0, PuzzleGrid.pg.Count);
             game.Run("wait 8");
             Assert.Contains("show LevelComplete", game.Output);
@@ -135,7 +136,8 @@ namespace Game.Tests
         {
             using var game = Level(4);
             Shoot(game, 24, 29, 2, 3, 26, 8, 9, 19, 8);
-            Assert.Contains("show Chest", game.Run("wait 12"));
+            game.Run("wait 12");
+            Assert.Contains("show Chest", game.Output);
             Assert.Contains("show LevelComplete", game.Run("press ChestUI.OnPressChest", "wait 5"));
             Assert.Equal(50 + 25, (int)game.Db["coins"]); // chest_open
             Assert.True(ProgressionManager.pm.routes["mainRoute"].GetLevelButton(4).chestOpened.activeSelf);
