@@ -65,8 +65,8 @@ namespace Game.Tests
             using var game = new HostRun(Save(5, new[] { 3, 1, 0, 2 }));
             game.Run("wait 3");
             var route = ProgressionManager.pm.GetCurrentRoute();
-            Assert.Equal(new[] { false, false, false, false, false, true, true }, Enumerable.Range(1, 7).Select(i => Button(i).IsLocked));
-            Assert.Equal(new[] { 3, 1, 0, 2, 0, 0, 0 }, Enumerable.Range(1, 7).Select(i => Button(i).stars.Count(s => s.activeSelf)));
+            Assert.Equal(Enumerable.Range(1, 14).Select(i => i > 5), Enumerable.Range(1, 14).Select(i => Button(i).IsLocked));
+            Assert.Equal(new[] { 3, 1, 0, 2 }.Concat(new int[10]), Enumerable.Range(1, 14).Select(i => Button(i).stars.Count(s => s.activeSelf)));
             Assert.True(Button(6).lockVisual.activeSelf);
             Assert.True(Button(4).chestOpened.activeSelf); // level 4's chest: completed
             Assert.Equal(5, route.GetComponent<BLINDED_AM_ME.Path_Comp>().updatedToLevel);
@@ -74,8 +74,8 @@ namespace Game.Tests
 
             game.Run("drag 540 800 540 1400 0.3", "wait 2");
             Assert.InRange(MapY, 0f, 19f);
-            game.Run("drag 540 1600 540 300 0.3", "wait 3", "drag 540 1600 540 300 0.3", "wait 3");
-            Assert.Equal(30f, MapY); // the highest level's y
+            game.Run("drag 540 1600 540 300 0.3", "wait 3", "drag 540 1600 540 300 0.3", "wait 3", "drag 540 1600 540 300 0.3", "wait 3");
+            Assert.Equal(65f, MapY); // the highest level's y
             game.Run("drag 540 300 540 1600 0.3", "wait 3", "drag 540 300 540 1600 0.3", "wait 3", "drag 540 300 540 1600 0.3", "wait 3");
             Assert.Equal(0f, MapY);
         }
@@ -168,9 +168,9 @@ namespace Game.Tests
         [Fact]
         public void Level_EveryLevelOfTheRouteBuildsAsItsJsonSaysWithoutErrors()
         {
-            for (int level = 1; level <= 7; level++)
+            for (int level = 1; level <= 14; level++)
             {
-                using var game = new HostRun(Save(7));
+                using var game = new HostRun(Save(14));
                 game.Run("wait 3");
                 var levelData = ProgressionManager.pm.GetCurrentRoute().routeData.levels[level - 1];
                 JSONNode json = JSON.Parse(levelData.JsonTextAsset.text);

@@ -141,11 +141,11 @@ namespace Game.Tests
         public void TheSpinWheelIsOfferedOnceADayAfterLevelOneAndGivesTheSlotItLandsOn()
         {
             // Seeded to land on slot 6 (8 coins), or on slot 2, a watering can, which pays the fallback 5 coins below level 14
-            // (the route's 7 levels never reach it).
-            foreach (var (seed, slot, coins) in new[] { (0, 6, 108), (5, 2, 105) })
+            // and its 1 charge from level 14 (the last level) on.
+            foreach (var (level, seed, slot, coins, cans) in new[] { (3, 0, 6, 108, 3), (3, 5, 2, 105, 3), (14, 5, 2, 100, 4) })
             {
                 string db;
-                using (var game = Boot(Save(extra: "\"wateringCanCharges\":3,").Replace("\"latestDailySpinDate\":999999,", "")))
+                using (var game = Boot(Save(level, extra: "\"wateringCanCharges\":3,").Replace("\"latestDailySpinDate\":999999,", "")))
                 {
                     game.Run("wait 3");
                     Assert.True(SpinWheelUI.sw.isShowing);
@@ -155,7 +155,7 @@ namespace Game.Tests
                     Assert.Equal(slot * 45 + 22.5f, SpinWheelUI.sw.wheel.localEulerAngles.z, 1);
                     game.Run("press SpinWheelUI.OnPressButton", "wait 2");
                     Assert.False(SpinWheelUI.sw.isShowing);
-                    Assert.Equal((coins, 3), ((int)game.Db["coins"], (int)game.Db["wateringCanCharges"]));
+                    Assert.Equal((coins, cans), ((int)game.Db["coins"], (int)game.Db["wateringCanCharges"]));
                     db = game.Db.ToString();
                 }
                 if (seed == 0) using (var game = Boot(db))

@@ -267,10 +267,10 @@ namespace Game.Tests
                 TapLevel(game, 6);
                 Assert.True(WateringCan.wc.UnlimitedCharges);
             }
-            using (var game = new HostRun(MapSave(7)))
+            using (var game = new HostRun(MapSave(14)))
             {
                 game.Run("wait 4");
-                TapLevel(game, 7);
+                TapLevel(game, 14);
                 Assert.Contains("[ui] show Popup", game.Run("press PuzzleBriefUI.Hide", "wait 3"));
                 Assert.Equal("This is the last level for now.", PopupUI.pui.body.text);
             }
