@@ -169,16 +169,17 @@ namespace Host
             var puzzle = board.AddComponent<PuzzleBoard>();
             puzzle.boardId = BoardEnum.Puzzle;
 
-            // The grid's row 0 sits at y 0 and spans x -5..5; the camera rig follows the lowest row.
+            // The grid's row 0 sits at y 0 and spans x -5..5; the camera rig follows the lowest row. The walls'
+            // faces stand at x ±5, so an aim along a wall ends within the columns an odd row has.
             var grid = Obj("Grid", null, -5f, 0f);
             grid.AddComponent<PuzzleGrid>();
             grid.AddComponent<PoolManager>();
             var ceiling = Obj("Ceiling", null, 0f, 1f);
             Box(ceiling, 12f, 1f);
-            var wallLeft = Obj("WallLeft", null, -6f, -40f);
+            var wallLeft = Obj("WallLeft", null, -5.5f, -40f);
             wallLeft.layer = LayerMask.NameToLayer("WallLeft");
             Box(wallLeft, 1f, 100f);
-            var wallRight = Obj("WallRight", null, 6f, -40f);
+            var wallRight = Obj("WallRight", null, 5.5f, -40f);
             wallRight.layer = LayerMask.NameToLayer("WallRight");
             Box(wallRight, 1f, 100f);
 

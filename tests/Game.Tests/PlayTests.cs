@@ -66,20 +66,31 @@ namespace Game.Tests
         {
             using var game = new HostRun();
             game.StartFirstLevel();
-            Hold(828, 767, 828, 768);
+            Hold(860, 899, 860, 900);
             var aim = Field<AimData>(Slingshot.ss, "visualAimData");
             Assert.Equal(2, aim.Waypoints.Length);
-            Assert.Equal(5.3f, aim.Waypoints[0].x, 2); // the wall's face less the cast's radius
+            Assert.Equal(4.8f, aim.Waypoints[0].x, 2); // the wall's face less the cast's radius
             int slot = aim.SlotAimingAt.index;
             var bubble = Slingshot.ss.ammoMagazine[0];
 
-            FingersScript.Instance.TouchUp(0, 828, 768);
+            FingersScript.Instance.TouchUp(0, 860, 900);
             float furthestRight = 0;
             for (int i = 0; i < 60; i++) { Engine.Step(); furthestRight = Mathf.Max(furthestRight, bubble.transform.position.x); }
-            Assert.True(furthestRight > 5f);
+            Assert.True(furthestRight > 4.5f);
             Assert.Contains("ammo 11", game.Run("wait 3", "grid"));
             Assert.Same(bubble, PuzzleGrid.pg[slot]);
             Assert.Equal(GridSlotManager.GetGridSlot(slot).localPosition, (Vector2)bubble.transform.localPosition);
+        }
+
+        [Fact]
+        public void AnAimAlongTheWallPastAnOddRowsLastSlotStillLandsOnTheBoard()
+        {
+            using var game = new HostRun();
+            game.StartFirstLevel();
+            string output = game.Run("drag 540 1000 60 877 0.3", "wait 4", "grid");
+            Assert.DoesNotContain("Exception", output);
+            Assert.Contains("20:BlueBubble 23:RedBubble", output);
+            Assert.Contains("ammo 11", output);
         }
 
         [Fact]
