@@ -95,7 +95,7 @@ namespace Host
             var gridObject = root.GetComponent<GridObject>();
             gridObject.mainColor = color;
             gridObject.hasCameraFocus = true;
-            if (gridObject is LockGridObj lockObj) lockObj.keyAndLockSprites = Assets.KeyAndLockSprites;
+            if (gridObject is LockGridObj lockObj) { lockObj.keyAndLockSprites = Assets.KeyAndLockSprites; lockObj.unlockSQ = RandomSound("Lock_unlock"); }
             if (gridObject is KeyGridObj key) key.keyAndLockSprites = Assets.KeyAndLockSprites;
             if (gridObject is PortalGridObj portal)
             {

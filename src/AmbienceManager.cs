@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Loops the background ambience of the board the player is on, on its own AudioSource. It is
-/// part of the sound effects, so it is muted while the player's sound setting is off.
+/// Loops the background ambience of the board the player is on, on its own AudioSource.
 /// </summary>
 [RequireComponent(typeof(AudioSource))]
 public class AmbienceManager : MonoBehaviour {
@@ -19,10 +18,6 @@ public class AmbienceManager : MonoBehaviour {
         ambienceSource = GetComponent<AudioSource>();
     }
 
-    private void Update() {
-        ambienceSource.mute = !SoundEffectManager.IsSoundOn();
-    }
-
     /// <summary>
     /// The ambience already playing is kept going; a board without ambience stops it.
     /// </summary>
@@ -36,11 +31,6 @@ public class AmbienceManager : MonoBehaviour {
             return;
         }
 
-        ambienceSource.clip = ambience.clip;
-        ambienceSource.volume = ambience.volume;
-        ambienceSource.pitch = ambience.pitch;
-        ambienceSource.loop = true;
-        ambienceSource.mute = !SoundEffectManager.IsSoundOn();
-        ambienceSource.Play();
+        ambience.PlayOn(ambienceSource, true);
     }
 }

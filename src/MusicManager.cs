@@ -1,10 +1,9 @@
 using System.Collections;
-using DoozyUI;
 using UnityEngine;
 
 /// <summary>
 /// Plays one music track at a time, looping, on its own AudioSource: the map's or the puzzle's music,
-/// or the win and lose music. Muted while the player's music setting is off.
+/// or the win and lose music.
 /// </summary>
 [RequireComponent(typeof(AudioSource))]
 public class MusicManager : MonoBehaviour {
@@ -24,18 +23,10 @@ public class MusicManager : MonoBehaviour {
         musicSource = GetComponent<AudioSource>();
     }
 
-    private void Update() {
-        // The setting can change while a track plays, e.g. from SettingsUI.
-        musicSource.mute = !IsMusicOn();
-    }
-
     public void StartPlayingTrack(BoardEnum board) {
         switch (board) {
             case BoardEnum.Map:
                 StartPlayingTrack(mapMusic);
-                break;
-            case BoardEnum.Puzzle:
-                StartPlayingTrack(gameMusic);
                 break;
         }
     }
@@ -54,12 +45,7 @@ public class MusicManager : MonoBehaviour {
             return;
         }
 
-        musicSource.clip = track.clip;
-        musicSource.volume = track.volume;
-        musicSource.pitch = track.pitch;
-        musicSource.loop = true;
-        musicSource.mute = !IsMusicOn();
-        musicSource.Play();
+        track.PlayOn(musicSource, true);
     }
 
     /// <summary>
@@ -89,13 +75,5 @@ public class MusicManager : MonoBehaviour {
 
         StopCoroutine(fadeRoutine);
         fadeRoutine = null;
-    }
-
-    /// <summary>
-    /// The player's music setting, which SettingsUI keeps in DoozyUI's UIManager (off also while
-    /// a music disabler is registered there).
-    /// </summary>
-    private static bool IsMusicOn() {
-        return UIManager.Instance.isMusicOn;
     }
 }

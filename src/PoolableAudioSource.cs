@@ -36,15 +36,10 @@ public class PoolableAudioSource : PoolableObject {
 
     /// <summary>
     /// Plays the effect from the source's current time, which a caller may set first to start
-    /// further into the clip. Muted while the player's sound setting is off.
+    /// further into the clip.
     /// </summary>
     public void Play(SoundEffect soundEffect) {
-        pSource.clip = soundEffect.clip;
-        pSource.volume = soundEffect.volume;
-        pSource.pitch = soundEffect.pitch;
-        pSource.loop = false;
-        pSource.mute = !SoundEffectManager.IsSoundOn();
-        pSource.Play();
+        soundEffect.PlayOn(pSource, false);
 
         StopAllCoroutines();
         StartCoroutine(PoolWhenFinished());

@@ -9,7 +9,6 @@ public class RandomSound : SoundQue {
     public SoundEffect[] soundEffects;
 
     public override SoundEffect GetSoundEffect() {
-        if (soundEffects == null || soundEffects.Length == 0) return null;
         return soundEffects[Random.Range(0, soundEffects.Length)];
     }
 }

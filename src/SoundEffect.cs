@@ -13,4 +13,15 @@ public class SoundEffect : SoundQue {
     public override SoundEffect GetSoundEffect() {
         return this;
     }
+
+    /// <summary>
+    /// Plays this effect on the source from the source's current time.
+    /// </summary>
+    public void PlayOn(AudioSource source, bool loop) {
+        source.clip = clip;
+        source.volume = volume;
+        source.pitch = pitch;
+        source.loop = loop;
+        source.Play();
+    }
 }

@@ -20,12 +20,7 @@ public class SoundLooper : MonoBehaviour {
     public void StartLooping() {
         if (loopSound == null || source.isPlaying) return;
 
-        source.clip = loopSound.clip;
-        source.volume = loopSound.volume;
-        source.pitch = loopSound.pitch;
-        source.loop = true;
-        source.mute = !SoundEffectManager.IsSoundOn();
-        source.Play();
+        loopSound.PlayOn(source, true);
     }
 
     public void StopLooping() {

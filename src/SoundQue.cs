@@ -7,7 +7,7 @@ using UnityEngine;
 public abstract class SoundQue : ScriptableObject {
 
     /// <summary>
-    /// The sound effect to play this time; null plays nothing.
+    /// The sound effect to play this time.
     /// </summary>
     public abstract SoundEffect GetSoundEffect();
 }
