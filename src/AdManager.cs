@@ -72,7 +72,7 @@ public class AdManager : MonoBehaviour {
 		}
 
 		isShowingInterstitial = true;
-		ShowAd(AdFormat.INTERSTITIAL, watchedToEnd => {
+		AdPlayer.Show(AdFormat.INTERSTITIAL, watchedToEnd => {
 			isShowingInterstitial = false;
 			PlayerDataManager.pdm.SaveAdCounterReset();
 			PlayerDataManager.pdm.SaveInterstitialsWatchedChange(1);
@@ -100,7 +100,7 @@ public class AdManager : MonoBehaviour {
 			return false;
 		}
 
-		ShowAd(AdFormat.REWARDED_VIDEO, watchedToEnd => {
+		AdPlayer.Show(AdFormat.REWARDED_VIDEO, watchedToEnd => {
 			if (!watchedToEnd) return;
 
 			PlayerDataManager.pdm.SaveRewardedsWatchedChange(1);
@@ -121,14 +121,5 @@ public class AdManager : MonoBehaviour {
 		if (available) {
 			loadedAds.Add(format);
 		}
-	}
-
-	/// <summary>
-	/// The SDK stand-in has no show call, as it never has an ad to show; a loaded ad would count as
-	/// watched to the end at once.
-	/// </summary>
-	void ShowAd(AdFormat format, Action<bool> onFinished) {
-		Debug.Log("Showing ad " + format);
-		onFinished(true);
 	}
 }
