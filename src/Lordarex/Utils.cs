@@ -10,34 +10,16 @@ namespace Lordarex
 		public const string gameTitle = "Bubble Pop";
 
 		/// <summary>
-		/// The colour bubbles a level draws from when it names none. They are found by class name, as
-		/// the level JSON names them, and a name with no class is left out.
+		/// The colour bubbles a level draws from when it names none.
 		/// </summary>
-		public static readonly List<Type> defaultBubbleTypes = GetTypes("RedBubble", "YellowBubble", "BlueBubble", "PinkBubble");
+		public static readonly List<Type> defaultBubbleTypes = new List<Type> { typeof(RedBubble), typeof(YellowBubble), typeof(BlueBubble), typeof(PinkBubble) };
 
 		/// <summary>
-		/// Every powerup, in the order they are unlocked. Found by class name like defaultBubbleTypes.
+		/// Every powerup, in the order they are unlocked.
 		/// </summary>
-		public static readonly List<Type> allPowerupTypes = GetTypes("TornadoBubble", "SunBubble", "SnowBubble", "ThunderBubble");
-
-		/// <summary>
-		/// The clock behind GetUnixTimestamp, in UTC. A test or the host may replace it to pretend that
-		/// time has passed, e.g. () => DateTime.UtcNow.AddMinutes(20).
-		/// </summary>
-		public static Func<DateTime> UtcNow = () => DateTime.UtcNow;
+		public static readonly List<Type> allPowerupTypes = new List<Type> { typeof(TornadoBubble), typeof(SunBubble), typeof(SnowBubble), typeof(ThunderBubble) };
 
 		static readonly DateTime unixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-
-		static List<Type> GetTypes(params string[] typeNames)
-		{
-			List<Type> types = new List<Type>();
-			foreach (string typeName in typeNames)
-			{
-				Type type = Type.GetType(typeName);
-				if (type != null) types.Add(type);
-			}
-			return types;
-		}
 
 		/// <summary>
 		/// The first amount powerups of allPowerupTypes, as if that many were unlocked (a debug
@@ -90,11 +72,11 @@ namespace Lordarex
 		}
 
 		/// <summary>
-		/// Seconds since 1 January 1970 UTC, read from UtcNow.
+		/// Seconds since 1 January 1970 UTC.
 		/// </summary>
 		public static int GetUnixTimestamp()
 		{
-			return (int)(UtcNow() - unixEpoch).TotalSeconds;
+			return (int)(DateTime.UtcNow - unixEpoch).TotalSeconds;
 		}
 
 		/// <summary>
@@ -115,12 +97,9 @@ namespace Lordarex
 			return Mathf.Lerp(current, target, 1 - Mathf.Exp(-smoothing * deltaTime));
 		}
 
-		/// <summary>
-		/// The game is built for Android.
-		/// </summary>
 		public static bool BuildIsForIOS()
 		{
-			return false;
+			return Application.platform == RuntimePlatform.IPhonePlayer;
 		}
 	}
 }

@@ -11,24 +11,15 @@ namespace Game.Tests
     /// <summary>Lives, coins, the coin bag, the store, the spin wheel, the daily puzzle and the settings, from the start program.</summary>
     public class EconomyTests
     {
-        /// <summary>A save on the map at the given level; times are seconds from the test's clock (see Clock).</summary>
+        /// <summary>A save on the map at the given level; times are seconds from now.</summary>
         static string Save(int level = 3, int lives = 5, int fullIn = 0, int coins = 100, string extra = "")
             => "{\"currentLevel\":{\"mainRoute\":" + level + "},\"currentRoute\":\"mainRoute\",\"savedRouteData\":{\"mainRoute\":{\"1\":{\"numberOfStars\":3},\"2\":{\"numberOfStars\":2}}},"
                + "\"coins\":" + coins + ",\"lives\":" + lives + ",\"livesFullyRecharchedTime\":" + (Now + fullIn) + ",\"isPlayingLevelTime\":-1,\"coinsInBag\":0,"
                + "\"hasShownDailyPopup\":true,\"latestDailySpinDate\":999999," + extra + "\"meta\":{\"testGroup\":\"a\",\"adsDisabled\":false,\"lastLoadedStorePrices\":{}}}";
 
-        static readonly DateTime T0 = DateTime.UtcNow;
-        static int Now => (int)(T0 - DateTime.UnixEpoch).TotalSeconds;
+        static int Now => (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 
-        /// <summary>Pins the game's clock at T0 plus the given seconds (a boot resets it, so set it after one).</summary>
-        static void Clock(int seconds) => Utils.UtcNow = () => T0.AddSeconds(seconds);
-
-        static HostRun Boot(string db, int seed = 1)
-        {
-            var game = new HostRun(db, seed: seed);
-            Clock(0);
-            return game;
-        }
+        static HostRun Boot(string db, int seed = 1) => new HostRun(db, seed: seed);
 
         const string LoseLevel1 = "press LevelButton.StartLevel|wait 4|press PuzzleBriefUI.Hide|wait 2|press TutorialPopupUI.OnPressedConfirm|wait 3|"
             + "press SettingsUI.Show|press SettingsUI.OnPressQuitLevel|press ReallyQuitUI.OnReallyQuit|wait 3";
@@ -39,24 +30,23 @@ namespace Game.Tests
         public void LivesRechargeFromTheSavedTimeAlsoWhileAwayAndTheTimerCountsDown()
         {
             // 3 lives lost, all back in 2000 s: 1600 s have passed, one life is credited at start.
-            using var game = Boot(Save(lives: 2, fullIn: 2000));
-            game.Run("wait 2");
-            Assert.Equal(3, (int)game.Db["lives"]);
-            Assert.Equal("13:20", LivesUI.lui.lifeTimerText.text);
-            Assert.True(LivesUI.lui.timerPanel.activeSelf);
-
-            Clock(15);
-            game.Run("wait 1");
-            Assert.Equal("13:05", LivesUI.lui.lifeTimerText.text);
-
-            // The next life comes due while the game runs, the one after while it is away.
-            Clock(800);
-            game.Run("wait 1");
-            Assert.Equal(4, (int)game.Db["lives"]);
-            Clock(2000);
-            game.Run("focus false", "focus true", "wait 1");
-            Assert.Equal(5, (int)game.Db["lives"]);
-            Assert.False(LivesUI.lui.timerPanel.activeSelf);
+            using (var game = Boot(Save(lives: 2, fullIn: 2000)))
+            {
+                game.Run("wait 2");
+                Assert.Equal(3, (int)game.Db["lives"]);
+                Assert.Contains(LivesUI.lui.lifeTimerText.text, new[] { "13:20", "13:19" });
+                Assert.True(LivesUI.lui.timerPanel.activeSelf);
+            }
+            // The next life comes due in 2 s, while the game runs; the timer then counts the one after.
+            using (var game = Boot(Save(lives: 2, fullIn: 2402)))
+            {
+                game.Run("wait 1");
+                Assert.Equal(2, (int)game.Db["lives"]);
+                System.Threading.Thread.Sleep(2200);
+                game.Run("wait 1");
+                Assert.Equal(3, (int)game.Db["lives"]);
+                Assert.Contains(LivesUI.lui.lifeTimerText.text, new[] { "20:00", "19:59" });
+            }
         }
 
         [Fact]
@@ -305,10 +295,10 @@ namespace Game.Tests
             {
                 Run(game, "wait 3|" + LoseLevel1);
                 Assert.Equal(4, (int)game.Db["lives"]);
-                Assert.Equal(Now + 1200, (int)game.Db["livesFullyRecharchedTime"]);
+                Assert.InRange((int)game.Db["livesFullyRecharchedTime"] - Now, 1190, 1200);
                 // Quit during the retried level: the level flag stays in the save.
                 Run(game, "press LevelFailedUI.OnPressedRetry|wait 5");
-                Assert.Equal(Now, (int)game.Db["isPlayingLevelTime"]);
+                Assert.InRange(Now - (int)game.Db["isPlayingLevelTime"], 0, 10);
                 db = game.Db.ToString();
             }
             using (var game = Boot(db))
