@@ -41,7 +41,6 @@ public class DailyPuzzleManager : MonoBehaviour {
 		puzzle.levelData = null;
 		// Null lets BackgroundGenerator pick a random theme.
 		puzzle.levelBackgroundTheme = null;
-		puzzle.reward = null;
 
 		BoardManager.bm.RunMapToPuzzleTrans();
 	}

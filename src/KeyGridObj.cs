@@ -85,12 +85,6 @@ public class KeyGridObj : GridObject
 
     void SetColor()
     {
-        if (string.IsNullOrEmpty(group))
-        {
-            Debug.LogException(string.Format("No group defined for Key. Index: {0}", gridIndex).ToException());
-            return;
-        }
-
         // The same letter-to-sprite rule as LockGridObj, so a key matches its lock: "A" gives 0.
         int ind = char.ToUpper(group[0]) - 65;
         ind = ExtensionMethods.Mod(ind, keyAndLockSprites.keyAndLockSprites.Length);

@@ -79,7 +79,7 @@ public class ThunderBubble : AreaPowerup {
     return GetSlotsInLine(startingSlot, GetHexDirection(angle), maxLineLength);
   }
 
-  public static Vector2 GetHexDirection(Vector2 angle) {
+  static Vector2 GetHexDirection(Vector2 angle) {
     if (angle == Vector2.zero) angle = Vector2.up;
 
     Vector2 closest = hexDirections[0];
