@@ -10,8 +10,8 @@ namespace Host
 {
     /// <summary>
     /// Runs a host script, one command a line ('#' starts a comment):
-    /// wait S · tap X Y · drag X1 Y1 X2 Y2 S · press Type.Method [ObjectName] · console NAME · focus true|false ·
-    /// grid (prints the puzzle grid, the magazine, the ammo left and the score) · quit.
+    /// wait S · tap X Y · drag X1 Y1 X2 Y2 S · press Type.Method [ObjectName] · console NAME|open|close ·
+    /// set NAME VALUE · focus true|false · grid (prints the puzzle grid, the magazine, the ammo left and the score) · quit.
     /// Coordinates are screen pixels, y up from the bottom.
     /// </summary>
     public class ScriptRunner
@@ -39,10 +39,8 @@ namespace Host
                 case "tap": Tap(F(words[1]), F(words[2])); break;
                 case "drag": Drag(F(words[1]), F(words[2]), F(words[3]), F(words[4]), F(words[5])); break;
                 case "press": Press(words[1], words.Length > 2 ? string.Join(" ", words.Skip(2)) : null); break;
-                case "console":
-                    if (!LunarConsole.RunAction(string.Join(" ", words.Skip(1)))) Console.WriteLine("[host] no console action " + string.Join(" ", words.Skip(1)));
-                    Engine.Step();
-                    break;
+                case "console": RunConsole(string.Join(" ", words.Skip(1))); break;
+                case "set": SetVariable(string.Join(" ", words.Skip(1).Take(words.Length - 2)), words[words.Length - 1]); break;
                 case "focus":
                     bool focus = bool.Parse(words[1]);
                     Engine.SendToAll("OnApplicationPause", !focus);
@@ -58,10 +56,36 @@ namespace Host
 
         static float F(string s) => float.Parse(s, Inv);
 
+        /// <summary>The developer console (debug builds only): the player's gesture opens or closes it, or a tap runs an action.</summary>
+        static void RunConsole(string name)
+        {
+            if (!Debug.isDebugBuild) Console.WriteLine("[host] no developer console in a release build");
+            else if (name == "open") LunarConsole.Show();
+            else if (name == "close") LunarConsole.Hide();
+            else if (!LunarConsole.RunAction(name)) Console.WriteLine("[host] no console action " + name);
+            Engine.Step();
+        }
+
+        /// <summary>A debug variable set in the developer console, by its console name (debug builds only).</summary>
+        static void SetVariable(string name, string value)
+        {
+            var cvar = Debug.isDebugBuild ? LunarConsole.FindVariable(name) : null;
+            if (!Debug.isDebugBuild) Console.WriteLine("[host] no developer console in a release build");
+            else if (cvar == null) Console.WriteLine("[host] no console variable " + name);
+            else if (cvar.Type == CVarType.Float && float.TryParse(value, NumberStyles.Float, Inv, out float f)) cvar.FloatValue = f;
+            else if (cvar.Type == CVarType.Integer && int.TryParse(value, NumberStyles.Integer, Inv, out int n)) cvar.IntValue = n;
+            else if (cvar.Type == CVarType.Boolean && (value == "0" || value == "1" || bool.TryParse(value, out _))) cvar.BoolValue = value == "1" || bool.TryParse(value, out bool b) && b;
+            else Console.WriteLine("[host] not a value for " + name + ": " + value);
+        }
+
         /// <summary>What a player sees of the puzzle: each slot's object, the magazine, the ammo left and the score.</summary>
         public static void PrintGrid()
         {
-            if (PuzzleGrid.pg == null || Slingshot.ss == null) return;
+            if (PuzzleGrid.pg == null || Slingshot.ss == null || BoardManager.bm.Puzzle == null || BoardManager.bm.Puzzle.jsonData == null)
+            {
+                Console.WriteLine("[grid] no level");
+                return;
+            }
             var grid = PuzzleGrid.pg;
             Console.WriteLine("[grid] " + string.Join(" ", grid.GetSortedListOfObjects().Select(i => i + ":" + grid[i].GetType().Name)));
             Console.WriteLine("[grid] magazine " + string.Join(" ", Slingshot.ss.ammoMagazine.Select(b => b == null ? "-" : b.GetType().Name))
@@ -110,7 +134,7 @@ namespace Host
             var type = typeof(BoardManager).Assembly.GetTypes().FirstOrDefault(t => t.FullName == typeName || t.Name == typeName);
             var instance = type == null ? null : UnityEngine.Object.FindObjectOfType(type);
             var method = type?.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
-                .FirstOrDefault(m => m.Name == methodName && (m.IsPublic || m.IsDefined(typeof(ContextMenu))));
+                .FirstOrDefault(m => m.Name == methodName && (m.IsPublic || m.IsDefined(typeof(ContextMenu))) && m.GetParameters().Length <= 1);
             if (instance == null || method == null) { Console.WriteLine("[host] nothing to press for " + target); return; }
             object[] args = null;
             if (method.GetParameters().Length == 1)

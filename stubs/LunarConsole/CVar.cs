@@ -1,6 +1,7 @@
 // Stand-in for Lunar Mobile Console (LunarConsolePlugin): console variables, the debug settings a tester
 // changes in the console. Each holds a value of the type given by its default and converts to bool, int
-// and float as the real CVar does. The host sets them through BoolValue/IntValue/FloatValue/Value.
+// and float as the real CVar does. Each is listed in the console (LunarConsole.FindVariable) as it is made;
+// the host sets them through BoolValue/IntValue/FloatValue.
 using System;
 using System.Globalization;
 
@@ -24,6 +25,7 @@ namespace LunarConsolePlugin
             this.name = name;
             this.type = type;
             this.defaultValue = value = defaultValue;
+            LunarConsole.AddVariable(this);
         }
 
         public string Name => name;

@@ -1,8 +1,11 @@
 // Stand-in for Lunar Mobile Console (LunarConsolePlugin.LunarConsole): the in-game debug console. Actions
-// are kept by name so the host can run one as a tester's tap would (RunAction); Show and Hide raise the
-// open and close callbacks. Everything is dropped when the engine is reset.
+// are kept by name so the host can run one as a tester's tap would (RunAction), and the console variables by
+// name so it can set one as a tester would (FindVariable); Show and Hide raise the open and close callbacks,
+// as the gesture that opens or closes the console does. When the engine is reset the actions and callbacks
+// are dropped and the variables return to their defaults.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace LunarConsolePlugin
@@ -10,6 +13,7 @@ namespace LunarConsolePlugin
     public static class LunarConsole
     {
         static readonly Dictionary<string, Action> actions = new Dictionary<string, Action>();
+        static readonly List<CVar> variables = new List<CVar>();
 
         public static Action onConsoleOpened;
         public static Action onConsoleClosed;
@@ -21,6 +25,7 @@ namespace LunarConsolePlugin
                 actions.Clear();
                 onConsoleOpened = onConsoleClosed = null;
                 isShowing = false;
+                foreach (var v in variables) v.SetDefault();
             };
         }
 
@@ -46,6 +51,11 @@ namespace LunarConsolePlugin
 
         /// <summary>Host-facing: the names of the registered actions.</summary>
         public static IEnumerable<string> ActionNames => actions.Keys;
+
+        /// <summary>Host-facing: the console variable of that name (the latest made, as the console lists them); null when there is none.</summary>
+        public static CVar FindVariable(string name) => variables.LastOrDefault(v => v.Name == name);
+
+        internal static void AddVariable(CVar variable) => variables.Add(variable);
 
         public static void Show()
         {
