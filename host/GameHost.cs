@@ -17,6 +17,8 @@ namespace Host
         public bool DebugBuild;
         /// <summary>host:port on this machine that stands in for the tools host the debug tools download from.</summary>
         public string ToolsHost = "127.0.0.1:8765";
+        /// <summary>The device the game runs on (the game targets Android and iPhone).</summary>
+        public RuntimePlatform Platform = RuntimePlatform.Android;
     }
 
     /// <summary>Unity's part at start-up: a fresh domain, the device settings, the scene builders, then "Persistent".</summary>
@@ -30,6 +32,7 @@ namespace Host
             Engine.Reset();
             if (domainUsed) ReloadDomain();
             domainUsed = true;
+            Application.platform = options.Platform;
             Application.persistentDataPath = options.SaveFolder;
             UnityEngine.Random.InitState(options.Seed);
             Debug.isDebugBuild = options.DebugBuild;

@@ -7,7 +7,7 @@ namespace Host
     /// <summary>
     /// The start program: plays Unity's part for the game. It builds the scenes in code, runs frames on the
     /// simulated clock, and reads the touches and button presses to deliver from a script.
-    /// Usage: Host [--save DIR] [--seed N] [--debug] [--tools-host HOST:PORT] [SCRIPT]
+    /// Usage: Host [--save DIR] [--seed N] [--debug] [--tools-host HOST:PORT] [--platform NAME] [SCRIPT]
     /// (the script on standard input when no file is named).
     /// </summary>
     public static class Program
@@ -24,6 +24,10 @@ namespace Host
                     case "--seed": options.Seed = int.Parse(args[++i]); break;
                     case "--debug": options.DebugBuild = true; break;
                     case "--tools-host": options.ToolsHost = args[++i]; break;
+                    case "--platform":
+                        if (Enum.TryParse(args[++i], out options.Platform) && Enum.IsDefined(options.Platform)) break;
+                        Console.Error.WriteLine("[host] no platform " + args[i] + "; one of " + string.Join(", ", Enum.GetNames<RuntimePlatform>()));
+                        return 2;
                     default: scriptFile = args[i]; break;
                 }
             }

@@ -17,12 +17,12 @@ namespace Game.Tests
         public readonly string SaveFolder = Path.Combine(Path.GetTempPath(), "bubbles-test-" + Guid.NewGuid().ToString("N"));
 
         /// <summary>Boots the game; <paramref name="db"/>, if given, is written as db.json first.</summary>
-        public HostRun(string db = null, bool debugBuild = false, int seed = 1)
+        public HostRun(string db = null, bool debugBuild = false, int seed = 1, RuntimePlatform platform = RuntimePlatform.Android)
         {
             Directory.CreateDirectory(SaveFolder);
             if (db != null) File.WriteAllText(Path.Combine(SaveFolder, "db.json"), db);
             Console.SetOut(output);
-            GameHost.Boot(new HostOptions { SaveFolder = SaveFolder, Seed = seed, DebugBuild = debugBuild });
+            GameHost.Boot(new HostOptions { SaveFolder = SaveFolder, Seed = seed, DebugBuild = debugBuild, Platform = platform });
         }
 
         /// <summary>Runs script lines; returns what they printed.</summary>

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Application (headless engine stand-in): the game runs as the Android player (a test may
-// set another platform; Engine.Reset puts Android back).
+// Stand-in for UnityEngine.Application (headless engine stand-in): the game runs as the Android player (the host
+// may set another platform at boot; Engine.Reset puts Android back).
 using System;
 using System.IO;
 
