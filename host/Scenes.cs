@@ -69,6 +69,9 @@ namespace Host
             var c = canvas.transform;
             var lives = Panel<LivesUI>("Lives", c);
             lives.hearts = Enumerable.Range(0, 5).Select(i => { var h = Obj("Heart" + i, lives.transform); h.AddComponent<Image>(); return h.AddComponent<HeartImage>(); }).ToArray();
+            lives.timerPanel = Obj("TimerPanel", lives.transform);
+            lives.lifeTimerText = Child<TMPro.TextMeshProUGUI>(lives.timerPanel.transform, "LifeTimerText");
+            lives.timerPanel.SetActive(false);
             var coins = Panel<CoinsUI>("Coins", c);
             coins.coinText = new CoinText();
             var bagText = Obj("CoinbagText", coins.transform);
@@ -77,9 +80,11 @@ namespace Host
             coins.coinbagTextChange.coinEnterSounds = Enumerable.Range(0, 40).Select(i => Sound("coinEnter" + i)).ToArray();
             var store = Panel<StoreUI>("Store", c);
             store.coinText = new CoinText();
+            Label<LocalizedTMP_Text, TMPro.TextMeshProUGUI>(store.transform, "StoreTitle", "store_header");
             var settings = Panel<SettingsUI>("Settings", c);
             settings.mapBoardLayout = Child<SettingsLayout>(settings.transform, "MapLayout");
             settings.puzzleBoardLayout = Child<SettingsLayout>(settings.transform, "PuzzleLayout");
+            Label<LocalizedText, Text>(settings.transform, "SettingsTitle", "settings_header");
             Panel<PopupUI>("Popup", c);
             var tutorial = Panel<TutorialPopupUI>("TutorialPopup", c);
             tutorial.gameObject.AddComponent<Canvas>();
@@ -95,10 +100,16 @@ namespace Host
             bag.openLayout = BagLayout<CoinbagLayout>(bag, CoinbagLayout.CoinLayoutEnum.Open, "coinbag_open_button");
             bag.fullLayout = BagLayout<CoinbagFullLayout>(bag, CoinbagLayout.CoinLayoutEnum.Full, "coinbag_full_button");
             bag.fullLayout.fillBonusLocalizationString = "coinbag_fillbonus";
-            // A purchase button per IAP row: the coin bag's in its panel, the coin packs in the store.
+            // A purchase button per IAP row: the coin bag's in its panel, the coin packs in the store, each
+            // with a label of its coins.
             var iap = CSVParser.GetSheet(Text("IAPData").text);
             for (int i = 1; i < iap.GetLength(1); i++)
-                Child<Lordarex.PurchaseButton>(iap[0, i].Contains("coinbag") ? bag.transform : store.transform, "PurchaseButton_" + iap[0, i]).iapId = iap[0, i];
+            {
+                bool coinbag = iap[0, i].Contains("coinbag");
+                var button = Child<Lordarex.PurchaseButton>(coinbag ? bag.transform : store.transform, "PurchaseButton_" + iap[0, i]);
+                button.iapId = iap[0, i];
+                if (!coinbag) Child<TMPro.TextMeshProUGUI>(button.transform, "CoinsText").gameObject.AddComponent<LocalizedStoreButton>();
+            }
             Panel<GotCoinbagUI>("GotCoinbag", c);
             Panel<ThreeFreeCansUI>("ThreeFreeCans", c);
             var wheel = Panel<SpinWheelUI>("SpinWheel", c);
@@ -114,8 +125,14 @@ namespace Host
             worldDefault.showLives = worldDefault.showCoins = true;
             Panel<CreditsUI>("Credits", c);
             Panel<ChestUI>("Chest", c);
-            return new[] { managers, sunny, canvas, boardManager.gameObject };
+            var webSheets = Obj("WebSheets");
+            webSheets.AddComponent<WebSheets>();
+            return new[] { managers, sunny, canvas, boardManager.gameObject, webSheets };
         }
+
+        /// <summary>A fixed label: a text component filled from the localization table by its key.</summary>
+        static void Label<TLocalized, TText>(Transform parent, string name, string key) where TLocalized : LocalizedElementWithKey where TText : Component
+            => Child<TText>(parent, name).gameObject.AddComponent<TLocalized>().key = key;
 
         static T BagLayout<T>(CoinbagUI bag, CoinbagLayout.CoinLayoutEnum id, string buttonText) where T : CoinbagLayout
         {
