@@ -49,6 +49,10 @@ namespace Game.Tests
         {
             using var game = new HostRun();
             game.Run("wait 4");
+            Assert.Equal("100 coins", GameHost.FindObject("PurchaseButton_coins_small").GetComponentInChildren<LocalizedStoreButton>().GetComponent<TMPro.TMP_Text>().text);
+            Assert.Equal("Store", GameHost.FindObject("StoreTitle").GetComponent<TMPro.TMP_Text>().text);
+            Assert.Equal("Settings", GameHost.FindObject("SettingsTitle").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.False(LivesUI.lui.timerPanel.activeSelf);
             Assert.Equal("Level 1", PuzzleBriefUI.pbui.levelText.text);
             Assert.Equal("Pop all the bubbles", PuzzleBriefUI.pbui.briefGamemodeText.text);
             game.Run(IntoPlay.Take(2).ToArray());
@@ -89,8 +93,7 @@ namespace Game.Tests
         [Fact]
         public void OnIPhoneTheMapAsksForNotificationsAndAYesSchedulesTheReminderAndPaysItsCoins()
         {
-            using var game = new HostRun(MapSave(6));
-            Application.platform = RuntimePlatform.IPhonePlayer;
+            using var game = new HostRun(MapSave(6), platform: RuntimePlatform.IPhonePlayer);
             string asked = game.Run("wait 4");
             Assert.Contains("[ui] show Popup", asked);
             Assert.Equal("Yes please", PopupUI.pui.confirmSmall.text);
@@ -109,8 +112,7 @@ namespace Game.Tests
         [InlineData(5, true)]
         public void TheNotificationsPromptComesFromItsLevelOnAndANoSchedulesNothing(int level, bool asks)
         {
-            using var game = new HostRun(MapSave(level));
-            Application.platform = RuntimePlatform.IPhonePlayer;
+            using var game = new HostRun(MapSave(level), platform: RuntimePlatform.IPhonePlayer);
             Assert.Equal(asks, game.Run("wait 3").Contains("[ui] show Popup"));
             game.Run("press PopupUI.OnPressedDecline", "wait 2");
             Assert.Contains("[ui] show WorldDefault", game.Output);
@@ -253,9 +255,7 @@ namespace Game.Tests
             using (new ToolsServer(("/bubbles/filelist.json", "[]")))
             {
                 // Straight into level 5, as after level 4's "next level" (a start from the map unlocks the can there).
-                Variables.startInLevel.IntValue = 5;
-                try { Assert.Contains("[ui] show ThreeFreeCans", game.Run("wait 8", "press PuzzleBriefUI.Hide", "wait 1")); }
-                finally { Variables.startInLevel.SetDefault(); }
+                Assert.Contains("[ui] show ThreeFreeCans", game.Run("set Start in level 5", "wait 8", "press PuzzleBriefUI.Hide", "wait 1"));
                 Assert.False(BoardManager.bm.Puzzle.isPlaying);
                 game.Run("press ThreeFreeCansUI.OnPressButton", "wait 8");
                 Assert.Equal(3, (int)game.Db["wateringCanCharges"]);
@@ -398,40 +398,30 @@ namespace Game.Tests
         {
             using var game = new HostRun(MapSave(3, ",\"lives\":0,\"livesFullyRecharchedTime\":" + (Lordarex.Utils.GetUnixTimestamp() + 6000)), debugBuild: true);
             using var tools = new ToolsServer(("/bubbles/filelist.json", "[]"));
-            try
-            {
-                Variables.startInLevel.IntValue = 2;
-                Variables.skipLevelBrief.BoolValue = true;
-                Variables.unlimitedLives.BoolValue = true;
-                Variables.unlockedLevelOverride.IntValue = 5;
-                string started = game.Run("wait 5");
-                Assert.Equal("L02", BoardManager.bm.Puzzle.levelID);
-                Assert.DoesNotContain("PuzzleBrief", started);
-                Assert.Contains("[ui] show Game", started);
-                Assert.NotNull(BoardManager.bm.Puzzle.jsonData.activePowerup);
-                Assert.Equal(5, ProgressionManager.pm.GetCurrentLevel());
-                Assert.True(ProgressionManager.pm.ShouldUnlockWateringCan());
+            string started = game.Run("set Start in level 2", "set Skip level brief true", "set Unlimited lives 1", "set Unlocked level override 5", "wait 5");
+            Assert.Equal("L02", BoardManager.bm.Puzzle.levelID);
+            Assert.DoesNotContain("PuzzleBrief", started);
+            Assert.Contains("[ui] show Game", started);
+            Assert.NotNull(BoardManager.bm.Puzzle.jsonData.activePowerup);
+            Assert.Equal(5, ProgressionManager.pm.GetCurrentLevel());
+            Assert.True(ProgressionManager.pm.ShouldUnlockWateringCan());
 
-                Assert.DoesNotContain("NoLives", GiveUp(game, "Retry"));
-                Assert.True(BoardManager.bm.Puzzle.isPlaying);
+            Assert.DoesNotContain("NoLives", GiveUp(game, "Retry"));
+            Assert.True(BoardManager.bm.Puzzle.isPlaying);
 
-                Variables.timeScale.FloatValue = 2;
-                LunarConsole.Show();
-                Assert.Equal(0f, Time.timeScale);
-                LunarConsole.Hide();
-                Assert.Equal(2f, Time.timeScale);
-            }
-            finally
-            {
-                foreach (var v in new[] { Variables.startInLevel, Variables.skipLevelBrief, Variables.unlimitedLives, Variables.unlockedLevelOverride, Variables.timeScale }) v.SetDefault();
-            }
+            game.Run("set Time scale 2", "console open");
+            Assert.Equal(0f, Time.timeScale);
+            game.Run("console close");
+            Assert.Equal(2f, Time.timeScale);
         }
 
         [Fact]
         public void TheEditorContextMenuMethodsRunThroughPress()
         {
             using var game = new HostRun(MapSave(3, ",\"coins\":99"));
-            game.Run("wait 4");
+            Assert.Contains("[grid] no level", game.Run("wait 4", "grid"));
+            Assert.Contains("0 objects retrieved", game.Run("press WebSheets.GetTable"));
+            Assert.Contains("[host] nothing to press for Purchaser.OnPurchaseFailed", game.Run("press Purchaser.OnPurchaseFailed"));
             TapLevel(game, 1);
             game.Run(IntoPlay);
             game.Run("press DevelopmentTools.LoadWithPink");
