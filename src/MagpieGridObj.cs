@@ -36,11 +36,7 @@ public class MagpieGridObj : GridObject
     public void SetBackpackActive(bool active)
     {
         hasBackpack = active;
-
-        if (backpack != null)
-        {
-            backpack.SetActive(active);
-        }
+        backpack.SetActive(active);
     }
 
 
@@ -73,6 +69,11 @@ public class MagpieGridObj : GridObject
 
         hitsTaken++;
 
+        // The turn is held open from the hit until the hop or the leave has run (a frame later, in
+        // OnDamaged), so the turn's end sees the magpie where it goes.
+        hopWaitId = "MagpieHop" + GetInstanceID();
+        CycleManager.cm.AddWaitForMeToEndTurn(hopWaitId);
+
         return true;
     }
 
@@ -96,6 +97,7 @@ public class MagpieGridObj : GridObject
 
         // Leaving the grid sets gridIndex to -1, which is MagpieMode's win condition.
         base.OnDamaged(damagedBy);
+        ReleaseTurn();
     }
 
 
@@ -124,11 +126,6 @@ public class MagpieGridObj : GridObject
 
     IEnumerator Hop(int newGridIndex)
     {
-        // The turn is held open until the magpie has landed, so the camera and the next shot see
-        // it in place.
-        hopWaitId = "MagpieHop" + GetInstanceID();
-        CycleManager.cm.AddWaitForMeToEndTurn(hopWaitId);
-
         // The grid is updated at once; only the sprite takes its time.
         PuzzleGrid.pg.RemoveFromGrid(this);
         PuzzleGrid.pg.AddToGrid(this, newGridIndex);
@@ -139,6 +136,13 @@ public class MagpieGridObj : GridObject
         GetComponent<CircleCollider2D>().enabled = true;
         canCurrentlyBeDamaged = canBeDamagedDefault;
 
+        // Held since the hit, so the camera and the next shot see the magpie in place.
+        ReleaseTurn();
+    }
+
+
+    void ReleaseTurn()
+    {
         CycleManager.cm.RemoveWaitForMeToEndTurn(hopWaitId);
         hopWaitId = null;
     }
@@ -152,12 +156,8 @@ public class MagpieGridObj : GridObject
         }
         hasBackpack = false;
 
-        Vector3 dropPos = transform.position;
-        if (backpack != null)
-        {
-            dropPos = backpack.transform.position;
-            backpack.SetActive(false);
-        }
+        Vector3 dropPos = backpack.transform.position;
+        backpack.SetActive(false);
 
         MagpieMode magpieMode = GameMode.gm as MagpieMode;
         if (magpieMode != null)

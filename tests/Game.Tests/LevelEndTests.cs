@@ -60,7 +60,7 @@ namespace Game.Tests
                 Assert.Equal((15, 2, true), (magpie.gridIndex, magpie.GetHitsLeft(), magpie.backpack.activeSelf));
                 Shoot(game, 26);
                 Assert.Equal((16, 1), (magpie.gridIndex, magpie.GetHitsLeft()));
-                Shoot(game, 26);
+                Shoot(game, 15); // a yellow by blues 4, 5 and red 14: the magpie's last hit is the shot's only effect
                 Assert.Equal(-1, magpie.gridIndex);
                 Assert.NotNull(GameObject.Find("droppedBackpackPrefab(Clone)"));
                 Assert.Contains("show GotCoinbag", game.Run("wait 12")); // L03's reward is the coin bag
