@@ -70,21 +70,23 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AMagpieLevelWithACoinRewardPaysItFromTheBackpack()
+        public void AMagpieLevelsBackpackPaysItsCoinsOrItsPowerup()
         {
-            using var game = Level(3, () =>
+            using (var game = Level(8)) // no reward set: magpie_complete coins
             {
-                var route = ProgressionManager.pm.routes["mainRoute"];
-                var sheet = new LVLRouteData.SheetData { id = "L03", gameMode = "MagpieMode", levelBlueprint = "ChangeBubbleTutorial", reward = "", tutorialAtStart = "", mapEvent = "" };
-                route.routeData.levels[2] = new LevelData(sheet, route.routeData.levels[2].JsonTextAsset); // no reward set: magpie_complete coins
-                route.SetLevelsLockedOrUnlocked(3);
-            });
-            Shoot(game, 26, 26);
-            Assert.Contains("show ClaimReward", game.Run("wait 12"));
-            string claimed = game.Run("press ClaimRewardUI.OnPressBackpack", "wait 5");
-            Assert.Contains("show CoinReward", claimed);
-            Assert.Contains("show LevelComplete", claimed);
-            Assert.Equal(50 + 10, (int)game.Db["coins"]); // magpie_complete
+                Shoot(game, 26, 26);
+                Assert.Contains("show ClaimReward", game.Run("wait 12"));
+                string claimed = game.Run("press ClaimRewardUI.OnPressBackpack", "wait 5");
+                Assert.Contains("show CoinReward", claimed);
+                Assert.Contains("show LevelComplete", claimed);
+                Assert.Equal(50 + 10, (int)game.Db["coins"]); // magpie_complete
+            }
+            using (var game = Level(10)) // a SnowBubble reward
+            {
+                Shoot(game, 26, 26);
+                Assert.Contains("show NewPowerup", game.Run("wait 12", "press ClaimRewardUI.OnPressBackpack", "wait 1"));
+                Assert.Contains(typeof(SnowBubble), ProgressionManager.pm.GetUnlockedPowerups());
+            }
         }
 
         [Fact]
@@ -135,7 +137,7 @@ namespace Game.Tests
         public void AChestRewardPaysItsCoinsAndCloseGoesBackToTheMap()
         {
             using var game = Level(4);
-            Shoot(game, 24, 29, 2, 3, 26, 8, 9, 19, 8);
+            Shoot(game, 29, 26, 22, 12, 9); // yellows; the ten reds (the plant's tornado comes next); the tornado; yellows; pinks
             game.Run("wait 12");
             Assert.Contains("show Chest", game.Output);
             Assert.Contains("show LevelComplete", game.Run("press ChestUI.OnPressChest", "wait 5"));

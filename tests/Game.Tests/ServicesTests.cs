@@ -281,14 +281,7 @@ namespace Game.Tests
         {
             using var game = new HostRun(MapSave(4, ",\"wateringCanCharges\":-1"));
             game.Run("wait 4");
-            // L04's route entry (PlantTutorialLB) with a 10-red chunk in rows 0 and -1; a yellow first, then a red.
-            var route = ProgressionManager.pm.routes["mainRoute"];
-            var sheet = new LVLRouteData.SheetData { id = "L04", gameMode = "DestroyAllBubblesMode", levelBlueprint = "PlantTutorialLB", reward = "", tutorialAtStart = "", mapEvent = "" };
-            string cells = string.Join(",", "P P R R R R R R Y Y P Y R R R R P P Y Y P".Split(' ').Select(c => c == "P" ? "\"PinkBubble\"" : c == "R" ? "\"RedBubble\"" : "\"YellowBubble\""));
-            route.routeData.levels[3] = new LevelData(sheet, new TextAsset("{\"gameMode\":\"DestroyAllBubblesMode\",\"gameModeSettings\":{},\"activePowerup\":\"TornadoBubble\",\"ammoAmount\":14,"
-                + "\"specifiedAmmo\":[{\"index\":0,\"type\":\"YellowBubble\"},{\"index\":1,\"type\":\"RedBubble\"}],\"gridObjectSettings\":{},\"addons\":[],\"gridObjects\":[" + cells + "]}"));
-            route.SetLevelsLockedOrUnlocked(4);
-            TapLevel(game, 4);
+            TapLevel(game, 4); // L04: ten reds in rows 0 and -1; a yellow first, then a red
             game.Run("press PuzzleBriefUI.Hide", "wait 3");
             Assert.IsType<PlantTutorialLB>(LevelBlueprint.lb);
             Assert.Equal(Vector3.zero, WateringCan.wc.transform.localScale);
