@@ -145,7 +145,9 @@ namespace Host
             mapCamera.lowestCameraPosTrans = Obj("MapLowest").transform;
             mapCamera.highestCameraPosTrans = Obj("MapHighest", null, 0, MapLevelSpacing * (levels - 1)).transform;
             var holder = Obj("MapCameraHolder", rig.transform, 0, 0, -20);
-            Camera(holder.transform, false, 60f);
+            // The puzzle camera's orthographic size, as one scene's cameras would share it: GameScreenCamera's Start
+            // reads it from Camera.main, still this camera then.
+            Camera(holder.transform, false, 60f).orthographicSize = 10f;
             map.cameraHolder = holder.transform;
             Set(board.GetComponent<MapController>(), "worldMapCam", mapCamera);
 

@@ -26,7 +26,7 @@ public class GameScreenCamera : MonoBehaviour
         // The top limit keeps the camera from rising past a point set by the orthographic size
         // minus a 0.8 margin plus the centre offset; for example, size 5 gives -(5 - 0.8) + 1.4 =
         // -2.8.
-        maxPosY = -(cameraHolder.GetComponentInChildren<Camera>(true).orthographicSize - 0.8f) + cameraCenterOffset;
+        maxPosY = -(Camera.main.orthographicSize - 0.8f) + cameraCenterOffset;
     }
 
 
