@@ -79,6 +79,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
     void Awake()
     {
         p = this;
+        LoadIAPData();
 
         if (m_StoreController == null) {
             InitializePurchasing();
@@ -94,15 +95,21 @@ public class Purchaser : MonoBehaviour, IStoreListener
         // Create a builder, first passing in a suite of Unity provided stores.
         var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
 
-        string[,] sheet = CSVParser.GetSheet(IAPDataCSV.text);
-        for (int i = 1; i < sheet.GetLength(1); i++) {
-            iapDataDict.Add(sheet[0, i], new IAPData(int.Parse(sheet[1, i]), float.Parse(sheet[2,i], CultureInfo.InvariantCulture)));
-            builder.AddProduct(AppendWithTestGroup(sheet[0, i]), ProductType.Consumable);
+        foreach (string id in iapDataDict.Keys) {
+            builder.AddProduct(AppendWithTestGroup(id), ProductType.Consumable);
         }
 
         // Kick off the remainder of the set-up with an asynchrounous call, passing the configuration and this class' instance. 
         // Expect a response either in OnInitialized or OnInitializeFailed.
         UnityPurchasing.Initialize(this, builder);
+    }
+
+    void LoadIAPData()
+    {
+        string[,] sheet = CSVParser.GetSheet(IAPDataCSV.text);
+        for (int i = 1; i < sheet.GetLength(1); i++) {
+            iapDataDict.Add(sheet[0, i], new IAPData(int.Parse(sheet[1, i]), float.Parse(sheet[2,i], CultureInfo.InvariantCulture)));
+        }
     }
 
     static string AppendWithTestGroup(string id)

@@ -387,6 +387,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AfterTheConsolesReloadTheStoreButtonsShowTheirPrices()
+        {
+            using var game = new HostRun(MapSave(2), debugBuild: true);
+            string reloaded = game.Run("wait 3", "console [GLOBAL] Reload game", "wait 4", "press CoinsUI.OnPressCoinButton");
+            Assert.DoesNotContain("KeyNotFoundException", reloaded);
+            Assert.Equal("$9.99", GameHost.FindObject("PurchaseButton_coins_large").GetComponent<Lordarex.PurchaseButton>().priceTextComp.text);
+        }
+
+        [Fact]
         public void TheDebugVariablesSkipTheBriefStartInALevelLiftTheLivesLimitAndUnlockLevels()
         {
             using var game = new HostRun(MapSave(3, ",\"lives\":0,\"livesFullyRecharchedTime\":" + (Lordarex.Utils.GetUnixTimestamp() + 6000)), debugBuild: true);
