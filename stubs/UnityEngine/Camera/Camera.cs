@@ -16,7 +16,7 @@ namespace UnityEngine
             get
             {
                 foreach (Camera c in FindObjectsOfType(typeof(Camera)))
-                    if (c.enabled && c.CompareTag("MainCamera")) return c;
+                    if (c.enabled && c.tag == "MainCamera") return c;
                 return null;
             }
         }

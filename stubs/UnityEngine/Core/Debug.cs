@@ -16,20 +16,15 @@ namespace UnityEngine
         }
 
         public static void Log(object message) => Write("", message);
-        public static void Log(object message, Object context) => Write("", message);
         public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
         public static void LogWarning(object message) => Write("Warning: ", message);
-        public static void LogWarning(object message, Object context) => Write("Warning: ", message);
         public static void LogWarningFormat(string format, params object[] args) => Write("Warning: ", string.Format(format, args));
         public static void LogError(object message) => Write("Error: ", message);
-        public static void LogError(object message, Object context) => Write("Error: ", message);
         public static void LogException(Exception exception)
         {
             string where = exception.StackTrace == null ? null
                 : string.Join(" <- ", exception.StackTrace.Split('\n').Take(3).Select(l => l.Trim()));
             Write("Exception: ", exception.GetType().Name + ": " + exception.Message + (where == null ? "" : " (" + where + ")"));
         }
-        public static void LogException(Exception exception, Object context) => LogException(exception);
-        public static void Assert(bool condition, object message = null) { if (!condition) Write("Assertion failed: ", message ?? ""); }
     }
 }

@@ -274,8 +274,6 @@ namespace UnityEngine
             return true;
         }
 
-        internal static object CallByName(MonoBehaviour mb, string name, object value) => Call(mb, name, value);
-
         static void CallOnAll(string name)
         {
             foreach (var mb in behaviours.ToArray())
@@ -298,7 +296,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { owner = mb, root = routine };
+            var c = new Coroutine { owner = mb };
             c.stack.Add(routine);
             coroutines.Add(c);
             Advance(c);
@@ -354,15 +352,7 @@ namespace UnityEngine
             }
         }
 
-        internal static void StopCoroutine(MonoBehaviour mb, IEnumerator routine)
-        {
-            foreach (var c in coroutines.Where(c => c.owner == mb && c.root == routine).ToArray()) Finish(c);
-        }
         internal static void StopCoroutine(MonoBehaviour mb, Coroutine routine) { if (routine != null && routine.owner == mb) Finish(routine); }
-        internal static void StopCoroutine(MonoBehaviour mb, string methodName)
-        {
-            foreach (var c in coroutines.Where(c => c.owner == mb && c.root.GetType().Name.StartsWith("<" + methodName + ">")).ToArray()) Finish(c);
-        }
         internal static void StopAllCoroutines(MonoBehaviour mb)
         {
             foreach (var c in coroutines.Where(c => c.owner == mb).ToArray()) Finish(c);
