@@ -27,8 +27,6 @@ namespace UnityEngine.SceneManagement
         static int nextHandle = 1;
         static Scene active;
 
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-
         /// <summary>The host registers the code that builds a scene in place of Unity's scene file.</summary>
         public static void RegisterBuilder(string sceneName, Action build) => builders[sceneName] = build;
 
@@ -53,7 +51,6 @@ namespace UnityEngine.SceneManagement
             loaded.Add(scene);
             if (mode == LoadSceneMode.Single || loaded.Count == 1) active = scene;
             Engine.BuildScene(scene, builders[sceneName]);
-            sceneLoaded?.Invoke(scene, mode);
         }
 
         internal static void Reset() { loaded.Clear(); builders.Clear(); active = default; }

@@ -31,23 +31,7 @@ namespace UnityEngine
             get => (Keyframe[])m_Curve.Clone();
             set { m_Curve = (Keyframe[])(value ?? new Keyframe[0]).Clone(); Array.Sort(m_Curve, (a, b) => a.time.CompareTo(b.time)); }
         }
-        public int length => m_Curve.Length;
-        public Keyframe this[int index] => m_Curve[index];
 
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-        public int AddKey(Keyframe key)
-        {
-            foreach (var k in m_Curve) if (k.time == key.time) return -1;
-            var list = new System.Collections.Generic.List<Keyframe>(m_Curve) { key };
-            keys = list.ToArray();
-            return Array.FindIndex(m_Curve, k => k.time == key.time);
-        }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            float slope = timeEnd == timeStart ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
-        }
         public float Evaluate(float time)
         {
             int n = m_Curve.Length;

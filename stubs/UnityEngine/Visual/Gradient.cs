@@ -1,11 +1,9 @@
 // Stand-in for UnityEngine's Gradient, GradientColorKey and GradientAlphaKey: Evaluate blends the keys
-// as Unity does (colour and alpha separately, clamped at the ends; Fixed mode takes the next key's value).
+// as Unity does (colour and alpha separately, clamped at the ends).
 using System;
 
 namespace UnityEngine
 {
-    public enum GradientMode { Blend = 0, Fixed = 1 }
-
     public struct GradientColorKey
     {
         public Color color;
@@ -25,19 +23,6 @@ namespace UnityEngine
     {
         [SerializeField] GradientColorKey[] m_ColorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
         [SerializeField] GradientAlphaKey[] m_AlphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
-        [SerializeField] GradientMode m_Mode = GradientMode.Blend;
-
-        public GradientColorKey[] colorKeys { get => (GradientColorKey[])m_ColorKeys.Clone(); set => SetKeys(value, m_AlphaKeys); }
-        public GradientAlphaKey[] alphaKeys { get => (GradientAlphaKey[])m_AlphaKeys.Clone(); set => SetKeys(m_ColorKeys, value); }
-        public GradientMode mode { get => m_Mode; set => m_Mode = value; }
-
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-        {
-            m_ColorKeys = (GradientColorKey[])colorKeys.Clone();
-            m_AlphaKeys = (GradientAlphaKey[])alphaKeys.Clone();
-            Array.Sort(m_ColorKeys, (a, b) => a.time.CompareTo(b.time));
-            Array.Sort(m_AlphaKeys, (a, b) => a.time.CompareTo(b.time));
-        }
 
         public Color Evaluate(float time)
         {
@@ -53,7 +38,6 @@ namespace UnityEngine
             for (int i = 1; i < n; i++)
                 if (t <= timeAt(i))
                 {
-                    if (m_Mode == GradientMode.Fixed) return valueAt(i);
                     float span = timeAt(i) - timeAt(i - 1);
                     return Color.LerpUnclamped(valueAt(i - 1), valueAt(i), span > 0f ? (t - timeAt(i - 1)) / span : 1f);
                 }

@@ -21,16 +21,13 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        [SerializeField] bool m_Enabled = true;
         [SerializeField] int m_SortingOrder;
         [SerializeField] string m_SortingLayerName = "Default";
         [SerializeField] Material m_Material;
         [NonSerialized] bool instanced;
 
-        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
         public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
         public string sortingLayerName { get => m_SortingLayerName; set => m_SortingLayerName = value ?? "Default"; }
-        public int sortingLayerID { get => SortingLayers.NameToID(m_SortingLayerName); set => m_SortingLayerName = SortingLayers.IDToName(value); }
 
         // As in Unity, the first read makes this renderer its own copy of the shared material.
         public Material material
@@ -57,12 +54,10 @@ namespace UnityEngine
         [SerializeField] Sprite m_Sprite;
         [SerializeField] Color m_Color = Color.white;
         [SerializeField] bool m_FlipX;
-        [SerializeField] Vector2 m_Size = Vector2.one;
 
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
         public Color color { get => m_Color; set => m_Color = value; }
         public bool flipX { get => m_FlipX; set => m_FlipX = value; }
-        public Vector2 size { get => m_Size; set => m_Size = value; }
 
         // The sprite's bounds placed and scaled by the transform (rotation left out); empty without a sprite.
         public override Bounds bounds
@@ -80,7 +75,6 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         [SerializeField] Vector3[] m_Positions = { Vector3.zero, new Vector3(0f, 0f, 1f) };
-        [SerializeField] Color m_StartColor = Color.white;
 
         public int positionCount
         {
@@ -92,7 +86,6 @@ namespace UnityEngine
             if (index < 0 || index >= m_Positions.Length) { Debug.LogError("LineRenderer.SetPosition index out of bounds!"); return; }
             m_Positions[index] = position;
         }
-        public Color startColor { get => m_StartColor; set => m_StartColor = value; }
     }
 }
 

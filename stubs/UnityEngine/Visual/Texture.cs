@@ -2,13 +2,11 @@
 // and pixels; nothing is drawn.
 namespace UnityEngine
 {
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
+    public enum FilterMode { Point = 0, Bilinear = 1 }
 
     public class Texture : Object
     {
         protected int w, h;
-        public virtual int width { get => w; set => w = value; }
-        public virtual int height { get => h; set => h = value; }
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
     }
 
@@ -26,15 +24,10 @@ namespace UnityEngine
         public void Apply() { }
     }
 
-    public class RenderTexture : Texture
-    {
-        public RenderTexture(int width, int height, int depth) { w = width; h = height; this.depth = depth; }
-        public int depth { get; set; }
-    }
+    public class RenderTexture : Texture { }
 
     public static class Graphics
     {
-        public static void Blit(Texture source, RenderTexture dest) { }
         public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1) { }
     }
 }
