@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Animator (headless engine stand-in): runs the host-declared RuntimeAnimatorController
 // on the simulated clock. Each frame (through Engine.FrameHooks) every enabled, active animator updates its
 // layers: a Play request, else the end of the current state (back to the default state), else the first
-// state whose condition holds is entered; then the state's time advances by deltaTime × speed, its animation
+// state whose condition holds is entered; then the state's time advances by deltaTime, its animation
 // events are sent with SendMessage and its behaviours are called. No transitions: IsInTransition is always false.
 using System;
 using System.Collections.Generic;
@@ -16,7 +16,6 @@ namespace UnityEngine
         static bool subscribed;
 
         [SerializeField] RuntimeAnimatorController m_Controller;
-        [SerializeField] float m_Speed = 1f;
 
         readonly Dictionary<int, float> values = new Dictionary<int, float>();
         readonly Dictionary<StateMachineBehaviour, StateMachineBehaviour> copies = new Dictionary<StateMachineBehaviour, StateMachineBehaviour>();
@@ -58,7 +57,6 @@ namespace UnityEngine
             get => m_Controller;
             set { m_Controller = value; run = null; values.Clear(); copies.Clear(); }
         }
-        public float speed { get => m_Speed; set => m_Speed = value; }
 
         public int GetLayerIndex(string layerName) => m_Controller != null ? m_Controller.layers.FindIndex(l => l.name == layerName) : -1;
         public bool IsInTransition(int layerIndex) => false;
@@ -78,8 +76,6 @@ namespace UnityEngine
 
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
         public void SetTrigger(int id) => Set(id, 1f);
-        public void ResetTrigger(string name) => ResetTrigger(StringToHash(name));
-        public void ResetTrigger(int id) => Set(id, 0f);
         public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
         public void SetBool(int id, bool value) => Set(id, value ? 1f : 0f);
         public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
@@ -88,10 +84,6 @@ namespace UnityEngine
         public void SetFloat(int id, float value) => Set(id, value);
         public bool GetBool(string name) => GetBool(StringToHash(name));
         public bool GetBool(int id) => Get(id) != 0f;
-        public int GetInteger(string name) => GetInteger(StringToHash(name));
-        public int GetInteger(int id) => (int)Get(id);
-        public float GetFloat(string name) => GetFloat(StringToHash(name));
-        public float GetFloat(int id) => Get(id);
 
         void Set(int id, float value) { Ready(); values[id] = value; }
         float Get(int id) { Ready(); return values.TryGetValue(id, out var v) ? v : 0f; }
@@ -133,7 +125,7 @@ namespace UnityEngine
         {
             if (!Ready()) return;
             var current = run;
-            for (int i = 0; i < current.Length && run == current && !destroyed; i++) UpdateLayer(i, deltaTime * m_Speed);
+            for (int i = 0; i < current.Length && run == current && !destroyed; i++) UpdateLayer(i, deltaTime);
         }
 
         bool Ready()
@@ -270,17 +262,12 @@ namespace UnityEngine
 
         AnimatorStateInfo Info(int li)
         {
-            var r = run[li];
-            var s = r.state;
+            var s = run[li].state;
             if (s == null) return default;
             return new AnimatorStateInfo
             {
                 m_Name = StringToHash(s.name),
                 m_FullPath = StringToHash(m_Controller.layers[li].name + "." + s.name),
-                m_Length = s.length,
-                m_NormalizedTime = s.length > 0f ? r.time / s.length : 0f,
-                m_Speed = m_Speed,
-                m_Loop = s.loop,
             };
         }
     }

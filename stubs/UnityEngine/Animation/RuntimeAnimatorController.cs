@@ -63,7 +63,6 @@ namespace UnityEngine
         /// <summary>The state holds while the bool keeps this value, and leaves once it changes.</summary>
         public AnimatorState WhenBool(string parameterName, bool value = true) => When(AnimatorConditionKind.Bool, parameterName, value ? 1 : 0, value ? 1 : 0);
         public AnimatorState WhenInt(string parameterName, int value) => When(AnimatorConditionKind.Int, parameterName, value, value);
-        public AnimatorState WhenInt(string parameterName, int min, int max) => When(AnimatorConditionKind.Int, parameterName, min, max);
         public AnimatorState AddEvent(float time, string functionName, object argument = null)
         {
             events.Add(new AnimatorStateEvent { time = time, functionName = functionName, argument = argument });

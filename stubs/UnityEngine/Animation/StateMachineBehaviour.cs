@@ -12,13 +12,6 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal int m_Name, m_FullPath;
-        internal float m_NormalizedTime, m_Length, m_Speed;
-        internal bool m_Loop;
-
-        public float normalizedTime => m_NormalizedTime;
-        public float length => m_Length;
-        public float speed => m_Speed;
-        public bool loop => m_Loop;
 
         /// <summary>True for the state's name ("State") or its path ("Layer.State").</summary>
         public bool IsName(string name)

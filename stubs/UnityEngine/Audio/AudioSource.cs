@@ -10,7 +10,6 @@ namespace UnityEngine
         [SerializeField] float m_Pitch = 1f;
         [SerializeField] bool m_Loop;
         [SerializeField] bool m_Mute;
-        [SerializeField] bool m_PlayOnAwake = true;
 
         bool started;           // Play was called and neither Stop nor Pause since
         float startTime;        // Time.time at Play (or at the last seek while playing)
@@ -22,7 +21,6 @@ namespace UnityEngine
         public float pitch { get => m_Pitch; set => m_Pitch = value; }
         public bool loop { get => m_Loop; set => m_Loop = value; }
         public bool mute { get => m_Mute; set => m_Mute = value; }
-        public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
 
         float Position => startPosition + (Time.time - startTime) * Mathf.Abs(m_Pitch);
 
@@ -54,12 +52,5 @@ namespace UnityEngine
         }
 
         public void Stop() { started = false; heldPosition = 0f; }
-
-        public void Pause()
-        {
-            if (!isPlaying) return;
-            heldPosition = time;
-            started = false;
-        }
     }
 }

@@ -14,7 +14,6 @@ namespace UnityEngine
         const float Tolerance = 1e-4f;
 
         public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
-        public abstract Bounds bounds { get; }
 
         public bool OverlapPoint(Vector2 point) => (ClosestPoint(point) - point).sqrMagnitude <= 1e-12f;
 
@@ -35,7 +34,7 @@ namespace UnityEngine
             if (gap < r - Tolerance)
             {
                 // Starts inside: Unity reports it at distance 0 with the normal facing back along the cast.
-                hit = new RaycastHit2D(this, q, Vector2.zero - d, o, 0f, 0f);
+                hit = new RaycastHit2D(this, Vector2.zero - d, o, 0f);
                 return true;
             }
             if (gap <= r + Tolerance)
@@ -44,7 +43,7 @@ namespace UnityEngine
                 if (gap < 1e-9f) return false;
                 Vector2 n = (o - q) / gap;
                 if (Vector2.Dot(d, n) >= 0f) return false;
-                hit = new RaycastHit2D(this, q, n, o, 0f, 0f);
+                hit = new RaycastHit2D(this, n, o, 0f);
                 return true;
             }
             if (!Entry(o, d, r, out float t) || t > maxDistance) return false;
@@ -52,8 +51,7 @@ namespace UnityEngine
             Vector2 point = ClosestPoint(centroid);
             Vector2 normal = centroid - point;
             normal = normal.sqrMagnitude > 1e-12f ? normal.normalized : -d;
-            float fraction = maxDistance > 0f && !float.IsInfinity(maxDistance) ? t / maxDistance : 0f;
-            hit = new RaycastHit2D(this, point, normal, centroid, t, fraction);
+            hit = new RaycastHit2D(this, normal, centroid, t);
             return true;
         }
 
@@ -105,11 +103,6 @@ namespace UnityEngine
             get { var s = transform.lossyScale; return m_Radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y)); }
         }
 
-        public override Bounds bounds
-        {
-            get { var c = WorldCenter; float r = WorldRadius; return new Bounds(new Vector3(c.x, c.y, Depth), new Vector3(2 * r, 2 * r, 0)); }
-        }
-
         internal override Vector2 ClosestPoint(Vector2 p)
         {
             Vector2 c = WorldCenter, v = p - c;
@@ -129,11 +122,6 @@ namespace UnityEngine
         internal Vector2 HalfExtents
         {
             get { var s = transform.lossyScale; return new Vector2(Mathf.Abs(m_Size.x * s.x), Mathf.Abs(m_Size.y * s.y)) * 0.5f; }
-        }
-
-        public override Bounds bounds
-        {
-            get { var c = WorldCenter; var h = HalfExtents; return new Bounds(new Vector3(c.x, c.y, Depth), new Vector3(2 * h.x, 2 * h.y, 0)); }
         }
 
         internal override Vector2 ClosestPoint(Vector2 p)

@@ -24,8 +24,6 @@ namespace UnityEngine
             names[layer] = string.IsNullOrEmpty(name) ? null : name;
         }
 
-        public int value { get => m_Mask; set => m_Mask = value; }
-
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
 

@@ -8,23 +8,19 @@ namespace UnityEngine
 {
     public struct RaycastHit2D
     {
-        Vector2 m_Centroid, m_Point, m_Normal;
-        float m_Distance, m_Fraction;
+        Vector2 m_Centroid, m_Normal;
+        float m_Distance;
         Collider2D m_Collider;
 
-        internal RaycastHit2D(Collider2D collider, Vector2 point, Vector2 normal, Vector2 centroid, float distance, float fraction)
+        internal RaycastHit2D(Collider2D collider, Vector2 normal, Vector2 centroid, float distance)
         {
-            m_Collider = collider; m_Point = point; m_Normal = normal; m_Centroid = centroid; m_Distance = distance; m_Fraction = fraction;
+            m_Collider = collider; m_Normal = normal; m_Centroid = centroid; m_Distance = distance;
         }
 
         public Collider2D collider => m_Collider;
-        public Vector2 point => m_Point;
         public Vector2 normal => m_Normal;
         public Vector2 centroid => m_Centroid;
         public float distance => m_Distance;
-        public float fraction => m_Fraction;
-
-        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
     public static class Physics2D

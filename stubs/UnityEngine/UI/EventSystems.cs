@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.EventSystems (UIBehaviour, EventSystem, PointerEventData, IPointerClickHandler):
-// the host builds a PointerEventData and calls the handler itself; nothing raycasts.
+// Stand-in for UnityEngine.EventSystems (UIBehaviour, PointerEventData, IPointerClickHandler): nothing raycasts
+// and no pointer events are sent.
 namespace UnityEngine.EventSystems
 {
     public interface IEventSystemHandler { }
@@ -12,26 +12,9 @@ namespace UnityEngine.EventSystems
         protected virtual void Start() { }
         protected virtual void OnDisable() { }
         protected virtual void OnDestroy() { }
-        public virtual bool IsActive() => isActiveAndEnabled;
     }
 
-    public class EventSystem : UIBehaviour
-    {
-        public static EventSystem current { get; set; }
-    }
+    public class BaseEventData { }
 
-    public class BaseEventData
-    {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public InputButton button { get; set; } = InputButton.Left;
-    }
+    public class PointerEventData : BaseEventData { }
 }

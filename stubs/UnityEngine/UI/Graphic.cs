@@ -7,10 +7,8 @@ namespace UnityEngine
     public sealed class Canvas : Behaviour
     {
         [SerializeField] int m_SortingOrder;
-        [SerializeField] string m_SortingLayerName = "Default";
 
         public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
-        public string sortingLayerName { get => m_SortingLayerName; set => m_SortingLayerName = value ?? "Default"; }
     }
 }
 
@@ -19,19 +17,10 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : UIBehaviour
     {
-        static Material defaultMaterial;
-
         [SerializeField] Color m_Color = Color.white;
-        [SerializeField] Material m_Material;
 
         public virtual Color color { get => m_Color; set => m_Color = value; }
-        public virtual Material material
-        {
-            get => m_Material != null ? m_Material : (defaultMaterial ??= new Material((Shader)null) { name = "Default UI Material" });
-            set => m_Material = value;
-        }
         public RectTransform rectTransform => transform as RectTransform;
-        public Canvas canvas => GetComponentInParent<Canvas>();
     }
 
     public abstract class MaskableGraphic : Graphic { }

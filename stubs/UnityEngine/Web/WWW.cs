@@ -14,31 +14,26 @@ namespace UnityEngine
     {
         /// <summary>Host name (or "host:port") → replacement "host" or "host:port".</summary>
         public static readonly Dictionary<string, string> HostMap = new Dictionary<string, string>();
-        public static TimeSpan Timeout = TimeSpan.FromSeconds(20);
         static readonly HttpClient client = new HttpClient { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
 
         readonly Task task;
         volatile bool done;
         byte[] data = new byte[0];
-        string failure;
 
         public WWW(string url)
         {
-            this.url = url;
             string target = MapHost(url);
-            var limit = Timeout;
             task = Task.Run(async () =>
             {
                 try
                 {
-                    using (var cts = new System.Threading.CancellationTokenSource(limit))
+                    using (var cts = new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(20)))
                     using (var response = await client.GetAsync(target, cts.Token))
                     {
                         data = await response.Content.ReadAsByteArrayAsync(cts.Token);
-                        if (!response.IsSuccessStatusCode) failure = (int)response.StatusCode + " " + response.ReasonPhrase;
                     }
                 }
-                catch (Exception e) { failure = e is OperationCanceledException ? "Request timeout" : e.Message; data = new byte[0]; }
+                catch (Exception) { data = new byte[0]; }
                 finally { done = true; }
             });
         }
@@ -54,10 +49,6 @@ namespace UnityEngine
             return builder.Uri.ToString();
         }
 
-        public string url { get; }
-        public float progress => done ? 1f : 0f;
-        public string error => done ? failure : null;
-        public byte[] bytes => done ? data : new byte[0];
         public string text => done ? Encoding.UTF8.GetString(data).TrimStart('\uFEFF') : "";
 
         public override bool keepWaiting
