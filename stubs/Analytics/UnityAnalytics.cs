@@ -4,7 +4,7 @@ using AnalyticsStandIn;
 namespace UnityEngine.Analytics
 {
     public enum Gender { Male = 0, Female = 1, Unknown = 2 }
-    public enum AnalyticsResult { Ok = 0, NotInitialized, AnalyticsDisabled, TooManyItems, SizeLimitReached, TooManyRequests, InvalidData, UnsupportedPlatform }
+    public enum AnalyticsResult { Ok = 0 }
 
     public static class Analytics
     {

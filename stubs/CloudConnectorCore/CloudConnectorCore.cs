@@ -7,7 +7,7 @@ using Newtonsoft.Json;
 
 public class CloudConnectorCore
 {
-    public enum QueryType { createObject, createTable, updateObjects, deleteObjects, deleteTable, getObjects, getTable, getAllTables }
+    public enum QueryType { getTable }
 
     public class UnpackedResponse
     {

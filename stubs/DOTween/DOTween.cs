@@ -17,7 +17,7 @@ namespace DG.Tweening
     public enum LoopType { Restart, Yoyo, Incremental }
     public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
     public enum PathType { Linear, CatmullRom }
-    public enum PathMode { Ignore, Full3D, TopDown2D, Sidescroller2D }
+    public enum PathMode { Ignore, Full3D, TopDown2D }
 
     public delegate void TweenCallback();
     public delegate void TweenCallback<in T>(T value);
@@ -48,7 +48,7 @@ namespace DG.Tweening
         {
             int a = 0, b = 0;
             var t = new Tweener { duration = duration };
-            t.setup = () => { a = getter(); b = t.isRelative ? a + endValue : endValue; return Math.Abs(b - a); };
+            t.setup = () => { a = getter(); b = endValue; return Math.Abs(b - a); };
             t.apply = (e, n) => setter(e == 0 && n == 0 ? a : e == 1 && n == 0 ? b : (int)Math.Round(a + (b - a) * (double)(e + n)));
             return Add(t);
         }
@@ -91,7 +91,7 @@ namespace DG.Tweening
         {
             foreach (var t in active.ToArray())
                 if (t.active && t.isPlaying)
-                    t.Tick((t.isIndependentUpdate ? Time.unscaledDeltaTime : Time.deltaTime) * t.timeScale);
+                    t.Tick(Time.deltaTime * t.timeScale);
         }
 
         // ---- Tweener factories shared by the shortcuts ----
@@ -100,7 +100,7 @@ namespace DG.Tweening
         {
             float a = 0, b = 0;
             var t = new Tweener { target = target, duration = duration };
-            t.setup = () => { a = get(); b = t.isRelative ? a + end : end; return Math.Abs(b - a); };
+            t.setup = () => { a = get(); b = end; return Math.Abs(b - a); };
             t.apply = (e, n) =>
             {
                 float v = e == 0 && n == 0 ? a : e == 1 && n == 0 ? b : a + (b - a) * (e + n);
@@ -113,7 +113,7 @@ namespace DG.Tweening
         {
             Vector3 a = default, b = default;
             var t = new Tweener { target = target, duration = duration };
-            t.setup = () => { a = get(); b = t.isRelative ? a + end : end; return Vector3.Distance(a, b); };
+            t.setup = () => { a = get(); b = end; return Vector3.Distance(a, b); };
             t.apply = (e, n) =>
             {
                 var v = e == 0 && n == 0 ? a : e == 1 && n == 0 ? b : Vector3.LerpUnclamped(a, b, e + n);
@@ -128,7 +128,7 @@ namespace DG.Tweening
             var t = new Tweener { target = target, duration = duration };
             t.setup = () =>
             {
-                a = get(); b = t.isRelative ? a + end : end;
+                a = get(); b = end;
                 return Mathf.Sqrt((b.r - a.r) * (b.r - a.r) + (b.g - a.g) * (b.g - a.g) + (b.b - a.b) * (b.b - a.b) + (b.a - a.a) * (b.a - a.a));
             };
             t.apply = (e, n) => set(e == 0 && n == 0 ? a : e == 1 && n == 0 ? b : Color.LerpUnclamped(a, b, e + n));
@@ -189,8 +189,8 @@ namespace DG.Tweening
         public object id;
         public object target;
 
-        internal bool active = true, isPlaying = true, isComplete, startupDone, playedOnce, autoKill = true;
-        internal bool isIndependentUpdate, isSpeedBased, isRelative;
+        internal bool active = true, isPlaying = true, isComplete, startupDone;
+        internal bool isSpeedBased;
         internal float duration, delay, elapsedDelay;
         internal double elapsed;
         internal int loops = 1;
@@ -199,7 +199,7 @@ namespace DG.Tweening
         internal float overshoot = 1.70158f, period;
         internal Func<float, float> customEase;
         internal Sequence parent;
-        internal TweenCallback onStart, onUpdate, onComplete, onStepComplete, onKill;
+        internal TweenCallback onUpdate, onComplete, onStepComplete;
 
         public float fullPosition { get => this.Elapsed(true); set => this.Goto(value, isPlaying); }
 
@@ -217,7 +217,6 @@ namespace DG.Tweening
                 elapsedDelay = delay;
             }
             if (!startupDone && !Startup()) return;
-            if (!playedOnce) { playedOnce = true; Fire(onStart); if (!active) return; }
             GotoFull(elapsed + dt, true);
         }
 
@@ -266,7 +265,7 @@ namespace DG.Tweening
         {
             if (!active || parent != null || !isComplete) return;
             isPlaying = false;
-            if (autoKill) KillNow();
+            KillNow();
         }
 
         internal abstract void Render(int prevLoop, float prevPos, int loop, float pos, bool fire);
@@ -308,7 +307,6 @@ namespace DG.Tweening
             if (!active) return;
             MarkDead();
             DOTween.Remove(this);
-            Fire(onKill);
         }
 
         internal virtual void MarkDead() { active = false; isPlaying = false; }
@@ -355,7 +353,7 @@ namespace DG.Tweening
 
     public sealed class Sequence : Tween
     {
-        internal sealed class Item { public Tween tween; public float start; public TweenCallback callback; }
+        internal sealed class Item { public Tween tween; public float start; }
 
         internal List<Item> items = new List<Item>();
         internal float lastInsert;
@@ -374,13 +372,6 @@ namespace DG.Tweening
             items.Add(item);
             lastInsert = at;
             duration = Math.Max(duration, item.start + t.duration * t.loops);
-            return this;
-        }
-
-        internal Sequence InsertCallback(float at, TweenCallback callback)
-        {
-            items.Add(new Item { start = at, callback = callback });
-            duration = Math.Max(duration, at);
             return this;
         }
 
@@ -412,11 +403,6 @@ namespace DG.Tweening
             for (int k = 0; k < items.Count && active; k++)
             {
                 var item = items[forward ? k : items.Count - 1 - k];
-                if (item.callback != null)
-                {
-                    if (fire && time > prev && (item.start > prev || (item.start == 0 && prev == 0)) && item.start <= time) Fire(item.callback);
-                    continue;
-                }
                 var t = item.tween;
                 double local = Math.Min(Math.Max(time - item.start, 0), (double)t.duration * t.loops);
                 if (t.startupDone ? t.elapsed == local : local == 0) continue;

@@ -54,7 +54,7 @@ namespace DG.Tweening
             {
                 start = local ? target.localRotation : target.rotation;
                 startEuler = start.eulerAngles;
-                if (axisAdd || t.isRelative) change = endValue;
+                if (axisAdd) change = endValue;
                 else if (mode == RotateMode.FastBeyond360) change = endValue - startEuler;
                 else change = new Vector3(Mathf.DeltaAngle(startEuler.x, endValue.x), Mathf.DeltaAngle(startEuler.y, endValue.y), Mathf.DeltaAngle(startEuler.z, endValue.z));
                 return change.magnitude;
@@ -66,7 +66,7 @@ namespace DG.Tweening
                 if (e == 0 && n == 0) q = start;
                 else if (mode == RotateMode.LocalAxisAdd) q = start * Quaternion.Euler(change * k);
                 else if (mode == RotateMode.WorldAxisAdd) q = Quaternion.Euler(change * k) * start;
-                else if (e == 1 && n == 0 && !t.isRelative) q = Quaternion.Euler(endValue);
+                else if (e == 1 && n == 0) q = Quaternion.Euler(endValue);
                 else q = Quaternion.Euler(startEuler + change * k);
                 if (local) target.localRotation = q; else target.rotation = q;
             };
@@ -87,8 +87,6 @@ namespace DG.Tweening
             => target.DOShakeScale(duration, new Vector3(strength, strength, strength), vibrato, randomness, fadeOut);
         public static Tweener DOShakeScale(this Transform target, float duration, Vector3 strength, int vibrato = 10, float randomness = 90, bool fadeOut = true)
             => DOTween.Shake(target, () => target.localScale, v => target.localScale = v, strength, duration, vibrato, fadeOut);
-        public static Tweener DOShakeRotation(this Transform target, float duration, float strength = 90, int vibrato = 10, float randomness = 90, bool fadeOut = true)
-            => target.DOShakeRotation(duration, new Vector3(strength, strength, strength), vibrato, randomness, fadeOut);
         public static Tweener DOShakeRotation(this Transform target, float duration, Vector3 strength, int vibrato = 10, float randomness = 90, bool fadeOut = true)
         {
             Quaternion start = Quaternion.identity;
@@ -146,7 +144,7 @@ namespace DG.Tweening
                 var start = local ? target.localPosition : target.position;
                 points = new Vector3[path.Length + 1];
                 points[0] = start;
-                for (int i = 0; i < path.Length; i++) points[i + 1] = t.isRelative ? start + path[i] : path[i];
+                for (int i = 0; i < path.Length; i++) points[i + 1] = path[i];
                 lengths = new float[points.Length];
                 for (int i = 1; i < points.Length; i++) lengths[i] = lengths[i - 1] + Vector3.Distance(points[i - 1], points[i]);
                 return lengths[lengths.Length - 1];

@@ -7,8 +7,6 @@ namespace DG.Tweening
 {
     public static class DOTweenModuleSprite
     {
-        public static Tweener DOColor(this SpriteRenderer target, Color endValue, float duration)
-            => DOTween.Make(target, () => target.color, c => target.color = c, endValue, duration);
         public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
             => DOTween.Make(target, () => target.color.a, a => { var c = target.color; c.a = a; target.color = c; }, endValue, duration, false);
     }
@@ -17,8 +15,6 @@ namespace DG.Tweening
     {
         public static Tweener DOColor(this Image target, Color endValue, float duration)
             => DOTween.Make(target, () => target.color, c => target.color = c, endValue, duration);
-        public static Tweener DOFade(this Image target, float endValue, float duration)
-            => DOTween.Make(target, () => target.color.a, a => { var c = target.color; c.a = a; target.color = c; }, endValue, duration, false);
         public static Tweener DOValue(this Slider target, float endValue, float duration, bool snapping = false)
             => DOTween.Make(target, () => target.value, v => target.value = v, endValue, duration, snapping);
     }

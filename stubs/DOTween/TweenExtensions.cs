@@ -45,21 +45,6 @@ namespace DG.Tweening
             if (t != null && t.active) t.isSpeedBased = isSpeedBased;
             return t;
         }
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
-        {
-            if (t != null && t.active) t.isIndependentUpdate = isIndependentUpdate;
-            return t;
-        }
-        public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween
-        {
-            if (t != null && t.active) t.isRelative = isRelative;
-            return t;
-        }
-        public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween
-        {
-            if (t != null && t.active) t.autoKill = autoKillOnCompletion;
-            return t;
-        }
         public static T SetId<T>(this T t, object id) where T : Tween
         {
             if (t != null && t.active) t.id = id;
@@ -71,11 +56,9 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { if (t != null && t.active) t.onStart = action; return t; }
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { if (t != null && t.active) t.onUpdate = action; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { if (t != null && t.active) t.onComplete = action; return t; }
         public static T OnStepComplete<T>(this T t, TweenCallback action) where T : Tween { if (t != null && t.active) t.onStepComplete = action; return t; }
-        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { if (t != null && t.active) t.onKill = action; return t; }
         /// <summary>Path tweens only: called with the index of each waypoint reached (0 is the start point).</summary>
         public static T OnWaypointChange<T>(this T t, TweenCallback<int> action) where T : Tween
         {
@@ -92,32 +75,16 @@ namespace DG.Tweening
             if (s != null && s.active) { s.lastInsert = s.duration; s.duration += interval; }
             return s;
         }
-        public static Sequence InsertCallback(this Sequence s, float atPosition, TweenCallback callback) => s == null || !s.active ? s : s.InsertCallback(atPosition, callback);
     }
 
     public static class TweenExtensions
     {
         /// <summary>Kills the tween; with complete, it first jumps to its end value and fires OnComplete (not for infinite loops).</summary>
         public static void Kill(this Tween t, bool complete = false) { if (t != null) t.KillTween(complete); }
-        public static void Complete(this Tween t) { if (t != null) t.CompleteTween(); }
-        public static T Pause<T>(this T t) where T : Tween
-        {
-            if (t != null && t.active && t.parent == null) t.isPlaying = false;
-            return t;
-        }
         public static T Play<T>(this T t) where T : Tween
         {
             if (t != null && t.active && t.parent == null && !t.isComplete) t.isPlaying = true;
             return t;
-        }
-        public static void Restart(this Tween t, bool includeDelay = true)
-        {
-            if (t == null || !t.active || t.parent != null) return;
-            t.GotoFull(0, false);
-            if (!t.active) return;
-            t.elapsedDelay = includeDelay ? 0 : t.delay;
-            t.isComplete = false;
-            t.isPlaying = true;
         }
         /// <summary>Sends the tween to a time (delay excluded, loops included) and renders it there; a non-finite time means 0.</summary>
         public static void Goto(this Tween t, float to, bool andPlay = false)
@@ -128,7 +95,6 @@ namespace DG.Tweening
             if (t.active) t.isPlaying = andPlay && !t.isComplete;
         }
 
-        public static bool IsActive(this Tween t) => t != null && t.active;
         public static bool IsPlaying(this Tween t) => t != null && t.active && t.isPlaying;
         /// <summary>One loop's duration, or all loops' (Infinity for infinite loops); 0 for a killed tween.</summary>
         public static float Duration(this Tween t, bool includeLoops = true)

@@ -18,8 +18,6 @@ namespace DigitalRubyShared
         public GestureRecognizerState State { get; private set; }
         public float FocusX { get; private set; }
         public float FocusY { get; private set; }
-        public float DeltaX { get; private set; }
-        public float DeltaY { get; private set; }
         public float VelocityX { get; private set; }
         public float VelocityY { get; private set; }
         public int MinimumNumberOfTouchesToTrack { get; set; } = 1;
@@ -35,7 +33,7 @@ namespace DigitalRubyShared
         {
             State = GestureRecognizerState.Possible;
             touches.Clear();
-            DeltaX = DeltaY = VelocityX = VelocityY = 0f;
+            VelocityX = VelocityY = 0f;
         }
 
         protected void SetState(GestureRecognizerState state)
@@ -72,7 +70,7 @@ namespace DigitalRubyShared
         protected void StartMotion(Vector2 focus)
         {
             FocusX = focus.x; FocusY = focus.y;
-            DeltaX = DeltaY = VelocityX = VelocityY = 0f;
+            VelocityX = VelocityY = 0f;
             lastFocus = sampleFocus = focus;
             lastTime = sampleTime = lastMoveTime = Time.unscaledTime;
         }
@@ -83,7 +81,6 @@ namespace DigitalRubyShared
             float now = Time.unscaledTime;
             if (now > lastTime) { sampleFocus = lastFocus; sampleTime = lastTime; }
             Vector2 delta = focus - lastFocus;
-            DeltaX = delta.x; DeltaY = delta.y;
             FocusX = focus.x; FocusY = focus.y;
             if (delta != Vector2.zero)
             {

@@ -15,12 +15,8 @@ namespace EZCameraShake
 
         void Awake() { instance = this; }
 
-        public CameraShakeInstance ShakeOnce(float magnitude, float roughness, float fadeInTime, float fadeOutTime)
-            => new CameraShakeInstance { Magnitude = magnitude, Roughness = roughness, fadeInDuration = fadeInTime, fadeOutDuration = fadeOutTime };
+        public CameraShakeInstance ShakeOnce(float magnitude, float roughness, float fadeInTime, float fadeOutTime) => new CameraShakeInstance();
     }
 
-    public class CameraShakeInstance
-    {
-        public float Magnitude, Roughness, fadeInDuration, fadeOutDuration;
-    }
+    public class CameraShakeInstance { }
 }

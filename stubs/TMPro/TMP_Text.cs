@@ -17,7 +17,6 @@ namespace TMPro
         [SerializeField] protected Material m_sharedMaterial;
 
         public virtual string text { get => m_text; set => m_text = value ?? ""; }
-        public float alpha { get => color.a; set { var c = color; c.a = value; color = c; } }
         public float fontSize { get => m_fontSize; set => m_fontSize = value; }
         public bool enableAutoSizing { get => m_enableAutoSizing; set => m_enableAutoSizing = value; }
         public virtual Material fontMaterial { get => m_sharedMaterial; set => m_sharedMaterial = value; }
@@ -25,7 +24,6 @@ namespace TMPro
         public void SetText(string sourceText) => text = sourceText;
         public void SetText(string sourceText, float arg0) => text = Format(sourceText, arg0, 0f, 0f);
         public void SetText(string sourceText, float arg0, float arg1) => text = Format(sourceText, arg0, arg1, 0f);
-        public void SetText(string sourceText, float arg0, float arg1, float arg2) => text = Format(sourceText, arg0, arg1, arg2);
 
         public void ForceMeshUpdate(bool ignoreActiveState = false, bool forceTextReparsing = false) { }
 

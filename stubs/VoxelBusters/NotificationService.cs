@@ -9,9 +9,9 @@ using UnityEngine;
 namespace VoxelBusters.NativePlugins
 {
     [Flags]
-    public enum NotificationType { None = 0, Badge = 1, Sound = 2, Alert = 4 }
+    public enum NotificationType { None = 0, Alert = 4 }
 
-    public enum eNotificationRepeatInterval { NONE, MINUTE, HOUR, DAY, WEEK, MONTH, YEAR }
+    public enum eNotificationRepeatInterval { NONE, DAY }
 
     public class CrossPlatformNotification
     {

@@ -49,7 +49,7 @@ namespace UnityEngine
             liveObjects.Clear(); behaviours.Clear(); pending.Clear(); coroutines.Clear(); destroyQueue.Clear(); sceneLoads.Clear();
             building = prefabBuilding = 0; processingPending = false;
             time = unscaledTime = 0; levelLoadTime = 0;
-            Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = 0; Time.frameCount = 0; Time.timeScale = 1f;
+            Time.time = Time.deltaTime = Time.unscaledTime = 0; Time.frameCount = 0; Time.timeScale = 1f;
             Application.quitRequested = false;
             Application.platform = RuntimePlatform.Android;
             SceneManager.Reset();
@@ -79,7 +79,6 @@ namespace UnityEngine
             Time.frameCount++;
             unscaledTime += FrameLength;
             time += FrameLength * Time.timeScale;
-            Time.unscaledDeltaTime = FrameLength;
             Time.deltaTime = FrameLength * Time.timeScale;
             Time.unscaledTime = (float)unscaledTime;
             Time.time = (float)time;

@@ -6,7 +6,6 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float timeSinceLevelLoad => time - Engine.levelLoadTime;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
