@@ -29,12 +29,6 @@ namespace LunarConsolePlugin
 
         /// <summary>A second action under the same name replaces the first.</summary>
         public static void RegisterAction(string name, Action action) => actions[name] = action;
-        public static void UnregisterAction(string name) => actions.Remove(name);
-        public static void UnregisterAction(Action action)
-        {
-            foreach (var pair in new List<KeyValuePair<string, Action>>(actions))
-                if (pair.Value == action) actions.Remove(pair.Key);
-        }
 
         /// <summary>Host-facing: runs the action registered under the name; false when there is none.</summary>
         public static bool RunAction(string name)
