@@ -2,7 +2,7 @@
 // on the simulated clock. Each frame (through Engine.FrameHooks) every enabled, active animator updates its
 // layers: a Play request, else the end of the current state (back to the default state), else the first
 // state whose condition holds is entered; then the state's time advances by deltaTime, its animation
-// events are sent with SendMessage and its behaviours are called. No transitions: IsInTransition is always false.
+// events are sent with SendMessage and, as it leaves, its behaviours are called. No transitions: IsInTransition is always false.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,7 +26,6 @@ namespace UnityEngine
         {
             public AnimatorState state;
             public float time;
-            public bool entered;
             public AnimatorState playRequest;
             public float playTime;
             public List<AnimatorStateEvent> events;
@@ -140,7 +139,7 @@ namespace UnityEngine
             if (run == null)
             {
                 run = m_Controller.layers.Select(l => new LayerRun()).ToArray();
-                for (int i = 0; i < run.Length; i++) { Begin(run[i], m_Controller.layers[i].Default, 0f); run[i].entered = false; }
+                for (int i = 0; i < run.Length; i++) Begin(run[i], m_Controller.layers[i].Default, 0f);
                 foreach (var d in m_Controller.defaults) if (!values.ContainsKey(StringToHash(d.Key))) values[StringToHash(d.Key)] = d.Value;
             }
             return true;
@@ -151,12 +150,6 @@ namespace UnityEngine
             var r = run[li];
             var layer = m_Controller.layers[li];
             if (r.state == null) return;
-            if (!r.entered)
-            {
-                r.entered = true;
-                Call(li, r, r.state, (b, info) => b.OnStateEnter(this, info, li));
-                if (run == null || run[li] != r) return;
-            }
 
             AnimatorState target = null;
             float start = 0f;
@@ -184,10 +177,8 @@ namespace UnityEngine
                 Call(li, r, old, (b, info) => b.OnStateExit(this, info, li));
                 if (run == null || run[li] != r || r.state != old) return;
                 Begin(r, target, start);
-                Call(li, r, target, (b, info) => b.OnStateEnter(this, info, li));
-                if (run == null || run[li] != r || r.state != target) return;
             }
-            Advance(li, r, dt);
+            Advance(r, dt);
         }
 
         bool ShouldLeave(AnimatorState s, AnimatorControllerLayer layer, float time)
@@ -209,14 +200,13 @@ namespace UnityEngine
         {
             r.state = s;
             r.time = time;
-            r.entered = true;
             if (s == null) return;
             r.events = s.events.OrderBy(e => e.time).ToList();
             r.nextEvent = r.events.FindIndex(e => e.time >= time);
             if (r.nextEvent < 0) r.nextEvent = r.events.Count;
         }
 
-        void Advance(int li, LayerRun r, float dt)
+        void Advance(LayerRun r, float dt)
         {
             var s = r.state;
             r.time += dt;
@@ -228,10 +218,9 @@ namespace UnityEngine
                     r.time -= s.length;
                     r.nextEvent = 0;
                 }
-                if (!Fire(r, s, r.time)) return;
+                Fire(r, s, r.time);
             }
-            else if (!Fire(r, s, r.time >= s.length ? float.PositiveInfinity : r.time)) return;
-            Call(li, r, s, (b, info) => b.OnStateUpdate(this, info, li));
+            else Fire(r, s, r.time >= s.length ? float.PositiveInfinity : r.time);
         }
 
         // Sends the events before `upTo`; false when an event took the layer away from the state.

@@ -1,11 +1,9 @@
 // Stand-in for UnityEngine.StateMachineBehaviour and UnityEngine.AnimatorStateInfo (headless engine stand-in):
-// the Animator calls a state's behaviours as it enters, updates and leaves the state.
+// the Animator calls a state's behaviours as it leaves the state.
 namespace UnityEngine
 {
     public abstract class StateMachineBehaviour : ScriptableObject
     {
-        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
