@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.AudioSource (headless engine stand-in): holds what is set on it and sounds
 // nothing. A played clip counts as playing for its length of simulated time (Time.time, sped up by pitch)
-// from the playback position it started at, unless it loops, or until Stop or Pause.
+// from the playback position it started at, unless it loops, or until Stop.
 namespace UnityEngine
 {
     public class AudioSource : Behaviour
@@ -11,10 +11,10 @@ namespace UnityEngine
         [SerializeField] bool m_Loop;
         [SerializeField] bool m_Mute;
 
-        bool started;           // Play was called and neither Stop nor Pause since
+        bool started;           // Play was called and Stop not since
         float startTime;        // Time.time at Play (or at the last seek while playing)
         float startPosition;    // playback position at startTime
-        float heldPosition;     // position while not playing, set by time, Pause and Stop
+        float heldPosition;     // position while not playing, set by time and Stop
 
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
