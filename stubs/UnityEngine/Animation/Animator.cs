@@ -1,8 +1,8 @@
 // Stand-in for UnityEngine.Animator (headless engine stand-in): runs the host-declared RuntimeAnimatorController
 // on the simulated clock. Each frame (through Engine.FrameHooks) every enabled, active animator updates its
 // layers: a Play request, else the end of the current state (back to the default state), else the first
-// state whose condition holds is entered; then the state's time advances by deltaTime × speed, its animation
-// events are sent with SendMessage and its behaviours are called. No transitions: IsInTransition is always false.
+// state whose condition holds is entered; then the state's time advances by deltaTime, its animation
+// events are sent with SendMessage and, as it leaves, its behaviours are called. No transitions: IsInTransition is always false.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,7 +16,6 @@ namespace UnityEngine
         static bool subscribed;
 
         [SerializeField] RuntimeAnimatorController m_Controller;
-        [SerializeField] float m_Speed = 1f;
 
         readonly Dictionary<int, float> values = new Dictionary<int, float>();
         readonly Dictionary<StateMachineBehaviour, StateMachineBehaviour> copies = new Dictionary<StateMachineBehaviour, StateMachineBehaviour>();
@@ -27,7 +26,6 @@ namespace UnityEngine
         {
             public AnimatorState state;
             public float time;
-            public bool entered;
             public AnimatorState playRequest;
             public float playTime;
             public List<AnimatorStateEvent> events;
@@ -58,7 +56,6 @@ namespace UnityEngine
             get => m_Controller;
             set { m_Controller = value; run = null; values.Clear(); copies.Clear(); }
         }
-        public float speed { get => m_Speed; set => m_Speed = value; }
 
         public int GetLayerIndex(string layerName) => m_Controller != null ? m_Controller.layers.FindIndex(l => l.name == layerName) : -1;
         public bool IsInTransition(int layerIndex) => false;
@@ -78,8 +75,6 @@ namespace UnityEngine
 
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
         public void SetTrigger(int id) => Set(id, 1f);
-        public void ResetTrigger(string name) => ResetTrigger(StringToHash(name));
-        public void ResetTrigger(int id) => Set(id, 0f);
         public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
         public void SetBool(int id, bool value) => Set(id, value ? 1f : 0f);
         public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
@@ -88,10 +83,6 @@ namespace UnityEngine
         public void SetFloat(int id, float value) => Set(id, value);
         public bool GetBool(string name) => GetBool(StringToHash(name));
         public bool GetBool(int id) => Get(id) != 0f;
-        public int GetInteger(string name) => GetInteger(StringToHash(name));
-        public int GetInteger(int id) => (int)Get(id);
-        public float GetFloat(string name) => GetFloat(StringToHash(name));
-        public float GetFloat(int id) => Get(id);
 
         void Set(int id, float value) { Ready(); values[id] = value; }
         float Get(int id) { Ready(); return values.TryGetValue(id, out var v) ? v : 0f; }
@@ -133,7 +124,7 @@ namespace UnityEngine
         {
             if (!Ready()) return;
             var current = run;
-            for (int i = 0; i < current.Length && run == current && !destroyed; i++) UpdateLayer(i, deltaTime * m_Speed);
+            for (int i = 0; i < current.Length && run == current && !destroyed; i++) UpdateLayer(i, deltaTime);
         }
 
         bool Ready()
@@ -148,7 +139,7 @@ namespace UnityEngine
             if (run == null)
             {
                 run = m_Controller.layers.Select(l => new LayerRun()).ToArray();
-                for (int i = 0; i < run.Length; i++) { Begin(run[i], m_Controller.layers[i].Default, 0f); run[i].entered = false; }
+                for (int i = 0; i < run.Length; i++) Begin(run[i], m_Controller.layers[i].Default, 0f);
                 foreach (var d in m_Controller.defaults) if (!values.ContainsKey(StringToHash(d.Key))) values[StringToHash(d.Key)] = d.Value;
             }
             return true;
@@ -159,12 +150,6 @@ namespace UnityEngine
             var r = run[li];
             var layer = m_Controller.layers[li];
             if (r.state == null) return;
-            if (!r.entered)
-            {
-                r.entered = true;
-                Call(li, r, r.state, (b, info) => b.OnStateEnter(this, info, li));
-                if (run == null || run[li] != r) return;
-            }
 
             AnimatorState target = null;
             float start = 0f;
@@ -192,10 +177,8 @@ namespace UnityEngine
                 Call(li, r, old, (b, info) => b.OnStateExit(this, info, li));
                 if (run == null || run[li] != r || r.state != old) return;
                 Begin(r, target, start);
-                Call(li, r, target, (b, info) => b.OnStateEnter(this, info, li));
-                if (run == null || run[li] != r || r.state != target) return;
             }
-            Advance(li, r, dt);
+            Advance(r, dt);
         }
 
         bool ShouldLeave(AnimatorState s, AnimatorControllerLayer layer, float time)
@@ -217,14 +200,13 @@ namespace UnityEngine
         {
             r.state = s;
             r.time = time;
-            r.entered = true;
             if (s == null) return;
             r.events = s.events.OrderBy(e => e.time).ToList();
             r.nextEvent = r.events.FindIndex(e => e.time >= time);
             if (r.nextEvent < 0) r.nextEvent = r.events.Count;
         }
 
-        void Advance(int li, LayerRun r, float dt)
+        void Advance(LayerRun r, float dt)
         {
             var s = r.state;
             r.time += dt;
@@ -236,10 +218,9 @@ namespace UnityEngine
                     r.time -= s.length;
                     r.nextEvent = 0;
                 }
-                if (!Fire(r, s, r.time)) return;
+                Fire(r, s, r.time);
             }
-            else if (!Fire(r, s, r.time >= s.length ? float.PositiveInfinity : r.time)) return;
-            Call(li, r, s, (b, info) => b.OnStateUpdate(this, info, li));
+            else Fire(r, s, r.time >= s.length ? float.PositiveInfinity : r.time);
         }
 
         // Sends the events before `upTo`; false when an event took the layer away from the state.
@@ -270,17 +251,12 @@ namespace UnityEngine
 
         AnimatorStateInfo Info(int li)
         {
-            var r = run[li];
-            var s = r.state;
+            var s = run[li].state;
             if (s == null) return default;
             return new AnimatorStateInfo
             {
                 m_Name = StringToHash(s.name),
                 m_FullPath = StringToHash(m_Controller.layers[li].name + "." + s.name),
-                m_Length = s.length,
-                m_NormalizedTime = s.length > 0f ? r.time / s.length : 0f,
-                m_Speed = m_Speed,
-                m_Loop = s.loop,
             };
         }
     }

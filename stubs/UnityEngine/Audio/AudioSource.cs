@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.AudioSource (headless engine stand-in): holds what is set on it and sounds
 // nothing. A played clip counts as playing for its length of simulated time (Time.time, sped up by pitch)
-// from the playback position it started at, unless it loops, or until Stop or Pause.
+// from the playback position it started at, unless it loops, or until Stop.
 namespace UnityEngine
 {
     public class AudioSource : Behaviour
@@ -10,19 +10,17 @@ namespace UnityEngine
         [SerializeField] float m_Pitch = 1f;
         [SerializeField] bool m_Loop;
         [SerializeField] bool m_Mute;
-        [SerializeField] bool m_PlayOnAwake = true;
 
-        bool started;           // Play was called and neither Stop nor Pause since
+        bool started;           // Play was called and Stop not since
         float startTime;        // Time.time at Play (or at the last seek while playing)
         float startPosition;    // playback position at startTime
-        float heldPosition;     // position while not playing, set by time, Pause and Stop
+        float heldPosition;     // position while not playing, set by time and Stop
 
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
         public float pitch { get => m_Pitch; set => m_Pitch = value; }
         public bool loop { get => m_Loop; set => m_Loop = value; }
         public bool mute { get => m_Mute; set => m_Mute = value; }
-        public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
 
         float Position => startPosition + (Time.time - startTime) * Mathf.Abs(m_Pitch);
 
@@ -54,12 +52,5 @@ namespace UnityEngine
         }
 
         public void Stop() { started = false; heldPosition = 0f; }
-
-        public void Pause()
-        {
-            if (!isPlaying) return;
-            heldPosition = time;
-            started = false;
-        }
     }
 }

@@ -18,8 +18,6 @@ namespace UnityEngine.SceneManagement
         public bool Equals(Scene other) => handle == other.handle;
         public override bool Equals(object obj) => obj is Scene s && Equals(s);
         public override int GetHashCode() => handle;
-        public static bool operator ==(Scene a, Scene b) => a.Equals(b);
-        public static bool operator !=(Scene a, Scene b) => !a.Equals(b);
     }
 
     public static class SceneManager
@@ -28,8 +26,6 @@ namespace UnityEngine.SceneManagement
         internal static readonly List<Scene> loaded = new List<Scene>();
         static int nextHandle = 1;
         static Scene active;
-
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
         /// <summary>The host registers the code that builds a scene in place of Unity's scene file.</summary>
         public static void RegisterBuilder(string sceneName, Action build) => builders[sceneName] = build;
@@ -55,7 +51,6 @@ namespace UnityEngine.SceneManagement
             loaded.Add(scene);
             if (mode == LoadSceneMode.Single || loaded.Count == 1) active = scene;
             Engine.BuildScene(scene, builders[sceneName]);
-            sceneLoaded?.Invoke(scene, mode);
         }
 
         internal static void Reset() { loaded.Clear(); builders.Clear(); active = default; }
