@@ -9,7 +9,6 @@ namespace UnityEngine
         [SerializeField] float m_Volume = 1f;
         [SerializeField] float m_Pitch = 1f;
         [SerializeField] bool m_Loop;
-        [SerializeField] bool m_Mute;
 
         bool started;           // Play was called and Stop not since
         float startTime;        // Time.time at Play (or at the last seek while playing)
@@ -20,7 +19,6 @@ namespace UnityEngine
         public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
         public float pitch { get => m_Pitch; set => m_Pitch = value; }
         public bool loop { get => m_Loop; set => m_Loop = value; }
-        public bool mute { get => m_Mute; set => m_Mute = value; }
 
         float Position => startPosition + (Time.time - startTime) * Mathf.Abs(m_Pitch);
 
