@@ -25,7 +25,6 @@ namespace Host
                 var line = raw.Split('#')[0].Trim();
                 if (line.Length == 0) continue;
                 if (!Execute(line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries))) break;
-                if (Application.quitRequested) break;
             }
         }
 

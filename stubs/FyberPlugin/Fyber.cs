@@ -6,7 +6,7 @@ using System;
 namespace FyberPlugin
 {
     // REWARDED is named by src/LivesManager.cs; the SDK itself has REWARDED_VIDEO.
-    public enum AdFormat { OFFER_WALL, REWARDED_VIDEO, INTERSTITIAL, BANNER, REWARDED }
+    public enum AdFormat { REWARDED_VIDEO, INTERSTITIAL, REWARDED }
 
     public static class AdRequester
     {

@@ -117,7 +117,6 @@ namespace UnityEngine.Purchasing
             string payload = Json(new Dictionary<string, string> { ["json"] = purchaseJson, ["signature"] = "" });
             product.transactionID = transaction;
             product.receipt = Json(new Dictionary<string, string> { ["Store"] = "GooglePlay", ["TransactionID"] = transaction, ["Payload"] = payload });
-            product.hasReceipt = true;
             return current.listener.ProcessPurchase(new PurchaseEventArgs(product));
         }
 

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Application (headless engine stand-in): the game runs as the Android player (the host
 // may set another platform at boot; Engine.Reset puts Android back).
-using System;
 using System.IO;
 
 namespace UnityEngine
@@ -22,9 +21,5 @@ namespace UnityEngine
         public static bool isPlaying => true;
         public static string version => "1.0";
         public static int targetFrameRate { get; set; } = -1;
-        /// <summary>Set once Quit is called; the host stops its frame loop.</summary>
-        public static bool quitRequested { get; internal set; }
-
-        public static void Quit() { quitRequested = true; Console.Out.WriteLine("[app] quit"); }
     }
 }

@@ -50,7 +50,6 @@ namespace UnityEngine
             building = prefabBuilding = 0; processingPending = false;
             time = unscaledTime = 0; levelLoadTime = 0;
             Time.time = Time.deltaTime = Time.unscaledTime = 0; Time.frameCount = 0; Time.timeScale = 1f;
-            Application.quitRequested = false;
             Application.platform = RuntimePlatform.Android;
             SceneManager.Reset();
             Resources.Clear();
@@ -64,7 +63,7 @@ namespace UnityEngine
         /// <summary>Loads a scene at once, running its Awake/OnEnable messages before returning.</summary>
         public static void LoadScene(string name, LoadSceneMode mode = LoadSceneMode.Single) => SceneManager.Build(name, mode);
 
-        public static void RunFrames(int frames) { for (int i = 0; i < frames && !Application.quitRequested; i++) Step(); }
+        public static void RunFrames(int frames) { for (int i = 0; i < frames; i++) Step(); }
         public static void RunSeconds(float seconds) => RunFrames(Mathf.Max(1, Mathf.RoundToInt(seconds / FrameLength)));
 
         /// <summary>Sends a message (OnApplicationFocus, OnApplicationPause, …) to every active behaviour that has it.</summary>
