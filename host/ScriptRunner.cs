@@ -68,12 +68,13 @@ namespace Host
         /// <summary>A debug variable set in the developer console, by its console name (debug builds only).</summary>
         static void SetVariable(string name, string value)
         {
-            var cvar = Debug.isDebugBuild ? LunarConsole.FindVariable(name) : null;
+            var cvar = LunarConsole.FindVariable(name);
             if (!Debug.isDebugBuild) Console.WriteLine("[host] no developer console in a release build");
             else if (cvar == null) Console.WriteLine("[host] no console variable " + name);
             else if (cvar.Type == CVarType.Float && float.TryParse(value, NumberStyles.Float, Inv, out float f)) cvar.FloatValue = f;
             else if (cvar.Type == CVarType.Integer && int.TryParse(value, NumberStyles.Integer, Inv, out int n)) cvar.IntValue = n;
-            else if (cvar.Type == CVarType.Boolean && (value == "0" || value == "1" || bool.TryParse(value, out _))) cvar.BoolValue = value == "1" || bool.TryParse(value, out bool b) && b;
+            // A flag is true/false or 1/0.
+            else if (cvar.Type == CVarType.Boolean && (bool.TryParse(value, out bool b) || (b = value == "1") || value == "0")) cvar.BoolValue = b;
             else Console.WriteLine("[host] not a value for " + name + ": " + value);
         }
 
