@@ -301,8 +301,7 @@ public class BoardManager : MonoBehaviour {
 		particleLooker.LookAtTarget(cam);
 		Destroy(particleGameObj, 1);
 		
-		// The 1s InBack pull-back is cut short at 1s by the reset below, which happens under the
-		// full white overlay.
+		// The 1s InBack pull-back is killed and reset at 1s below, under the full white overlay.
 		cam.DOMoveZ(camStartPos.z - 20f, 1f).SetEase (Ease.InBack);
 
 		yield return new WaitForSeconds (0.67f);
@@ -312,6 +311,7 @@ public class BoardManager : MonoBehaviour {
 
 		yield return new WaitForSeconds (0.33f);
 		
+		cam.DOKill();
 		cam.position = camStartPos;
 
 		ChangeBoard (BoardEnum.Map);

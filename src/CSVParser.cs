@@ -91,7 +91,8 @@ public static class CSVParser
 
     static string[] GetAllLines(string csvString)
     {
-        return csvString.Split("\n"[0]);
+        // Blank lines (a trailing newline too) hold no row.
+        return System.Array.FindAll(csvString.Split("\n"[0]), line => line.Trim() != "");
     }
 
     static string[] GetLineAsArray(string line)

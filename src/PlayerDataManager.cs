@@ -59,8 +59,14 @@ public class PlayerDataManager : MonoBehaviour {
         }
 
         var readText = File.ReadAllText(filePath);
-        // A file that fails to parse throws here instead of returning null.
-        var data = (PlayerData) Json.Deserialize(typeof(PlayerData), readText);
+        // A file that fails to parse (truncated or malformed) is treated as missing, so new data is made.
+        PlayerData data;
+        try {
+            data = (PlayerData) Json.Deserialize(typeof(PlayerData), readText);
+        } catch (Exception e) {
+            Debug.LogException(e);
+            return null;
+        }
 
         //NOTE: Loaded player is using the old route system
         if (data.currentLevel.ContainsKey("main")) {

@@ -44,6 +44,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Boot_ATruncatedSaveIsReplacedByAFreshOne()
+        {
+            using var game = new HostRun("{\"coins\":120,\"currentLevel\":{\"mainRo");
+            string output = game.Run("wait 4");
+            Assert.Contains("JsonReaderException", game.Output);
+            Assert.Equal((1, 50), ((int)game.Db["currentLevel"]["mainRoute"], (int)game.Db["coins"]));
+            Assert.Contains("[ui] show PuzzleBrief", output);
+        }
+
+        [Fact]
         public void Boot_AnOldSaveIsLoadedAndItsMainRouteKeyMovedToMainRoute()
         {
             using var game = new HostRun(Save(3, new[] { 2, 3 }, route: "main"));

@@ -28,6 +28,7 @@ namespace Game.Tests
             Assert.Equal("magpie_complete", sheet[0, 2]);
             Assert.Equal("30", sheet[1, 1]);
             Assert.Equal("10", CSVParser.GetElement("magpie_complete", "coins", "id,coins\ndaily_complete,30\nmagpie_complete,10"));
+            Assert.Equal("30", CSVParser.GetColumnAsDict("coins", "id,coins\r\n\r\ndaily_complete,30\r\n\r\n")["daily_complete"]);
         }
     }
 }
