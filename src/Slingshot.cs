@@ -363,7 +363,7 @@ public class Slingshot : MonoBehaviour
         SoundEffectManager.sem.PlaySound(slingshotShootSQ);
         dustParticle.Play();
 
-        if (PowerupIsLoaded())
+        if (bubbleToShoot.IsSameOrSubclassOf<Powerup>())
             SoundEffectManager.sem.PlaySound(powerUpShootSQ);
 
         DisableAimIndicator();

@@ -222,7 +222,9 @@ namespace Game.Tests
             game.Run("tap 281 182", "wait 1");
             Assert.Equal(powerup + "Bubble", Magazine()[0]);
 
-            string after = game.Run("drag 540 1000 540 1400 0.3", "wait 6", "grid");
+            game.Run("drag 540 1000 540 1400 0.3", "wait 0.1");
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<PoolableAudioSource>(), s => s.pSource.clip == ((SoundEffect)Slingshot.ss.powerUpShootSQ).clip);
+            string after = game.Run("wait 6", "grid");
             Assert.Contains(kept, after);
             foreach (var slot in gone.Split(' ')) Assert.DoesNotContain(" " + slot, after);
             if (powerup == "Tornado") Assert.Contains("magazine RedBubble RedBubble", after); // the colour it hit is next
