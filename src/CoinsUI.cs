@@ -44,7 +44,7 @@ public class CoinsUI : MonoBehaviour {
     {
         // A HashSet, so showing with the same id twice counts once and one Hide with that id
         // removes it.
-        currentlyShowing.Add(id);
+        if (!currentlyShowing.Add(id)) return;
 
         // Only the first caller shows the element and subscribes, so OnCoinsChanged is never added
         // twice.

@@ -52,7 +52,7 @@ public class LivesUI : MonoBehaviour {
     /// </summary>
     public void Show(string id)
     {
-        currentlyShowing.Add(id);
+        if (!currentlyShowing.Add(id)) return;
         if (currentlyShowing.Count == 1)
         {
             UIManager.ShowUiElement(element.elementName, element.elementCategory);

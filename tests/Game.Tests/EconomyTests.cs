@@ -103,6 +103,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheCoinAndLivesCountersShownTwiceUnderOneIdStopFollowingTheirCountsAfterOneHide()
+        {
+            using var game = new HostRun();
+            game.StartFirstLevel();
+            static int Handlers(Type type, string name) =>
+                ((Delegate)type.GetField(name, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null))?.GetInvocationList().Length ?? 0;
+            var before = (Handlers(typeof(CoinManager), "OnCoinsChangedMethods"), Handlers(typeof(LivesManager), "OnLivesChangedMethods"));
+            CoinsUI.cui.Show("twice"); CoinsUI.cui.Show("twice"); CoinsUI.cui.Hide("twice");
+            LivesUI.lui.Show("twice"); LivesUI.lui.Show("twice"); LivesUI.lui.Hide("twice");
+            Assert.Equal(before, (Handlers(typeof(CoinManager), "OnCoinsChangedMethods"), Handlers(typeof(LivesManager), "OnLivesChangedMethods")));
+        }
+
+        [Fact]
         public void StoreButtonsShowTheirPricesAndOnlyAPassedPurchaseGrantsCoinsAndDisablesAds()
         {
             using var game = Boot(Save().Replace("\"lastLoadedStorePrices\":{}", "\"lastLoadedStorePrices\":{\"coins_medium\":\"4,99 €\"}"));
