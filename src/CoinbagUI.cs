@@ -164,8 +164,7 @@ public class CoinbagUI : UIElement
         }
 
         startedPurchase = true;
-        // Handlers are added per purchase and removed in Hide, so each purchase adds them once
-        // more only after a Hide.
+        // Handlers are added per purchase and removed in Hide or when the purchase fails.
         Purchaser.OnProcessedPurchaseMethods += Purchaser_OnProcessedPurchase;
         Purchaser.OnPurchaseFailedMethods += Purchaser_OnPurchaseFailed;
         Purchaser.p.PurchaseCoins(purchaseButton);
@@ -174,6 +173,8 @@ public class CoinbagUI : UIElement
     private void Purchaser_OnPurchaseFailed()
     {
         startedPurchase = false;
+        Purchaser.OnProcessedPurchaseMethods -= Purchaser_OnProcessedPurchase;
+        Purchaser.OnPurchaseFailedMethods -= Purchaser_OnPurchaseFailed;
     }
 
     void Purchaser_OnProcessedPurchase()

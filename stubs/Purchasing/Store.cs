@@ -1,7 +1,7 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): the listener, the configuration builder, Initialize and the
 // store controller. Initialize answers OnInitialized at once with the listed products; every purchase is
-// answered unpaid (OnPurchaseFailed with PaymentDeclined) at once. Only BillingStandIn.CompletePurchaseForTest,
-// called by a test, makes one pass.
+// answered unpaid (OnPurchaseFailed with PaymentDeclined) at once. Only BillingStandIn.CompletePurchaseForTest or
+// PassNextPurchaseForTest, called by a test, makes one pass.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -74,6 +74,7 @@ namespace UnityEngine.Purchasing
     sealed class StandInStore : IStoreController, IExtensionProvider, IAppleExtensions
     {
         internal readonly IStoreListener listener;
+        internal bool passNext;
 
         internal StandInStore(IStoreListener listener, IEnumerable<Product> products)
         {
@@ -85,6 +86,12 @@ namespace UnityEngine.Purchasing
 
         public void InitiatePurchase(Product product)
         {
+            if (passNext && product != null)
+            {
+                passNext = false;
+                BillingStandIn.CompletePurchaseForTest(product.definition.id);
+                return;
+            }
             Console.Out.WriteLine("[billing] purchase " + product?.definition.id + " declined");
             listener.OnPurchaseFailed(product, product == null ? PurchaseFailureReason.ProductUnavailable : PurchaseFailureReason.PaymentDeclined);
         }
@@ -119,6 +126,9 @@ namespace UnityEngine.Purchasing
             product.receipt = Json(new Dictionary<string, string> { ["Store"] = "GooglePlay", ["TransactionID"] = transaction, ["Payload"] = payload });
             return current.listener.ProcessPurchase(new PurchaseEventArgs(product));
         }
+
+        /// <summary>For tests only: the next purchase the game starts is paid, and processed at once.</summary>
+        public static void PassNextPurchaseForTest() => current.passNext = true;
 
         static readonly System.Text.Json.JsonSerializerOptions jsonOptions
             = new System.Text.Json.JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };

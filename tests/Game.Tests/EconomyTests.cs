@@ -26,6 +26,10 @@ namespace Game.Tests
 
         static string Run(HostRun game, string lines) => game.Run(lines.Split('|'));
 
+        /// <summary>How many handlers a static event of the game holds.</summary>
+        static int Handlers(Type type, string name) =>
+            ((Delegate)type.GetField(name, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null))?.GetInvocationList().Length ?? 0;
+
         [Fact]
         public void LivesRechargeFromTheSavedTimeAlsoWhileAwayAndTheTimerCountsDown()
         {
@@ -107,8 +111,6 @@ namespace Game.Tests
         {
             using var game = new HostRun();
             game.StartFirstLevel();
-            static int Handlers(Type type, string name) =>
-                ((Delegate)type.GetField(name, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null))?.GetInvocationList().Length ?? 0;
             var before = (Handlers(typeof(CoinManager), "OnCoinsChangedMethods"), Handlers(typeof(LivesManager), "OnLivesChangedMethods"));
             CoinsUI.cui.Show("twice"); CoinsUI.cui.Show("twice"); CoinsUI.cui.Hide("twice");
             LivesUI.lui.Show("twice"); LivesUI.lui.Show("twice"); LivesUI.lui.Hide("twice");
@@ -291,9 +293,10 @@ namespace Game.Tests
                 Assert.Contains("[billing] purchase coinbag_a declined", game.Run("press CoinbagUI.OnPressPurchaseBag PurchaseButton_coinbag"));
                 Assert.Equal((100, 30), ((int)game.Db["coins"], (int)game.Db["coinsInBag"]));
 
-                game.Run("press CoinbagUI.OnPressPurchaseBag PurchaseButton_coinbag");
-                BillingStandIn.CompletePurchaseForTest("coinbag");
-                game.Run("wait 5");
+                Assert.Equal(0, Handlers(typeof(Purchaser), "OnProcessedPurchaseMethods"));
+
+                BillingStandIn.PassNextPurchaseForTest();
+                game.Run("press CoinbagUI.OnPressPurchaseBag PurchaseButton_coinbag", "wait 5");
                 Assert.Equal((130, 0), ((int)game.Db["coins"], (int)game.Db["coinsInBag"]));
                 Assert.False(CoinbagUI.cb.isShowing);
                 Assert.Equal("0<sub>/60</sub>", CoinsUI.cui.coinBagText.text);
