@@ -103,9 +103,8 @@ public class LivesManager : MonoBehaviour {
             }
         }
 
-        // Always schedules for five lives' worth of time, 6000 seconds, no matter how many are
-        // missing.
-        LocalNotificationManager.localNotifs.ScheduleFullLivesNotif((maxLives * GetRechargeTimeSeconds()));
+        // Fires at the stored full-recharge time.
+        LocalNotificationManager.localNotifs.ScheduleFullLivesNotif(pdm.playerData.livesFullyRecharchedTime - Utils.GetUnixTimestamp());
     }
 
     public void SetLives(int value) {

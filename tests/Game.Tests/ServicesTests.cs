@@ -80,7 +80,7 @@ namespace Game.Tests
             GiveUp(game);
             var lives = scheduled.Last();
             Assert.Equal("Your lives are full again!", lives.AlertBody);
-            Assert.InRange((lives.FireDate - DateTime.Now).TotalSeconds, 5990, 6000);
+            Assert.InRange((lives.FireDate - DateTime.Now).TotalSeconds, 1190, 1200); // one life's recharge
             Assert.Equal(lives.Identifier, (string)game.Db["meta"]["livesNotifsId"]);
 
             LivesManager.lm.AddOrRemoveLives(1);
