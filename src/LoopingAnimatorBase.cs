@@ -25,10 +25,10 @@ public class LoopingAnimatorBase : MonoBehaviour
 		float seed = transform.localPosition.x * -0.1f * 0.86f;
 		seed += transform.localPosition.y * -0.1f * 0.86f;
 		
-		// Wraps the phase into [0, duration) and then stretches it over the whole sequence length,
+		// Wraps the phase into [0, duration) and then stretches it over one loop of the sequence,
 		// which is twice duration for the two-step subclasses.
 		float playBackTime = (Time.time + seed).Mod(duration);
-		float finalTime = playBackTime.Remap(0, duration, 0, loopSequence.Duration());
+		float finalTime = playBackTime.Remap(0, duration, 0, loopSequence.Duration(false));
 
         loopSequence.fullPosition = finalTime;
 	}

@@ -49,7 +49,7 @@ public class PortalAnimation : MonoBehaviour
 		scaleSeq.Append(outline.DOScale(original, duration).SetEase(Ease.InOutSine));
 		scaleSeq.SetLoops(-1, LoopType.Yoyo);
 
-		scaleSeq.fullPosition = Random.Range(0, scaleSeq.Duration());
+		scaleSeq.fullPosition = Random.Range(0, scaleSeq.Duration(false));
 		scaleSeq.Play();
 	}
 

@@ -21,17 +21,23 @@ public abstract class SimpleAnimLoop : MonoBehaviour
     /// </summary>
     protected virtual void OnEnable()
     {
-        float randomDuration = Random.Range(0f, loopSequence.Duration());
+        float randomDuration = Random.Range(0f, loopSequence.Duration(false));
         loopSequence.fullPosition = randomDuration;
         loopSequence.Play();
     }
 
     void OnDisable()
     {
-        Reset();
+        loopSequence.Pause();
+        ResetLoop();
     }
 
-    protected virtual void Reset()
+    void OnDestroy()
+    {
+        loopSequence.Kill();
+    }
+
+    protected virtual void ResetLoop()
     {
         // Kills every tween on the transform, including tweens started by other scripts.
         transform.DOKill();

@@ -29,9 +29,9 @@ public class SimpleScaleLoop : SimpleAnimLoop
             .SetLoops(-1, LoopType.Yoyo);
     }
 
-    protected override void Reset()
+    protected override void ResetLoop()
     {
-        base.Reset();
+        base.ResetLoop();
         transform.localScale = startScale;
     }
 }

@@ -22,9 +22,9 @@ public class SimpleShakeScaleLoop : SimpleAnimLoop
     /// <summary>
     /// The shake leaves the scale wherever it was interrupted, so the authored scale is put back.
     /// </summary>
-    protected override void Reset()
+    protected override void ResetLoop()
     {
-        base.Reset();
+        base.ResetLoop();
         transform.localScale = startScale;
     }
 }

@@ -86,6 +86,11 @@ namespace DG.Tweening
             if (t != null && t.active && t.parent == null && !t.isComplete) t.isPlaying = true;
             return t;
         }
+        public static T Pause<T>(this T t) where T : Tween
+        {
+            if (t != null && t.active && t.parent == null) t.isPlaying = false;
+            return t;
+        }
         /// <summary>Sends the tween to a time (delay excluded, loops included) and renders it there; a non-finite time means 0.</summary>
         public static void Goto(this Tween t, float to, bool andPlay = false)
         {

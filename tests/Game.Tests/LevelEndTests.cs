@@ -94,6 +94,8 @@ namespace Game.Tests
         {
             using (var game = Level(5))
             {
+                var outlines = Object.FindObjectsOfType<PortalAnimation>().Select(p => p.outline.localScale.x).ToArray();
+                Assert.Equal(2, outlines.Distinct().Count()); // each portal's loop starts at its own point
                 Shoot(game, 22, 26, 27, 16); // yellows, the reds under portal 5, yellows, blues: a red comes up
                 Shoot(game, 5);      // into portal 5, out of portal 8 upward: both portals go, the red lands by reds 9, 10
                 Assert.False(Has(5, 8, 9, 10));
