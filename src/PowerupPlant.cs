@@ -77,6 +77,10 @@ public class PowerupPlant : MonoBehaviour {
 
     void OnDisable() {
         StopAllCoroutines();
+        // The stopped drop and sound coroutines no longer count down their counters.
+        splashCounter = 0;
+        currentAmountOfManaParticles = 0;
+        isPlayingChargeSound = false;
         BoardManager.bm.Puzzle.RemoveLevelMethods -= OnRemoveLevel;
     }
 
@@ -126,7 +130,8 @@ public class PowerupPlant : MonoBehaviour {
     }
 
     public void IncreaseManaVisual(float newVisualManaAmount) {
-        if (HasFullManaVisually()) {return;}
+        // Before the seed has grown the mana is only stored; GrowFromSeed shows it.
+        if (HasFullManaVisually() || !hasSeed) {return;}
         // A visual value above the real mana is ignored, so a late drop cannot show more than has
         // been stored.
         if (manaAmount < newVisualManaAmount) {return;}
@@ -354,8 +359,7 @@ public class PowerupPlant : MonoBehaviour {
 
     public void StartLeavesInAnim() {
         isPlayingLeavesInAnim = true;
-        // Only called after the powerup exists; with no seed grown, powerup is null here and these
-        // calls throw.
+        // Only called after the powerup exists, which needs the seed grown.
         powerup.transform.DOKill();
         powerup.transform.DOScale(Vector3.one, 0.5f).SetEase(Ease.OutCubic);
 

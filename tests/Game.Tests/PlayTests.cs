@@ -207,6 +207,13 @@ namespace Game.Tests
             game.Run("drag 540 1000 540 1400 0.3", "wait 4");
             Assert.Equal(14, PuzzleGrid.pg.Count); // the sun's two rings
             Assert.Equal(27f, Field<float>(plant, "manaAmount"));
+
+            // Leaving the level while drops are in the air leaves no drop counted for the next level.
+            game.Run("press SettingsUI.OnPressQuitLevel", "press ReallyQuitUI.OnReallyQuit", "wait 3");
+            for (int i = 0; i < 20; i++) plant.BubblePoppedOrDropped(Vector2.zero, new Color(1, 0, 0, 1));
+            game.Run("press LevelFailedUI.OnPressedQuit", "wait 8");
+            Assert.False(plant.gameObject.activeSelf);
+            Assert.Equal(0, Field<int>(plant, "currentAmountOfManaParticles"));
         }
 
         [Theory]
