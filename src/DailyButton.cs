@@ -64,6 +64,7 @@ public class DailyButton : MonoBehaviour
             seq.Kill();
             availableContainer.transform.DOKill();
             availableContainer.transform.localScale = Vector3.one;
+            availableContainer.transform.localRotation = Quaternion.identity;
         }
 
         switch (dailyState)
