@@ -49,9 +49,9 @@ public class PoolManager : MonoBehaviour {
             obj.RequestedFromPool();
             return obj;
         } else {
-            // For a new instance a local position is turned into a world position by adding this
-            // transform's position, which ignores rotation and scale of the pool.
-            Vector3 toTranformPos = worldSpacePos ? pos : this.transform.position + pos;
+            // For a new instance a local position is turned into a world position through this
+            // transform, so it lands where a reused object would.
+            Vector3 toTranformPos = worldSpacePos ? pos : this.transform.TransformPoint(pos);
 
             if (instanceOfObj.ContainsKey(objClass)) {
                 PoolableObject gridSlotPrefab = instanceOfObj[objClass];
