@@ -20,7 +20,7 @@ public class CoinbagFullLayout : CoinbagLayout
         
         // DOKill(true) completes the running tweens first, so none of them can overwrite the zero
         // scale afterwards.
-        fillBonusText.DOKill(true);
+        fillBonusText.transform.DOKill(true);
         fillBonusText.transform.localScale = Vector3.zero;
     }
 
