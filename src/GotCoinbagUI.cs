@@ -23,6 +23,8 @@ public class GotCoinbagUI : UIElement
         base.Show();
         // The confirm button appears only after 1.5 s, so the popup is not dismissed before the
         // rattle plays.
+        confirmButton.SetActive(false);
+        confirmButton.transform.localScale = Vector3.zero;
         StartCoroutine(Utils.ExecuteAfterDelay(1.5f, ShowConfirmButton));
         StartCoroutine(Utils.ExecuteAfterDelay(0.12f, Rattle));
     }
