@@ -531,7 +531,7 @@ public class Slingshot : MonoBehaviour
             if (ammoMagazine.Contains(bubblesToSet[i]))
             {
                 timeToTake = 0.3f;
-                bubblesToSet[i].transform.DOLocalJump(ammoSlotsNeutralPosisions[targetAmmoSlot], timeToTake, 1, 0.2f);
+                bubblesToSet[i].transform.DOLocalJump(ammoSlotsNeutralPosisions[targetAmmoSlot], 0.2f, 1, timeToTake);
                 ammoSlots[targetAmmoSlot].SetHasBubble(true);
             }
             else
