@@ -24,14 +24,14 @@ public class ScoreParticle : PoolableObject {
         {
             // Assigning only on change avoids resetting the material every time the pooled object
             // is reused.
-            if (textMesh.fontMaterial != defaultScoreMat)
+            if (textMesh.fontSharedMaterial != defaultScoreMat)
             {
                 textMesh.fontMaterial = defaultScoreMat;
             }
         }
         else
         {
-            if (textMesh.fontMaterial != fullScoreMat)
+            if (textMesh.fontSharedMaterial != fullScoreMat)
             {
                 textMesh.fontMaterial = fullScoreMat;
             }

@@ -20,6 +20,7 @@ namespace TMPro
         public float fontSize { get => m_fontSize; set => m_fontSize = value; }
         public bool enableAutoSizing { get => m_enableAutoSizing; set => m_enableAutoSizing = value; }
         public virtual Material fontMaterial { get => m_sharedMaterial; set => m_sharedMaterial = value; }
+        public virtual Material fontSharedMaterial => m_sharedMaterial;
 
         public void SetText(string sourceText) => text = sourceText;
         public void SetText(string sourceText, float arg0) => text = Format(sourceText, arg0, 0f, 0f);
