@@ -103,6 +103,11 @@ public class DevelopmentTools : MonoBehaviour
 
         WWW www = new WWW("http://tools.example/bubbles/filelist.json");
         yield return www;
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            Debug.LogError(www.error);
+            yield break;
+        }
         JSONNode levelNode = JSON.Parse(www.text);
 
         // Each list entry is read as three strings. Index 0 is the file name to load, and indices

@@ -19,6 +19,7 @@ namespace UnityEngine
         readonly Task task;
         volatile bool done;
         byte[] data = new byte[0];
+        string errorText;
 
         public WWW(string url)
         {
@@ -31,9 +32,10 @@ namespace UnityEngine
                     using (var response = await client.GetAsync(target, cts.Token))
                     {
                         data = await response.Content.ReadAsByteArrayAsync(cts.Token);
+                        if (!response.IsSuccessStatusCode) errorText = (int)response.StatusCode + " " + response.ReasonPhrase;
                     }
                 }
-                catch (Exception) { data = new byte[0]; }
+                catch (Exception e) { data = new byte[0]; errorText = e.Message; }
                 finally { done = true; }
             });
         }
@@ -50,6 +52,8 @@ namespace UnityEngine
         }
 
         public string text => done ? Encoding.UTF8.GetString(data).TrimStart('\uFEFF') : "";
+        /// <summary>Null when the request succeeded; else, as Unity's, the HTTP status ("404 Not Found") or the failure.</summary>
+        public string error => done ? errorText : null;
 
         public override bool keepWaiting
         {
