@@ -33,6 +33,11 @@ public class DevelopmentTools : MonoBehaviour
         string url = GetJsonURL(fileName);
         WWW www = new WWW(url);
         yield return www;
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            Debug.LogError(www.error);
+            yield break;
+        }
         
         // store the downloaded json in the Puzzle object (as if we downloaded it from the db).
         BoardManager.bm.Puzzle.levelID = fileName;
