@@ -36,12 +36,14 @@ public class DevelopmentTools : MonoBehaviour
         if (!string.IsNullOrEmpty(www.error))
         {
             Debug.LogError(www.error);
+            www.Dispose();
             yield break;
         }
         
         // store the downloaded json in the Puzzle object (as if we downloaded it from the db).
         BoardManager.bm.Puzzle.levelID = fileName;
         BoardManager.bm.Puzzle.levelJSON = www.text;
+        www.Dispose();
 
         // Both Puzzle fields are assigned before the transition starts.
         BoardManager.bm.RunMapToPuzzleTrans();
@@ -111,9 +113,11 @@ public class DevelopmentTools : MonoBehaviour
         if (!string.IsNullOrEmpty(www.error))
         {
             Debug.LogError(www.error);
+            www.Dispose();
             yield break;
         }
         JSONNode levelNode = JSON.Parse(www.text);
+        www.Dispose();
 
         // Each list entry is read as three strings. Index 0 is the file name to load, and indices
         // 1 and 2 appear in the label as "{2} - {1}".
