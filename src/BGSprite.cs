@@ -108,10 +108,10 @@ public class BGSprite : MonoBehaviour {
 		scaleSeq.Play();
 		if (moveSeq2 != null) {
 			moveSeq2.SetId(tweenId);
-			// The start point is taken from moveSeq's duration, and the speed uses scaleTimeScale
-			// rather than moveTimeScale.
+			// The start point is taken from moveSeq's duration; the speed, like moveSeq's, uses
+			// moveTimeScale.
 			moveSeq2.fullPosition = Random.Range(0, moveSeq.Duration());
-			moveSeq2.timeScale = Random.Range(0.15f, 0.6f) * scaleTimeScale;
+			moveSeq2.timeScale = Random.Range(0.15f, 0.6f) * moveTimeScale;
 			moveSeq2.Play();
 		}
 	}
