@@ -84,6 +84,8 @@ public class RewardCardUI : Lordarex.UIElement {
 
         iconSRend.sprite = rewardSprites.GetSprite(reward);
         
+        // An earlier card's run is stopped, so its Hide can't cut this card short.
+        StopAllCoroutines();
         StartCoroutine(AnimateAndHide());
     }
 
