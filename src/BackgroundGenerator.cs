@@ -13,6 +13,8 @@ public class BackgroundGenerator : MonoBehaviour
 	public MeshRenderer bgFogQuadMeshRenderer;
 
 	private int indexer = 0;
+	// The gradient made for a theme without one; destroyed when the next one is made.
+	private Texture2D generatedGradient;
 
     /// <summary>
     /// The starting depth of each blur band; the band index also selects the blur level.
@@ -157,9 +159,11 @@ public class BackgroundGenerator : MonoBehaviour
 		{
             Texture2D tex;
             
+            if (generatedGradient != null) Destroy(generatedGradient);
             // Three rows, top/mid/bottom, one pixel per sample. Point filtering stops the rows
             // blending into each other.
             tex = new Texture2D(bgTheme.gradientResolution, 3) {filterMode = FilterMode.Point};
+            generatedGradient = tex;
             
 			for (int i = 0; i < bgTheme.gradientResolution; i++)
 			{
