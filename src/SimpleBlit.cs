@@ -8,13 +8,17 @@ public class SimpleBlit : MonoBehaviour
 	public Material TransitionMaterial = null;
 
 	/// <summary>
-	/// With no material set, nothing is written to dst for this effect.
+	/// With no material set, the image is copied to dst unchanged.
 	/// </summary>
 	void OnRenderImage (RenderTexture src, RenderTexture dst)
 	{
 		if (TransitionMaterial != null)
 		{
 			Graphics.Blit (src, dst, TransitionMaterial);
+		}
+		else
+		{
+			Graphics.Blit (src, dst);
 		}
 	}
 
