@@ -110,8 +110,8 @@ public class ForceField : MonoBehaviour {
             spriteRend.DOPause(); // This is so it toggles the alpha manually without the alpha loop messing it up
         }
 
-        // Delays the next loop start while the flash runs.
-        nextTick += 0.4f;
+        // Delays the next loop start by the flash's 0.6 s (0.5 + 0.1 below).
+        nextTick += 0.6f;
 
         float pauseAlpha = spriteRend.color.a;
 
