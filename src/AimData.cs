@@ -28,8 +28,7 @@ public class AimData {
 
 	public Collider2D ColliderAimingAt {
 		get {
-			// This can be null when the final cast hit nothing. The properties that depend on it
-			// would then fail.
+			// This is null when the final cast hit nothing.
 			return aimHits.LastItem().collider;
 		}
 	}
@@ -40,7 +39,7 @@ public class AimData {
 		}
 	}
 
-	public bool IsAimingAtTrigger => ColliderAimingAt.isTrigger;
+	public bool IsAimingAtTrigger => ColliderAimingAt != null && ColliderAimingAt.isTrigger;
 
 	public Vector3 LandingAngle {
 		get {

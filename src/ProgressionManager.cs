@@ -119,8 +119,8 @@ public class ProgressionManager : MonoBehaviour
 			currentLevel = pdm.playerData.currentLevel[routeName];
 		}
 
-		if (currentLevel > GetCurrentRoute().Length) {
-			currentLevel = GetCurrentRoute().Length;
+		if (currentLevel > routes[routeName].Length) {
+			currentLevel = routes[routeName].Length;
 		}
 
 		return currentLevel;

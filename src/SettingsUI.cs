@@ -144,8 +144,8 @@ public class SettingsUI : Lordarex.UIElement {
 
     private void UpdateMusicVolume()
     {
-        // Music plays only when enabled and no disabler is registered; otherwise this also writes
-        // isMusicOn false, so the flag follows the disablers too.
+        // Music plays only when enabled and no disabler is registered. A disabler mutes the mixer
+        // only, so the player's isMusicOn stays.
         if (UIManager.Instance.isMusicOn && musicDisablers.Count == 0)
         {
             audioMixer.SetFloat("Music/Volume", normalVolume);
@@ -154,7 +154,6 @@ public class SettingsUI : Lordarex.UIElement {
         else
         {
             audioMixer.SetFloat("Music/Volume", mutedVolume);
-            UIManager.Instance.isMusicOn = false;
         }
     }
 

@@ -193,6 +193,12 @@ namespace Game.Tests
                 Assert.False(SettingsUI.sui.mapBoardLayout.powerSaverStrikeOver.enabled);
                 game.Run("press SettingsUI.OnPressClose");
                 Assert.True(WorldDefaultUI.wdui.isShowing);
+
+                // A music disabler mutes the music while it is registered, and the player's choice comes back after it.
+                game.Run("press SettingsUI.OnPressMusicButton", "press SettingsUI.AddMusicDisabler MapBoard", "press SettingsUI.RemoveMusicDisabler MapBoard");
+                SettingsUI.sui.audioMixer.GetFloat("Music/Volume", out music);
+                Assert.True(DoozyUI.UIManager.Instance.isMusicOn);
+                Assert.NotEqual(-80f, music);
             }
         }
 
