@@ -106,8 +106,8 @@ public class BackgroundGenerator : MonoBehaviour
                         moveAnim.Add(value);
                     }
                 }
-                // An entry with no matching flags leaves an empty list, and this index then
-                // throws.
+                // An entry with no flags set moves as None.
+                if (moveAnim.Count == 0) moveAnim.Add(BGAnimMove.None);
                 move = moveAnim[Random.Range(0, moveAnim.Count)];
             }
             else
@@ -126,6 +126,7 @@ public class BackgroundGenerator : MonoBehaviour
                         scaleAnim.Add(value);
                     }
                 }
+                if (scaleAnim.Count == 0) scaleAnim.Add(BGAnimScale.None);
                 scale = scaleAnim[Random.Range(0, scaleAnim.Count)];
             }
             else

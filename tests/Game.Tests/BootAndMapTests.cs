@@ -176,6 +176,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Level_ABackgroundSpriteWithNoAnimationFlagsSetStillBuildsTheBackground()
+        {
+            using var game = new HostRun();
+            BackgroundGenerator.bg.bgThemes[0].duplicableSprites[0].moveAnims = 0;
+            BackgroundGenerator.bg.bgThemes[0].duplicableSprites[0].scaleAnims = 0;
+            game.StartFirstLevel();
+            Assert.DoesNotContain("Exception", game.Output);
+            Assert.Equal(21, PuzzleGrid.pg.Count);
+        }
+
+        [Fact]
         public void Level_EveryLevelOfTheRouteBuildsAsItsJsonSaysWithoutErrors()
         {
             for (int level = 1; level <= 14; level++)
