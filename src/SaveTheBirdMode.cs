@@ -134,7 +134,8 @@ public class SaveTheBirdMode : GameMode {
         if (PuzzleGrid.pg.Contains(colibriGridSlot)) {
             emptyChunk = PuzzleGrid.pg.GetEmptyNeighbours(colibriGridSlot.index);
             endIndex = this.GetGridIndexWithHighestY(emptyChunk);
-            return true;
+            // With no empty neighbour there is nowhere to move to.
+            return endIndex != -1;
         }
 
         emptyChunk = this.GetEmptyChunk(colibriGridSlot.index);
