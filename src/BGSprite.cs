@@ -98,8 +98,8 @@ public class BGSprite : MonoBehaviour {
 		}
 
 		// A random start point and speed desynchronise sprites that share the same animation.
-		moveSeq.fullPosition = Random.Range(0, moveSeq.Duration());
-		scaleSeq.fullPosition = Random.Range(0, scaleSeq.Duration());
+		moveSeq.fullPosition = Random.Range(0, moveSeq.Duration(false));
+		scaleSeq.fullPosition = Random.Range(0, scaleSeq.Duration(false));
 
 		moveSeq.timeScale = Random.Range(0.15f, 0.6f) * moveTimeScale;
 		scaleSeq.timeScale = Random.Range(0.15f, 0.6f) * scaleTimeScale;
@@ -110,7 +110,7 @@ public class BGSprite : MonoBehaviour {
 			moveSeq2.SetId(tweenId);
 			// The start point is taken from moveSeq's duration; the speed, like moveSeq's, uses
 			// moveTimeScale.
-			moveSeq2.fullPosition = Random.Range(0, moveSeq.Duration());
+			moveSeq2.fullPosition = Random.Range(0, moveSeq.Duration(false));
 			moveSeq2.timeScale = Random.Range(0.15f, 0.6f) * moveTimeScale;
 			moveSeq2.Play();
 		}

@@ -37,7 +37,7 @@ public class LadybugAnimation : MonoBehaviour {
         loopSequence = DOTween.Sequence();
         loopSequence.Append(body.DOScale(new Vector3(1.05f, 0.95f, 1), 0.6f).SetEase(Ease.InOutSine))
             .Append(body.DOScale(Vector3.one, 0.6f).SetEase(Ease.InOutSine)).SetLoops(-1, LoopType.Yoyo);
-        loopSequence.fullPosition = Random.Range(0, loopSequence.Duration());
+        loopSequence.fullPosition = Random.Range(0, loopSequence.Duration(false));
     }
 
     public void StartFlyAnim() {
