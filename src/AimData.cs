@@ -102,8 +102,7 @@ public class AimData {
 			position = Waypoints.LastItem();
 		}
 		position = PuzzleGrid.pg.WorldToLocal(position);
-		GridSlot Slot = GridSlotManager.GetGridSlot(position);
-		return Slot;
+		return GridSlotManager.GetGridSlot(position);
 	}
 
 	Vector2 GetSnappedAngle(Vector2 angle) {

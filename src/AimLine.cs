@@ -107,8 +107,7 @@ public class AimLine : MonoBehaviour {
         float totalWaypointDistance = Vector3.Distance(fromWaypointPosition, toWaypointPosition);
         float percentAlongPath = remainingDistanceAlongPath / totalWaypointDistance;
 
-        Vector3 position = Vector3.Lerp(fromWaypointPosition, toWaypointPosition, percentAlongPath);
-        return position;
+        return Vector3.Lerp(fromWaypointPosition, toWaypointPosition, percentAlongPath);
     }
 
     void SetDotsPosition() {
@@ -116,8 +115,8 @@ public class AimLine : MonoBehaviour {
 	    // For a length of 2.0 there are 2 dots at 0.5 and 1.25 plus 0.75.
 	    float remainder = length - (numberOfDots * distanceBetweenDots);
         for(int i = 0; i < aimDots.Count; i++) {
-            float percent2 = (float)(i+1) / (float)numberOfDots;
-            float distanceAlongPath = remainder + ((numberOfDots * distanceBetweenDots) * percent2);
+            float percentOfDots = (float)(i+1) / numberOfDots;
+            float distanceAlongPath = remainder + ((numberOfDots * distanceBetweenDots) * percentOfDots);
             aimDots[i].transform.position = GetDotPosition(distanceAlongPath, false);
             aimDots[i].transform.rotation = Quaternion.identity;
         }
