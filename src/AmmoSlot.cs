@@ -9,7 +9,7 @@ public class AmmoSlot : MonoBehaviour {
 
 	public Transform shadowTrans;
 
-	Vector3 shadoDefaultScale;
+	Vector3 shadowDefaultScale;
 	private bool hasBubble;
 	public float bubbleSizeMultiplier = 1.0F;
 
@@ -18,7 +18,7 @@ public class AmmoSlot : MonoBehaviour {
 	private void Awake() {
 		if (shadowTrans == null) return;
 
-		shadoDefaultScale = shadowTrans.localScale;
+		shadowDefaultScale = shadowTrans.localScale;
 		shadowTrans.localScale = Vector3.zero;
 	}
 
@@ -31,13 +31,13 @@ public class AmmoSlot : MonoBehaviour {
 		// Bubble replaced by a bubble: a punch down toward zero and back. The empty-to-empty case
 		// changes nothing.
 		if (hasBubble && this.hasBubble) {
-			shadowTrans.localScale = shadoDefaultScale;
-			shadowTrans.DOPunchScale(-shadoDefaultScale, 0.2f, 2, 1f);
+			shadowTrans.localScale = shadowDefaultScale;
+			shadowTrans.DOPunchScale(-shadowDefaultScale, 0.2f, 2, 1f);
 		} else if (hasBubble && !this.hasBubble) {
 			shadowTrans.localScale = Vector3.zero;
-			shadowTrans.DOScale(shadoDefaultScale, 0.2f);
+			shadowTrans.DOScale(shadowDefaultScale, 0.2f);
 		} else if (!hasBubble && this.hasBubble) {
-			shadowTrans.localScale = shadoDefaultScale;
+			shadowTrans.localScale = shadowDefaultScale;
 			shadowTrans.DOScale(Vector3.zero, 0.2f);
 		}
 		

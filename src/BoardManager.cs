@@ -273,7 +273,7 @@ public class BoardManager : MonoBehaviour {
 		yield return StartCoroutine (LeavePuzzleBoardTransition ());
 
 		if (Puzzle.IsPlayingDaily ()) {
-			yield return StartCoroutine (PuzzleToMapTransistionDaily(completedNewLevel));
+			yield return StartCoroutine (PuzzleToMapTransitionDaily(completedNewLevel));
 		} else {
 			yield return StartCoroutine (PuzzleToMapTransitionLevelButton ());
 		}
@@ -345,7 +345,7 @@ public class BoardManager : MonoBehaviour {
 		camHolder.position = worldCamHolderOrigin;
 	}
 	
-	IEnumerator PuzzleToMapTransistionDaily(bool completedNewLevel) {
+	IEnumerator PuzzleToMapTransitionDaily(bool completedNewLevel) {
 		Transform cam = Map.cameraHolder;
 		Vector3 camDefaultPos = cam.position;
 		// Starts 5 units further along Z and eases back, a smaller version of the level-button
@@ -363,9 +363,9 @@ public class BoardManager : MonoBehaviour {
 	}
 	
 	IEnumerator UnlockNewLevelAnimation() {
-		Vector3 buttonPoisiton = ProgressionManager.pm.GetCurrentLevelButton().transform.position;
+		Vector3 buttonPosition = ProgressionManager.pm.GetCurrentLevelButton().transform.position;
 		Transform sunnyTrans = SunnyAnimation.sunnyAnim.transform;
-		yield return sunnyTrans.DOMove(buttonPoisiton + new Vector3(3, 0, 0), 2).WaitForCompletion();
+		yield return sunnyTrans.DOMove(buttonPosition + new Vector3(3, 0, 0), 2).WaitForCompletion();
 	}
 
 	
