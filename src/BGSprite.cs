@@ -120,8 +120,8 @@ public class BGSprite : MonoBehaviour {
 	public void MoveToTheSide() {
 		// This is +1 when the child is right of the parent's parent and -1 otherwise. The child
 		// then slides 50 units that way.
-		float lookLeft = childTransform.position.x > transform.parent.position.x ? 1 : -1;
-		childTransform.DOLocalMoveX(50 * lookLeft, 5).SetEase(Ease.InSine).SetId(tweenId);
+		float side = childTransform.position.x > transform.parent.position.x ? 1 : -1;
+		childTransform.DOLocalMoveX(50 * side, 5).SetEase(Ease.InSine).SetId(tweenId);
 	}
 
 	//Update sprites to match blur level in graphics settings
@@ -145,29 +145,29 @@ public class BGSprite : MonoBehaviour {
 
 		// If the above doesn't find them, look them up in the cloud sprite sheets
 		if (tempSprites[1] == null) {
-			Sprite[] test = Resources.LoadAll<Sprite>("clouds_blur_5");
+			Sprite[] sheetSprites = Resources.LoadAll<Sprite>("clouds_blur_5");
 			string targetSpriteName = normal.name + "_blur_5";
-			for(int i = 0; i < test.Length; i++) {
-				if (test[i].name == targetSpriteName) {
-					tempSprites[1] = test[i];
+			for(int i = 0; i < sheetSprites.Length; i++) {
+				if (sheetSprites[i].name == targetSpriteName) {
+					tempSprites[1] = sheetSprites[i];
 					break;
 				}
 			}
 
-			test = Resources.LoadAll<Sprite>("clouds_blur_20");
+			sheetSprites = Resources.LoadAll<Sprite>("clouds_blur_20");
 			targetSpriteName = normal.name + "_blur_20";
-			for(int i = 0; i < test.Length; i++) {
-				if (test[i].name == targetSpriteName) {
-					tempSprites[2] = test[i];
+			for(int i = 0; i < sheetSprites.Length; i++) {
+				if (sheetSprites[i].name == targetSpriteName) {
+					tempSprites[2] = sheetSprites[i];
 					break;
 				}
 			}
 
-			test = Resources.LoadAll<Sprite>("clouds_blur_50");
+			sheetSprites = Resources.LoadAll<Sprite>("clouds_blur_50");
 			targetSpriteName = normal.name + "_blur_50";
-			for(int i = 0; i < test.Length; i++) {
-				if (test[i].name == targetSpriteName) {
-					tempSprites[3] = test[i];
+			for(int i = 0; i < sheetSprites.Length; i++) {
+				if (sheetSprites[i].name == targetSpriteName) {
+					tempSprites[3] = sheetSprites[i];
 					break;
 				}
 			}

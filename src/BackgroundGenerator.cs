@@ -34,8 +34,8 @@ public class BackgroundGenerator : MonoBehaviour
 		}
 				
         // The scenery extends 40 units past the lowest grid object, so it covers the whole board.
-        float bazierDegreeLength = Mathf.Abs (PuzzleGrid.pg.GetLastGridObject ().transform.localPosition.y);
-		bazierDegreeLength += 40;
+        float sceneryLength = Mathf.Abs (PuzzleGrid.pg.GetLastGridObject ().transform.localPosition.y);
+		sceneryLength += 40;
         
         TurnOffAllBGObjects ();
         
@@ -44,7 +44,7 @@ public class BackgroundGenerator : MonoBehaviour
         var bgSpriteSettingsList = new System.Collections.Generic.List<BGSpriteSettings> (bgTheme.uniqueSprites);
         // Places rows downward at random spacing until one passes the bottom. At least one row is
         // always made.
-        while (posY.Count == 0 || posY.LastItem () > -bazierDegreeLength)
+        while (posY.Count == 0 || posY.LastItem () > -sceneryLength)
         {
             if (posY.Count == 0)
             {
