@@ -45,8 +45,8 @@ public class BarrelGridObj : GridObject
             case "up":      aimDirection = new Vector2(0, 1).normalized;                 break;
             case "right":   aimDirection = new Vector2(1 * 0.5f, 0.86f).normalized;      break;
             default:
-                string text = string.Format("Incorrect aimdirection defined for Barrel. Index: {0}, LevelID: {1}\nDefaults to right", gridIndex, BoardManager.bm.Puzzle.levelID);
-                Debug.LogException(text.ToException());
+                string message = string.Format("Incorrect aimdirection defined for Barrel. Index: {0}, LevelID: {1}\nDefaults to right", gridIndex, BoardManager.bm.Puzzle.levelID);
+                Debug.LogException(message.ToException());
                 aimDirection = new Vector2(1 * 0.5f, 0.86f).normalized;
                 break;
         }
@@ -69,8 +69,8 @@ public class BarrelGridObj : GridObject
         // SetSettings does for an unknown direction.
         if (aimDirection == Vector2.zero)
         {
-            string text = string.Format("No aimdirection defined for Barrel. Index: {0}, LevelID: {1}\nDefaults to right", gridIndex, BoardManager.bm.Puzzle.levelID);
-            Debug.LogException(text.ToException());
+            string message = string.Format("No aimdirection defined for Barrel. Index: {0}, LevelID: {1}\nDefaults to right", gridIndex, BoardManager.bm.Puzzle.levelID);
+            Debug.LogException(message.ToException());
             aimDirection = new Vector2(1 * 0.5f, 0.86f).normalized;
         }
 

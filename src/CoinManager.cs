@@ -13,8 +13,8 @@ public static class CoinManager {
     static CoinManager() {
         coinRewardDict = new Dictionary<string, int>();
 
-        var textAsset = Resources.Load<TextAsset>("CoinRewards").text;
-        var sheet = CSVParser.GetSheet(textAsset);
+        var csvText = Resources.Load<TextAsset>("CoinRewards").text;
+        var sheet = CSVParser.GetSheet(csvText);
 
         //NOTE: Starts at 1, skipping header (keys)
         for (int x = 1; x < sheet.GetLength(1); x++) {
