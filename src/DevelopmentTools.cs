@@ -235,14 +235,14 @@ public class DevelopmentTools : MonoBehaviour
     [ContextMenu("ObjectArrayTest")]
     void ObjectArrayTest()
     {
-        object[] obj = new object[5];
-        obj[0] = new object();
-        obj[1] = new Vector2Int[2] { new Vector2Int(12,-3), Vector2Int.zero };
-        obj[2] = "String literal";
-        obj[3] = 3;
-        obj[4] = null;
+        object[] objects = new object[5];
+        objects[0] = new object();
+        objects[1] = new Vector2Int[2] { new Vector2Int(12,-3), Vector2Int.zero };
+        objects[2] = "String literal";
+        objects[3] = 3;
+        objects[4] = null;
 
-        WriteArray(obj);
+        WriteArray(objects);
     }
 
     /// <summary>
@@ -251,11 +251,11 @@ public class DevelopmentTools : MonoBehaviour
     /// </summary>
     static void WriteArray(object[] array)
     {
-        foreach (object num in array)
+        foreach (object item in array)
         {
-            if (num != null && num is Vector2Int[])
+            if (item != null && item is Vector2Int[])
             {
-                Vector2Int[] vectorArray = num as Vector2Int[];
+                Vector2Int[] vectorArray = item as Vector2Int[];
                 Debug.Log(vectorArray.Length);
                 for (int j = 0; j < vectorArray.Length; j++)
                 {
