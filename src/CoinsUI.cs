@@ -159,7 +159,7 @@ public class CoinsUI : MonoBehaviour {
         {
             // Each new star adds 2 coins until the bag reaches FullWithBonus; further stars only
             // play the reject particle.
-            PlayerDataManager.pdm.SaveCoinsInBagChange(2);
+            PlayerDataManager.pdm.SaveCoinsInBagChange(CoinbagManager.oneStarWorthOfCoins);
         }
 
         // The text change waits for the particle's longest lifetime so it lands when the particles
@@ -176,7 +176,7 @@ public class CoinsUI : MonoBehaviour {
             coinbagRejectParticle.Play();
         }
 
-        coinbagTextChange.Increase(2, ShouldIncreaseCoins());
+        coinbagTextChange.Increase(CoinbagManager.oneStarWorthOfCoins, ShouldIncreaseCoins());
     }
 
     /// <summary>
