@@ -48,17 +48,17 @@ public abstract class ColorBubble : BubbleGridObj
         switch (reason)
         {
             case PopReason.Damaged:
-                SoundEffectManager.sem.PlaySound((SoundQue)bubblePopSQ);
+                SoundEffectManager.sem.PlaySound(bubblePopSQ);
                 break;
             case PopReason.Dropped:
-                SoundEffectManager.sem.PlaySound((SoundQue)bubbleDropSQ);
+                SoundEffectManager.sem.PlaySound(bubbleDropSQ);
                 break;
             case PopReason.EndOfLevel:
-                SoundEffectManager.sem.PlaySound((SoundQue)bubbleEndOfLevelSQ);
+                SoundEffectManager.sem.PlaySound(bubbleEndOfLevelSQ);
                 break;
             // None still plays the pop sound, even though no turn wait is registered for it.
             case PopReason.None:
-                SoundEffectManager.sem.PlaySound((SoundQue)bubblePopSQ);
+                SoundEffectManager.sem.PlaySound(bubblePopSQ);
                 break;
             default:
                 break;
