@@ -58,9 +58,7 @@ public class DestroyAllBubblesMode : GameMode {
         if (PuzzleGrid.pg.LastCamFocusGridObj == null) {
             return currentPosY;
         }
-        float newPosY;
-        newPosY = PuzzleGrid.pg.LastCamFocusGridObj.transform.localPosition.y;
-        return newPosY;
+        return PuzzleGrid.pg.LastCamFocusGridObj.transform.localPosition.y;
     }
 
     protected override void ForceFieldSettings() {

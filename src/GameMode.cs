@@ -71,8 +71,7 @@ public abstract class GameMode : PoolableObject {
         int amountNeededForSuccess = BoardManager.bm.Puzzle.jsonData.NumberOfGridObjects;
         int amountMovesLeft = PuzzleGrid.pg.Count + Slingshot.ss.AmmoCount;
         int actualAmount = amountNeededForSuccess - amountMovesLeft;
-        float progress = Mathf.Clamp01((float)actualAmount / (float)amountNeededForSuccess);
-        return progress;
+        return Mathf.Clamp01((float)actualAmount / (float)amountNeededForSuccess);
     }
 
     public void NewTurn() {
