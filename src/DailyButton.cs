@@ -102,8 +102,8 @@ public class DailyButton : MonoBehaviour
         {
             float duration = Random.Range(0.3f, 0.5f);
             // The button nudges 100 units left or right, which signals that it is not usable.
-            Vector3 rotationOffset = Vector3.right * 100 * Utils.GetRandomPosOrNeg();
-            transform.DOPunchPosition(rotationOffset, duration, 10, 1, false);
+            Vector3 punchOffset = Vector3.right * 100 * Utils.GetRandomPosOrNeg();
+            transform.DOPunchPosition(punchOffset, duration, 10, 1, false);
         }
         else
         {
