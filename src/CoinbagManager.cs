@@ -29,9 +29,9 @@ public class CoinbagManager : MonoBehaviour {
             var key = sheet[0, x];
             // int.Parse throws on a bad cell, and Add throws on a duplicate key, so one bad row
             // stops the rest from loading.
-            var cost = int.Parse(sheet[1, x]);
+            var milestone = int.Parse(sheet[1, x]);
 
-            coinbagMilestones.Add(key, cost);
+            coinbagMilestones.Add(key, milestone);
         }
     }
 }
