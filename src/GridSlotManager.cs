@@ -130,7 +130,7 @@ public static class GridSlotManager {
 
     // Rows are 0.86 units apart, about sqrt(3)/2, which packs unit-width circles into a hex
     // layout. Odd rows shift half a cell right.
-    localPosition.y = coordinate.y * 0.86f;
+    localPosition.y = coordinate.y * PuzzleGrid.RowHeight;
 
     if (!coordinate.y.IsEven())
       localPosition.x = 0.5f;
@@ -227,7 +227,7 @@ public static class GridSlotManager {
     Vector2Int coordinate = Vector2Int.zero;
     // Odd rows hold the half-cell offset. For example, local (2.6, -0.86) gives row -1, column
     // round(2.1) = 2, and snaps to (2.5, -0.86).
-    coordinate.y = -Mathf.RoundToInt(localPos.y / 0.86f);
+    coordinate.y = -Mathf.RoundToInt(localPos.y / PuzzleGrid.RowHeight);
 
     if (coordinate.y.IsEven())
       coordinate.x = Mathf.RoundToInt(localPos.x / 1);
@@ -236,7 +236,7 @@ public static class GridSlotManager {
     // For odd y, (0.5*y)%1 is ±0.5, and the negative case cancels the half subtraction above. The
     // result must equal GetLocalPositionFromCoordinate exactly, because it is used as a dictionary
     // key.
-    return new Vector2(coordinate.x + (0.5f * coordinate.y) % 1, coordinate.y * -0.86f);
+    return new Vector2(coordinate.x + (0.5f * coordinate.y) % 1, coordinate.y * -PuzzleGrid.RowHeight);
   }
 
   static Vector2Int OffsetIfNewLine(bool evenRow, Vector2Int coordinate, out bool isNowEven) {
