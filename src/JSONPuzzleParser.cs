@@ -106,7 +106,7 @@ public static class JSONPuzzleParser
 		// entries resolve to no type and are skipped.
 		for (int i = 0; i < mainJSON ["gridObjects"].Count; i++)
 		{
-			if (Type.GetType (mainJSON ["gridObjects"][i]) != null && Type.GetType ((string)mainJSON ["gridObjects"][i]) .IsSubclassOf (typeof(ColorBubble)) && !levelData.activeTypes.Contains (Type.GetType (mainJSON ["gridObjects"][i])))
+			if (Type.GetType (mainJSON ["gridObjects"][i]) != null && Type.GetType (mainJSON ["gridObjects"][i]) .IsSubclassOf (typeof(ColorBubble)) && !levelData.activeTypes.Contains (Type.GetType (mainJSON ["gridObjects"][i])))
 			{						
 				levelData.activeTypes.Add (Type.GetType (mainJSON ["gridObjects"][i]));
 			}

@@ -42,7 +42,7 @@ public class LadybugAddon : BubbleAddon {
     }
 
     public override void BubbleDamaged(float delay) {
-        StartCoroutine(Utils.ExecuteAfterDelay(delay, new System.Action(anim.StartFlyAnim)));
+        StartCoroutine(Utils.ExecuteAfterDelay(delay, anim.StartFlyAnim));
         CycleManager.cm.AddAddonToActivateBetweenCycles(this);
     }
 

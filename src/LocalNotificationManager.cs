@@ -85,7 +85,7 @@ public class LocalNotificationManager : MonoBehaviour {
         string notifId = PlayerDataManager.pdm.playerData.meta.livesNotifsId; // retrieve id from data
         if (!string.IsNullOrEmpty(notifId)) NPBinding.NotificationService.CancelLocalNotification(notifId); // cancel
 
-        long fireDelay = (long) delaySeconds;
+        long fireDelay = delaySeconds;
         string body = LocalizationManager.lm.GetLocalizedText("notification_lives_recharged");
 
         CrossPlatformNotification notification = CreateNotification(Lordarex.Utils.gameTitle + "!", body, fireDelay, eNotificationRepeatInterval.NONE); // build notif

@@ -48,7 +48,7 @@ public class LockGridObj : GridObject
         // route.
         if (damagedBy.GetType() == typeof(KeyGridObj))
         {
-            SoundEffectManager.sem.PlaySound((SoundQue)unlockSQ);
+            SoundEffectManager.sem.PlaySound(unlockSQ);
             base.OnDamaged(damagedBy);
         }
     }
