@@ -55,7 +55,7 @@ public class LevelGenerator : MonoBehaviour {
         }
 
 
-        PoolableObject activeLevelBlueprint = PoolManager.pm.RequestFromPool(levelData.gameModeType, Vector3.zero, true);
-        activeLevelBlueprint.transform.parent = this.transform;
+        PoolableObject activeGameMode = PoolManager.pm.RequestFromPool(levelData.gameModeType, Vector3.zero, true);
+        activeGameMode.transform.parent = this.transform;
     }
 }

@@ -39,9 +39,9 @@ public class LevelRoute : MonoBehaviour
 	/// Takes a 1-based level number. Only valid after SetLevelsLockedOrUnlocked has filled the
 	/// buttons.
 	/// </summary>
-	public LevelButton GetLevelButton(int button)
+	public LevelButton GetLevelButton(int levelNumber)
 	{
-		return buttons[button - 1]; 
+		return buttons[levelNumber - 1]; 
 	}
 
 	/// <summary>
