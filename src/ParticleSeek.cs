@@ -26,7 +26,7 @@ public class ParticleSeek : MonoBehaviour
 		ParticleSystem.Particle particle;
 		
 		// A transform target takes priority over the fixed world position.
-		Vector3 targetDir = targetTrans != null ? targetTrans.position : targetWorldPos;
+		Vector3 targetPos = targetTrans != null ? targetTrans.position : targetWorldPos;
 		
 		for (int i = 0; i < particles.Length; i++)
 		{
@@ -35,14 +35,14 @@ public class ParticleSeek : MonoBehaviour
 			
 			if (customAnimationCurve)
 			{
-				particle.position = Vector3.Lerp(startPos, targetDir, animCurve.Evaluate(GetLifeTimePercentage(particle)));
+				particle.position = Vector3.Lerp(startPos, targetPos, animCurve.Evaluate(GetLifeTimePercentage(particle)));
 			}
 			else
 			{
 				// Without a custom curve, the pull toward the target grows exponentially with age,
 				// so a particle drifts freely at first and snaps in near death. At 50% life the
 				// pull is about 0.03×0.5.
-				Vector3 targetLerpPos = Vector3.Lerp(startPos, targetDir, GetLifeTimePercentage(particle).EaseInExpo());
+				Vector3 targetLerpPos = Vector3.Lerp(startPos, targetPos, GetLifeTimePercentage(particle).EaseInExpo());
                 particle.position = Vector3.Lerp(startPos, targetLerpPos, GetLifeTimePercentage(particle));
 			}
 		
