@@ -54,8 +54,8 @@ public class PoolManager : MonoBehaviour {
             Vector3 toTranformPos = worldSpacePos ? pos : this.transform.TransformPoint(pos);
 
             if (instanceOfObj.ContainsKey(objClass)) {
-                PoolableObject gridSlotPrefab = instanceOfObj[objClass];
-                obj = Instantiate(gridSlotPrefab, toTranformPos, Quaternion.identity, this.transform).GetComponent<PoolableObject>();
+                PoolableObject template = instanceOfObj[objClass];
+                obj = Instantiate(template, toTranformPos, Quaternion.identity, this.transform).GetComponent<PoolableObject>();
 
                 // The clone copies the template's state and may carry its subscription, so it is
                 // pooled first to clear that before being requested again.
