@@ -103,8 +103,8 @@ public class PortalGridObj : GridObject {
     StartPopAnimation(0.2f, PopReason.Damaged);
   }
 
-  public void ConnectPortal(PortalGridObj firstPortal) {
-    connectedPortal = firstPortal;
+  public void ConnectPortal(PortalGridObj otherPortal) {
+    connectedPortal = otherPortal;
   }
 
   public override void Pooled() {
