@@ -15,8 +15,8 @@ public class PlantTutorialLB : LevelBlueprint {
     if (numberOfBubblesDamaged < 10)
       return;
 
-    PowerupPlant.pp.IncreaseMana(100);
-    PowerupPlant.pp.IncreaseManaVisual(100);
+    PowerupPlant.pp.IncreaseMana(PowerupPlant.ManaRequiredToGetPowerUp);
+    PowerupPlant.pp.IncreaseManaVisual(PowerupPlant.ManaRequiredToGetPowerUp);
     CycleManager.CycleEndedMethods -= OnCycleEnded;
   }
 }
