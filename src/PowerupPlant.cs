@@ -207,7 +207,7 @@ public class PowerupPlant : MonoBehaviour {
 
         // Two drops of 10 each, so depositing one magazine bubble gives 20 mana in total.
         StartCoroutine(SpawnManaParticle(takenBubble.transform.position, takenBubble.mainColor, 10f));
-        yield return StartCoroutine(SpawnManaParticle((Vector2)takenBubble.transform.position, takenBubble.mainColor, 10f));
+        yield return StartCoroutine(SpawnManaParticle(takenBubble.transform.position, takenBubble.mainColor, 10f));
     }
 
     /// <summary>
