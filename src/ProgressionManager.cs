@@ -225,13 +225,13 @@ public class ProgressionManager : MonoBehaviour
 		var route = GetCurrentRoute();
 		var levelCap = GetCurrentLevel() - 1;
 		for (int i = 0; i < levelCap; i++) {
-			Type blueprintType;
-			bool success = route.routeData.levels[i].TryGetRewardAsType(out blueprintType);
+			Type rewardType;
+			bool success = route.routeData.levels[i].TryGetRewardAsType(out rewardType);
 			if (!success)
 				continue;
 
-			if (blueprintType.IsSameOrSubclassOf<Powerup>())
-				res.Add(blueprintType);
+			if (rewardType.IsSameOrSubclassOf<Powerup>())
+				res.Add(rewardType);
 		}
 
 		return res;
