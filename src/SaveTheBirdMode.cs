@@ -61,7 +61,7 @@ public class SaveTheBirdMode : GameMode {
         }
         // The 0.86 and 5.16 offsets keep the bird no further than 5.16 below the camera target; if
         // it is lower, the camera follows the bird.
-        float lastGridPos = PuzzleGrid.pg.LastCamFocusGridObj.transform.localPosition.y - 0.86f;
+        float lastGridPos = PuzzleGrid.pg.LastCamFocusGridObj.transform.localPosition.y - PuzzleGrid.RowHeight;
         float birdPos = colibri.transform.localPosition.y;
 
         if (lastGridPos + 5.16f >= birdPos) {
@@ -99,8 +99,7 @@ public class SaveTheBirdMode : GameMode {
         // by zero.
         float birdProgress = (float)birdsDone / (float)this.objectiveNumberAtStart;
 
-        float combinedProgress = Mathf.Lerp(superProgress, birdProgress, 0.5f);
-        return combinedProgress;
+        return Mathf.Lerp(superProgress, birdProgress, 0.5f);
     }
 
     void OnCycleStarted() {
