@@ -165,17 +165,17 @@ public class PuzzleGrid : MonoBehaviour
             if (gridObj.addedToChunkOnFrame != currentFrame)
             {
                 // Chunk of gridobjs we'll be going through
-                var listChunks = new List<int>();
-                listChunks.Add(gridIndex);
+                var chunk = new List<int>();
+                chunk.Add(gridIndex);
 
                 // Starting objects are stamped before the loop, so a non-bubble seed still forms
                 // its own chunk.
                 gridObj.addedToChunkOnFrame = currentFrame;
                 // Parse through our chunk, and add any neighbour we find to
                 // our chunk.
-                for (int i = 0; i < listChunks.Count; i++)
+                for (int i = 0; i < chunk.Count; i++)
                 {
-                    var neighbours = GridSlotManager.GetNeighbourSlotsIndexes(listChunks[i], false);
+                    var neighbours = GridSlotManager.GetNeighbourSlotsIndexes(chunk[i], false);
                     for (int j = 0; j < neighbours.Count; j++)
                     {
                         var slotIndex = neighbours[j];
@@ -191,14 +191,14 @@ public class PuzzleGrid : MonoBehaviour
                                     if (thisObjectType.IsSubclassOf(typeof(BubbleGridObj)) || gridObjects[slotIndex].isAnchor)
                                     {
                                         gridObjects[slotIndex].addedToChunkOnFrame = currentFrame;
-                                        listChunks.Add(slotIndex);
+                                        chunk.Add(slotIndex);
                                     }
                                 }
                             }
                     }
                 }
                 // Add this full chunk to our grid 
-                listOfGridObjChunks.Add(new HashSet<int>(listChunks));
+                listOfGridObjChunks.Add(new HashSet<int>(chunk));
             }
         }
     }
@@ -219,25 +219,25 @@ public class PuzzleGrid : MonoBehaviour
     }
 
     /// <summary>
-    /// Checks chunk of gridobjs from the index <code>listToCheck</code>
+    /// Checks chunk of gridobjs from the index <code>chunkIndex</code>
     /// of <see cref="listOfGridObjChunks"/>. The method then checks whether 
     /// any of the gridobjects contains an anchor or are located near the
     /// top of the play area.
     /// </summary>
-    /// <param name="listToCheck">The index of the chunk to check.</param>
-    public bool IsChunkAttachedToTopOrAnchor(int listToCheck)
+    /// <param name="chunkIndex">The index of the chunk to check.</param>
+    public bool IsChunkAttachedToTopOrAnchor(int chunkIndex)
     {
         // Quick check if we span to the top
         for (int j = 0; j < 11; j++)
         {
-            if (listOfGridObjChunks[listToCheck].Contains(j))
+            if (listOfGridObjChunks[chunkIndex].Contains(j))
             {
                 return true;
             }
         }
 
         // Quick check for Anchors blocking the way
-        foreach (var item in listOfGridObjChunks[listToCheck])
+        foreach (var item in listOfGridObjChunks[chunkIndex])
         {
             // Any anchor in the chunk keeps the whole chunk up.
             if (gridObjects[item].isAnchor)
@@ -321,10 +321,10 @@ public class PuzzleGrid : MonoBehaviour
 
     public bool IsGridSlotOnScreen(GridSlot gridSlot)
     {
-        int vCoordinatePerRow = GridSlotManager.GetGridSlot(WorldToLocal(GameScreenCamera.cs.transform.position)).coordinate.y;
+        int cameraVCoordinate = GridSlotManager.GetGridSlot(WorldToLocal(GameScreenCamera.cs.transform.position)).coordinate.y;
         // Treats the camera's row and the next nine rows as visible; rows above the camera
         // (smaller y) also count as on screen.
-        int last_vCoordinate = vCoordinatePerRow + 9;
+        int last_vCoordinate = cameraVCoordinate + 9;
         return (gridSlot.coordinate.y <= last_vCoordinate);
     }
 
