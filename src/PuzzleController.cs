@@ -351,14 +351,14 @@ public class PuzzleController : PlayerController
         return false;
     }
 
-    bool IsPartOfPowerupPlant(Collider2D[] col)
+    bool IsPartOfPowerupPlant(Collider2D[] colliders)
     {
-        for (int i = 0; i < col.Length; i++)
+        for (int i = 0; i < colliders.Length; i++)
         {
-            if (PowerupPlant.pp.transform == col[i].transform) return true;
+            if (PowerupPlant.pp.transform == colliders[i].transform) return true;
             // The loaded powerup is a separate object from the plant, so touching it also counts
             // as the plant.
-            if (PowerupPlant.pp.HasPowerup && PowerupPlant.pp.powerup.transform == col[i].transform) return true;
+            if (PowerupPlant.pp.HasPowerup && PowerupPlant.pp.powerup.transform == colliders[i].transform) return true;
         }
         return false;
     }
