@@ -113,11 +113,11 @@ public class ScoreManager : MonoBehaviour {
         // Keeps 0.3 units of margin from the left and right screen edges.
         worldPos.x = Mathf.Clamp(worldPos.x, minW.x + 0.3f, maxW.x - 0.3f);
 
-        float otherAxisOffset = Random.Range(1.5f, 2);
+        float topAxisOffset = Random.Range(1.5f, 2);
         float botAxisOffset = Random.Range(0f, 2f);
         // Vertical range runs from above the slingshot's dead zone to 1.5 to 2 units below the
         // screen top, randomised so clamped pop-ups do not line up.
-        worldPos.y = Mathf.Clamp(worldPos.y, Slingshot.ss.deadZoneTop.position.y + botAxisOffset, maxW.y - otherAxisOffset );
+        worldPos.y = Mathf.Clamp(worldPos.y, Slingshot.ss.deadZoneTop.position.y + botAxisOffset, maxW.y - topAxisOffset );
 
         return worldPos;
     }
