@@ -536,10 +536,10 @@ public class Slingshot : MonoBehaviour
             }
             else
             {
-                var copy = bubblesToSet[i].GetComponentInChildren<SortingGroup>();
-                if(copy != null)
+                var sortingGroup = bubblesToSet[i].GetComponentInChildren<SortingGroup>();
+                if(sortingGroup != null)
                 {
-                    copy.sortingLayerName = "Overlay";
+                    sortingGroup.sortingLayerName = "Overlay";
                 }
                 timeToTake = 0.5f;
                 newBubbleWasAddedToTheMag = true;
