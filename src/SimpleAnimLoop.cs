@@ -21,8 +21,7 @@ public abstract class SimpleAnimLoop : MonoBehaviour
     /// </summary>
     protected virtual void OnEnable()
     {
-        float randomDuration = Random.Range(0f, loopSequence.Duration(false));
-        loopSequence.fullPosition = randomDuration;
+        loopSequence.fullPosition = Random.Range(0f, loopSequence.Duration(false));
         loopSequence.Play();
     }
 
