@@ -39,17 +39,14 @@ public class AdManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Loads an ad of the format unless one is loaded or already being requested. Every format
-	/// other than INTERSTITIAL is the rewarded video (LivesManager asks for REWARDED).
+	/// Loads an ad of the format unless one is loaded or already being requested.
 	/// </summary>
 	public void RequestAd(AdFormat format) {
-		AdFormat requestFormat = format == AdFormat.INTERSTITIAL ? AdFormat.INTERSTITIAL : AdFormat.REWARDED_VIDEO;
+		if (format == AdFormat.INTERSTITIAL && AdsDisabled) return;
+		if (loadedAds.Contains(format) || pendingRequests.Contains(format)) return;
 
-		if (requestFormat == AdFormat.INTERSTITIAL && AdsDisabled) return;
-		if (loadedAds.Contains(requestFormat) || pendingRequests.Contains(requestFormat)) return;
-
-		pendingRequests.Add(requestFormat);
-		AdRequester.Request(requestFormat, available => OnRequestAnswered(requestFormat, available));
+		pendingRequests.Add(format);
+		AdRequester.Request(format, available => OnRequestAnswered(format, available));
 	}
 
 	/// <summary>

@@ -40,7 +40,7 @@ public class LivesManager : MonoBehaviour {
         GameMode.OnGiveUpMethods += OnGameGiveUp;
 
         // With no lives left, a rewarded ad is loaded in advance.
-        if (Lives == 0) AdManager.ads.RequestAd(FyberPlugin.AdFormat.REWARDED);
+        if (Lives == 0) AdManager.ads.RequestAd(FyberPlugin.AdFormat.REWARDED_VIDEO);
     }
 
     void OnGameWin() {

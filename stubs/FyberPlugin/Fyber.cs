@@ -5,8 +5,7 @@ using System;
 
 namespace FyberPlugin
 {
-    // REWARDED is named by src/LivesManager.cs; the SDK itself has REWARDED_VIDEO.
-    public enum AdFormat { REWARDED_VIDEO, INTERSTITIAL, REWARDED }
+    public enum AdFormat { REWARDED_VIDEO, INTERSTITIAL }
 
     public static class AdRequester
     {
