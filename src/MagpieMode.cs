@@ -114,8 +114,7 @@ public class MagpieMode : GameMode {
         int magpieHitsDone = this.magpieStartHitpoints - this.GetObjectiveNumber();
         float magpieProgress = (float)magpieHitsDone / (float)this.magpieStartHitpoints;
 
-        float combinedProgress = Mathf.Lerp(superProgress, magpieProgress, 0.5f);
-        return combinedProgress;
+        return Mathf.Lerp(superProgress, magpieProgress, 0.5f);
     }
 
     public void DropBackack(Vector3 worldPos) {

@@ -204,7 +204,7 @@ public class ProgressionManager : MonoBehaviour
 	{
 		int amount = 0;
 		for (int i = 1; i < levelNumber; i++) {
-			amount += GetStarHighScore(i) * 2;
+			amount += GetStarHighScore(i) * CoinbagManager.oneStarWorthOfCoins;
 		}
 
 		amount = Mathf.Clamp(amount, 0, CoinbagManager.cm.Claimable - 2);
