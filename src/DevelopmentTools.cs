@@ -33,12 +33,7 @@ public class DevelopmentTools : MonoBehaviour
         string url = GetJsonURL(fileName);
         WWW www = new WWW(url);
         yield return www;
-        if (!string.IsNullOrEmpty(www.error))
-        {
-            Debug.LogError(www.error);
-            www.Dispose();
-            yield break;
-        }
+        if (DownloadFailed(www)) yield break;
         
         // store the downloaded json in the Puzzle object (as if we downloaded it from the db).
         BoardManager.bm.Puzzle.levelID = fileName;
@@ -47,6 +42,17 @@ public class DevelopmentTools : MonoBehaviour
 
         // Both Puzzle fields are assigned before the transition starts.
         BoardManager.bm.RunMapToPuzzleTrans();
+    }
+
+    /// <summary>
+    /// Logs and disposes a request that failed.
+    /// </summary>
+    static bool DownloadFailed(WWW www)
+    {
+        if (string.IsNullOrEmpty(www.error)) return false;
+        Debug.LogError(www.error);
+        www.Dispose();
+        return true;
     }
 
     public static string GetJsonURL(string fileName)
@@ -110,12 +116,7 @@ public class DevelopmentTools : MonoBehaviour
 
         WWW www = new WWW("http://tools.example/bubbles/filelist.json");
         yield return www;
-        if (!string.IsNullOrEmpty(www.error))
-        {
-            Debug.LogError(www.error);
-            www.Dispose();
-            yield break;
-        }
+        if (DownloadFailed(www)) yield break;
         JSONNode levelNode = JSON.Parse(www.text);
         www.Dispose();
 
